@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BarrelController : MonoBehaviour
+{
+    public bool bBarrelHit;
+}

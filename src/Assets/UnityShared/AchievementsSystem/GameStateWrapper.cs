@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UnityShared.AchievementsSystem
+{
+    public class GameStateWrapper
+    {
+        public GameStateWrapper()
+        {
+        }
+    }
+}

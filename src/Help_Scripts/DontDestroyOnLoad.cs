@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class DontDestroyOnLoad : MonoBehaviour {
+
+	// Use this for initialization
+	void Awake () {
+
+
+		DontDestroyOnLoad(this);
+	
+	}
+	
+
+}

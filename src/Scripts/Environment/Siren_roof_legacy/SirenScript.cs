@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class SirenScript : MonoBehaviour {
+
+    public Light RedLight;
+    public Light BlueLight;
+    private bool SwapLight;
+    private float j = 1;
+
+    // Use this for initialization
+    void Start ()
+    {
+        BlueLight.gameObject.SetActive(true);
+        RedLight.gameObject.SetActive(false);
+    }
+
+    void SwapTheLight()
+    {
+        SwapLight = !SwapLight;
+        if (SwapLight == true)
+        {
+            RedLight.gameObject.SetActive(true);
+            BlueLight.gameObject.SetActive(false);
+        }
+        else if (SwapLight == false)
+        {
+            BlueLight.gameObject.SetActive(true);
+            RedLight.gameObject.SetActive(false);
+        }
+        j = 1;
+    }
+    // Update is called once per frame
+    void Update () {
+
+        j += j * Time.deltaTime;
+        if (j >= 2)
+        {
+            SwapTheLight();
+        }
+
+	}
+}

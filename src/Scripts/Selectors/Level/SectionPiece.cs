@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SectionPiece : MonoBehaviour
+{
+	public ESectionType m_eSectionType;
+
+}
