@@ -1,0 +1,9 @@
+namespace UnityShared.Analytics
+{
+	public enum AnalyticsServiceTypeID
+	{
+		None,
+		UnityAnalytics,
+		Flurry
+	}
+}

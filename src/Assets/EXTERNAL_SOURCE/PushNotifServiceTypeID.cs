@@ -1,0 +1,8 @@
+namespace UnityShared.PushNotifications
+{
+	public enum PushNotifServiceTypeID
+	{
+		None,
+		OneSignal
+	}
+}

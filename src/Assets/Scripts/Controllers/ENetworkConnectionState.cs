@@ -1,0 +1,9 @@
+public enum ENetworkConnectionState
+{
+	NotConnected = 0,
+	SinglePlayer,
+	Broadcasting,
+	Listening,
+	Connecting,
+	Connected
+}

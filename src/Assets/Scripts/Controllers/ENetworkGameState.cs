@@ -1,0 +1,8 @@
+public enum ENetworkGameState
+{
+	Connecting,
+	Waiting,
+	Ready,
+	Playing,
+	End
+}

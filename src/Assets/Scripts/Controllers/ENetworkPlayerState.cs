@@ -1,0 +1,9 @@
+public enum ENetworkPlayerState
+{
+	Connecting,
+	Waiting,
+	Ready,
+	Spawning,
+	Alive,
+	Dead
+}

@@ -1,0 +1,7 @@
+// Vertical screen anchor of the clouds.
+public enum ECloudPositionPivot
+{
+	Bottom,
+	Middle,
+	Top
+}

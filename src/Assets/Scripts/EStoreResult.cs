@@ -1,0 +1,7 @@
+// Result of a StoreManager purchase or restore.
+public enum EStoreResult
+{
+	Success,
+	AlreadyPurchased,
+	Failed
+}

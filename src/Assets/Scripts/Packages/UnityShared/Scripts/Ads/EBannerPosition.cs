@@ -1,0 +1,13 @@
+namespace UnityShared.Ads
+{
+	public enum EBannerPosition
+	{
+		Top,
+		Bottom,
+		Center,
+		TopLeft,
+		TopRight,
+		BottomLeft,
+		BottomRight
+	}
+}

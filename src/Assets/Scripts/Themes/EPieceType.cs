@@ -1,0 +1,4 @@
+// Kind of themed sprite piece; values are scene data.
+public enum EPieceType
+{
+}

@@ -1,0 +1,6 @@
+// Level themes; Noof is the count after the last theme.
+public enum EThemeType
+{
+	Racing,
+	Noof
+}

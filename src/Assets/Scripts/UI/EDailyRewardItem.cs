@@ -1,0 +1,5 @@
+// Daily reward wheel segment; the other values are scene data.
+public enum EDailyRewardItem
+{
+	Nothing
+}

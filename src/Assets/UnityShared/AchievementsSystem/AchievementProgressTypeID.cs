@@ -1,0 +1,9 @@
+namespace UnityShared.AchievementsSystem.Achievements
+{
+	public enum AchievementProgressTypeID
+	{
+		NotStarted,
+		InProgress,
+		Unlocked
+	}
+}

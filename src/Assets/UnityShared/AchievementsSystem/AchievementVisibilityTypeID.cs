@@ -1,0 +1,7 @@
+namespace UnityShared.AchievementsSystem.Achievements
+{
+	public enum AchievementVisibilityTypeID
+	{
+		Hidden
+	}
+}

@@ -1,0 +1,9 @@
+namespace UnityShared.AchievementsSystem
+{
+	public enum AchievementsServiceTypeID
+	{
+		None,
+		GooglePlayGames,
+		AppleGameCenter
+	}
+}

@@ -1,0 +1,4 @@
+// Float keys of SaveData (none used yet).
+public enum ESaveDataKeyFloat
+{
+}

@@ -1,0 +1,16 @@
+// Int keys of SaveData.
+public enum ESaveDataKeyInt
+{
+	BestScore,
+	Coins,
+	Games,
+	CurrentCar,
+	Trials,
+	Mission,
+	CurrentRivalScore,
+	CurrentGatchaIndex,
+	ConsecutiveResultsDoublerPromoShows,
+	RateUsAttempts,
+	RateUsTimeStamp,
+	IncentivisedAdsWatched
+}

@@ -1,0 +1,10 @@
+// String keys of SaveData.
+public enum ESaveDataKeyString
+{
+	Player,
+	Offer,
+	DailyRewardDay,
+	XmlDownloaderTime,
+	RateUsVersion,
+	CurrentRivalName
+}

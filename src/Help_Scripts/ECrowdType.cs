@@ -1,0 +1,8 @@
+// Crowd row, front to back.
+public enum ECrowdType
+{
+	Front,
+	MidFront,
+	MidBack,
+	Back
+}

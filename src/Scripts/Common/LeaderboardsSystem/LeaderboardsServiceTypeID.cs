@@ -1,0 +1,9 @@
+namespace UnityShared.LeaderboardsSystem
+{
+	public enum LeaderboardsServiceTypeID
+	{
+		None,
+		GooglePlayGames,
+		AppleGameCenter
+	}
+}

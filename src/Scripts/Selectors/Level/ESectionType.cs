@@ -1,0 +1,4 @@
+// Kind of level section piece; values are scene data.
+public enum ESectionType
+{
+}

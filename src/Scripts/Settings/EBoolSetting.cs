@@ -1,0 +1,7 @@
+// Bool settings read through Settings.GetSetting.
+public enum EBoolSetting
+{
+	AdvertsInterstitials,
+	DailyRewardRewardFirstDay,
+	DailyRewardResetIfMoreThanADay
+}

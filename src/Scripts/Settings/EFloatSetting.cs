@@ -1,0 +1,5 @@
+// Float settings read through Settings.GetSetting.
+public enum EFloatSetting
+{
+	DailyRewardTime
+}

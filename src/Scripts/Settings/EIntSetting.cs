@@ -1,0 +1,7 @@
+// Int settings read through Settings.GetSetting.
+public enum EIntSetting
+{
+	AdvertGamesUntilFirstAd,
+	AdvertGamesBetweenAd,
+	RateTimesToSkip
+}

@@ -1,0 +1,6 @@
+// String settings read through Settings.GetSetting.
+public enum EStringSetting
+{
+	AndroidShareUrl,
+	AndroidRateUrl
+}

@@ -1,0 +1,22 @@
+// Stand-in for Unity's UnityEngine.Debug: log lines go to standard output; lines drawn are not shown.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static bool isDebugBuild { get { return true; } }
+
+		public static void Log(object message) { Console.WriteLine(message); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception exception) { EngineLoop.LogException(exception); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+	}
+}
