@@ -314,10 +314,45 @@ namespace UnityEngine
 		internal Component CreateComponent(Type tType)
 		{
 			Component tComponent = (Component)Activator.CreateInstance(tType, true);
+			InitSerializedFields(tComponent, tType, 0);
 			tComponent.m_tGameObject = this;
 			tComponent.name = name;
 			m_tComponents.Add(tComponent);
 			return tComponent;
+		}
+
+		// as Unity's serialiser leaves a loaded object: no serialised string, list, array or plain class is null
+		private static void InitSerializedFields(object tTarget, Type tType, int iDepth)
+		{
+			for (; tType != null && tType != typeof(Component) && tType != typeof(object); tType = tType.BaseType)
+			{
+				foreach (FieldInfo tField in tType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type tFieldType = tField.FieldType;
+					if (tField.IsInitOnly || tField.IsNotSerialized || (!tField.IsPublic && tField.GetCustomAttribute<SerializeField>() == null) || tField.GetValue(tTarget) != null)
+					{
+						continue;
+					}
+					if (tFieldType == typeof(string))
+					{
+						tField.SetValue(tTarget, "");
+					}
+					else if (tFieldType.IsArray && tFieldType.GetArrayRank() == 1)
+					{
+						tField.SetValue(tTarget, Array.CreateInstance(tFieldType.GetElementType(), 0));
+					}
+					else if (tFieldType.IsGenericType && tFieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						tField.SetValue(tTarget, Activator.CreateInstance(tFieldType));
+					}
+					else if (iDepth < 4 && tFieldType.IsClass && !tFieldType.IsGenericType && tFieldType.IsSerializable && !typeof(Object).IsAssignableFrom(tFieldType) && !typeof(Delegate).IsAssignableFrom(tFieldType) && tFieldType.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object tValue = Activator.CreateInstance(tFieldType);
+						InitSerializedFields(tValue, tFieldType, iDepth + 1);
+						tField.SetValue(tTarget, tValue);
+					}
+				}
+			}
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
