@@ -163,7 +163,7 @@ namespace UnityEngine
 
 		private static GameObject CloneHierarchy(GameObject tSource, Dictionary<Object, Object> tMap)
 		{
-			GameObject tClone = new GameObject(tSource.name);
+			GameObject tClone = new GameObject(tSource.name, tSource.transform.GetType());
 			tClone.tag = tSource.tag;
 			tClone.layer = tSource.layer;
 			tClone.m_bActiveSelf = tSource.m_bActiveSelf;
@@ -173,6 +173,7 @@ namespace UnityEngine
 			tClone.transform.localPosition = tFrom.localPosition;
 			tClone.transform.localRotation = tFrom.localRotation;
 			tClone.transform.localScale = tFrom.localScale;
+			CopySerializedFields(tFrom, tClone.transform, tMap, tFrom.GetType(), typeof(Transform));
 			foreach (Component tComponent in tSource.m_tComponents)
 			{
 				if (!(tComponent is Transform))
@@ -265,11 +266,18 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name)
+		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
-			m_tTransform = (Transform)CreateComponent(typeof(Transform));
+			m_tTransform = (Transform)CreateComponent(Array.Find(components, t => t.IsSubclassOf(typeof(Transform))) ?? typeof(Transform));
 			EngineLoop.Register(this);
+			foreach (Type tType in components)
+			{
+				if (!typeof(Transform).IsAssignableFrom(tType))
+				{
+					AddComponent(tType);
+				}
+			}
 		}
 
 		public Transform transform { get { return m_tTransform; } }

@@ -51,6 +51,15 @@ namespace UnityEngine
 			}
 		}
 
+		public void SetSiblingIndex(int index)
+		{
+			if (m_tParent != null)
+			{
+				m_tParent.m_tChildren.Remove(this);
+				m_tParent.m_tChildren.Insert(Mathf.Clamp(index, 0, m_tParent.m_tChildren.Count), this);
+			}
+		}
+
 		public IEnumerator GetEnumerator() { return m_tChildren.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
