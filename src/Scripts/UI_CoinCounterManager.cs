@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Stores;
 
 public class UI_CoinCounterManager : UI_BaseManager
 {

@@ -489,7 +489,7 @@ public class UI_Controller : MonoBehaviour
 		return false;
 	}
 	
-	public void IncrementMission( ESaveDataKeyMission i_eKey, int i_iAmount )
+	public void IncrementMission( ESaveDataKeyMission i_eKey, int i_iAmount = 1 )
 	{
 		if( HasValidMissionManager() )
 		{

@@ -170,7 +170,7 @@ public class UI_ActivateBaseScreen : MonoBehaviour
         m_bHidden = i_bHidden;
     }
 
-    public virtual bool HideScreen(bool i_bInstant)
+    public virtual bool HideScreen(bool i_bInstant = false)
     {
         if (m_bHidden)
         {
@@ -186,7 +186,7 @@ public class UI_ActivateBaseScreen : MonoBehaviour
         return i_bInstant;
     }
 
-    public virtual bool ShowScreen(bool i_bInstant)
+    public virtual bool ShowScreen(bool i_bInstant = false)
     {
         if (!m_bHidden)
         {
