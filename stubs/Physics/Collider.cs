@@ -1,0 +1,46 @@
+// Stand-in for Unity's UnityEngine.Collider, BoxCollider and SphereCollider: world bounds for the
+// trigger step of PhysicsWorld.
+namespace UnityEngine
+{
+	public abstract class Collider : Component, IShape
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+
+		protected Collider()
+		{
+			PhysicsWorld.s_tShapes.Add(this);
+		}
+
+		public abstract Bounds bounds { get; }
+
+		bool IShape.Simulated { get { return !m_bDestroyed && enabled && gameObject.activeInHierarchy; } }
+		bool IShape.Trigger { get { return isTrigger; } }
+		Component IShape.Body { get { return GetComponentInParent<Rigidbody>(); } }
+		Bounds IShape.Box { get { return bounds; } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+
+		public override Bounds bounds { get { return PhysicsWorld.Box(transform, center, size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 vScale = transform.lossyScale;
+				float fScale = Mathf.Max(Mathf.Abs(vScale.x), Mathf.Max(Mathf.Abs(vScale.y), Mathf.Abs(vScale.z)));
+				return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * radius * fScale));
+			}
+		}
+	}
+}
