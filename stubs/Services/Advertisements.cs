@@ -1,0 +1,29 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): every placement is ready; a show shows nothing
+// and reports Finished on the next frame.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult
+	{
+		Failed,
+		Skipped,
+		Finished
+	}
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		public static bool IsReady(string placementId) { return true; }
+
+		public static void Show(string placementId, ShowOptions showOptions)
+		{
+			Debug.Log("Advertisement.Show: " + placementId);
+			ServiceCallbacks.Later(() => showOptions.resultCallback?.Invoke(ShowResult.Finished));
+		}
+	}
+}
