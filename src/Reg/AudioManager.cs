@@ -295,7 +295,7 @@ using System.Collections;
             Play(i_sKey, 0f);
         }
 
-        public LocalAudioSource Play(string i_sKey, float i_fDelay) {
+        public LocalAudioSource Play(string i_sKey, float i_fDelay = 0f) {
             if (m_tSourceDictionary.ContainsKey(i_sKey)) {
                 LocalAudioSource tSource = m_tSourceDictionary[i_sKey];
                 if ((tSource.m_bMusic && !m_bMuteMusic) || (!tSource.m_bMusic && !m_bMuteSfx)) {
