@@ -7,6 +7,7 @@ using UnityEngine.Purchasing;
 public class GameController : MonoBehaviour
 {
 	public static GameController Instance { get; private set; }
+	public string RemoteConfigVersion;
 
 	private List<CameraController>	m_tCameraControllers;
 	private List<CoinController>	m_tCoinControllers;

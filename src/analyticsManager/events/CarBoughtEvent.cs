@@ -3,7 +3,7 @@ using UnityEngine;
 
 using UnityShared.Analytics;
 
-public class CarBoughtEvent : AnalyticsEvent
+public class CarBoughtEvent : AnalyticEvent
 {
     public string m_eventId;
     public string m_currencyType;

@@ -200,7 +200,6 @@ namespace UnityShared.Analytics
 				try
 				{
 					data = (AnalyticsData)bf.Deserialize(file);
-					data.Init();
 					file.Close();
 				}
 				catch (Exception e)
@@ -213,6 +212,7 @@ namespace UnityShared.Analytics
 					file.Dispose();
 				}
 			}
+			data.Init();
 		}
 
 		private sealed class AnalyticsDataBinder : SerializationBinder

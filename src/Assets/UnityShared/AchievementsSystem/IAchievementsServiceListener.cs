@@ -1,0 +1,7 @@
+namespace UnityShared.AchievementsSystem
+{
+	public interface IAchievementsServiceListener
+	{
+		void ReceivedAchievementsListFromOnline(OnlineAchievementsData i_onlineData);
+	}
+}

@@ -1,0 +1,7 @@
+namespace UnityShared.PushNotifications
+{
+	public interface IPushNotifPermissionInGamePopupListener
+	{
+		void PushNotifPermissionInGamePopupAnswered(bool i_allowed);
+	}
+}

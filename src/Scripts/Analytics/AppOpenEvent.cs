@@ -1,0 +1,8 @@
+using UnityShared.Analytics;
+
+public class AppOpenEvent : GenericEvent
+{
+	public AppOpenEvent() : base("App Open")
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityShared.Analytics;
+
+public class AppSuspendEvent : GenericEvent
+{
+	public AppSuspendEvent() : base("App Suspend")
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace UnityShared.Analytics
+{
+	public interface IAnalyticEventBuildListener
+	{
+		void AnalyticEventWasBuilt(AnalyticEvent i_eventData);
+	}
+}
