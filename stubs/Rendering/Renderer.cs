@@ -42,6 +42,20 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
+
+		// the sprite's box in the world: its local bounds, placed and scaled by the transform
+		public Bounds bounds
+		{
+			get
+			{
+				if (sprite == null)
+				{
+					return new Bounds(transform.position, Vector3.zero);
+				}
+				Vector3 tSize = Vector3.Scale(sprite.bounds.size, transform.lossyScale);
+				return new Bounds(transform.TransformPoint(sprite.bounds.center), new Vector3(Mathf.Abs(tSize.x), Mathf.Abs(tSize.y), Mathf.Abs(tSize.z)));
+			}
+		}
 	}
 
 	public class LineRenderer : Renderer
@@ -78,6 +92,8 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
+		// its size in world units, set by the scene (the art is a blank placeholder)
+		public Bounds bounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
 	}
 
 	public class Light : Behaviour
