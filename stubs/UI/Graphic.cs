@@ -17,5 +17,7 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public float fillAmount = 1f;
+		public Sprite sprite;
+		public Sprite overrideSprite;
 	}
 }

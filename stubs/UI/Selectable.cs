@@ -5,6 +5,9 @@ namespace UnityEngine.UI
 {
 	public struct SpriteState
 	{
+		public Sprite highlightedSprite;
+		public Sprite pressedSprite;
+		public Sprite disabledSprite;
 	}
 
 	public class Selectable : MonoBehaviour
