@@ -10,17 +10,13 @@ namespace Host
 		public static void RegisterAll()
 		{
 			EngineLoop.RegisterScene("Splash", BuildSplash);
-			EngineLoop.RegisterScene("Game", BuildGame);
+			EngineLoop.RegisterScene("Game", GameScene.Build);
 		}
 
 		private static void BuildSplash()
 		{
 			GameObject tSplash = new GameObject("Splash");
 			tSplash.AddComponent<Splash>().m_sNextScene = "Game";
-		}
-
-		private static void BuildGame()
-		{
 		}
 	}
 }
