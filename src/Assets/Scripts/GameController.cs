@@ -8,6 +8,9 @@ public class GameController : MonoBehaviour
 {
 	public static GameController Instance { get; private set; }
 
+	// Version of the remote configuration in use, reported with analytics events
+	public string RemoteConfigVersion { get; set; }
+
 	private List<CameraController>	m_tCameraControllers;
 	private List<CoinController>	m_tCoinControllers;
 	private List<LevelController>	m_tLevelControllers;
