@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Mathf: float maths as the game calls it.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -25,6 +26,8 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static float Min(params float[] values) { return values.Min(); }
+		public static float Max(params float[] values) { return values.Max(); }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Exp(float f) { return (float)Math.Exp(f); }
