@@ -7,7 +7,6 @@ using UnityEngine.Purchasing;
 public class GameController : MonoBehaviour
 {
 	public static GameController Instance { get; private set; }
-	public string RemoteConfigVersion;
 
 	// Version of the remote configuration in use, reported with analytics events
 	public string RemoteConfigVersion { get; set; }
