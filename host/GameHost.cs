@@ -181,7 +181,7 @@ namespace Host
 			return System.Convert.ChangeType(sValue, tType, CultureInfo.InvariantCulture);
 		}
 
-		// Type.member[.member...]
+		// Type.member[.member...]; private fields of base classes too
 		public static object Read(string sPath)
 		{
 			string[] tParts = sPath.Split('.');
@@ -190,6 +190,10 @@ namespace Host
 			{
 				Type tType = tValue.GetType();
 				FieldInfo tField = tType.GetField(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+				for (Type tBase = tType.BaseType; tField == null && tBase != null; tBase = tBase.BaseType)
+				{
+					tField = tBase.GetField(tParts[i], BindingFlags.Instance | BindingFlags.NonPublic);
+				}
 				PropertyInfo tProperty = tField == null ? tType.GetProperty(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;
 				tValue = tField != null ? tField.GetValue(tValue) : tProperty?.GetValue(tValue);
 			}
@@ -201,6 +205,10 @@ namespace Host
 			if (tValue == null)
 			{
 				return "null";
+			}
+			if (tValue is System.Collections.IEnumerable && !(tValue is string))
+			{
+				return "[" + string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<object>((System.Collections.IEnumerable)tValue), Format)) + "]";
 			}
 			return tValue is IFormattable ? ((IFormattable)tValue).ToString(null, CultureInfo.InvariantCulture) : tValue.ToString();
 		}

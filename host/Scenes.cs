@@ -11,6 +11,8 @@ namespace Host
 		{
 			EngineLoop.RegisterScene("Splash", BuildSplash);
 			EngineLoop.RegisterScene("Game", GameScene.Build);
+			EngineLoop.RegisterScene("Loading", LoadingScene.Build);
+			EngineLoop.RegisterScene("Prototype", PrototypeScene.Build);
 		}
 
 		private static void BuildSplash()

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest, DownloadHandler and DownloadHandlerAssetBundle:
-// Send starts a background download (see WebDownload); the handler gives its text or the asset bundle it holds.
+// Send starts a background download (see WebDownload), seen done from the frame after it ends, as Unity updates
+// requests between frames; the handler gives its text or the asset bundle it holds.
 using System;
 using System.IO;
 using System.Text;
@@ -28,8 +29,9 @@ namespace UnityEngine.Networking
 			return new UnityWebRequest(uri, new DownloadHandlerAssetBundle());
 		}
 
+		public string url { get { return m_sUrl; } }
 		public DownloadHandler downloadHandler { get; private set; }
-		public bool isDone { get { return m_tDownload != null && m_tDownload.m_bDone; } }
+		public bool isDone { get { return m_tDownload != null && m_tDownload.m_bDone && m_tDownload.m_iDoneFrame < Time.frameCount; } }
 		public bool isError { get { return error != null; } }
 		public string error { get { return isDone ? m_tDownload.m_sError : null; } }
 		public float downloadProgress { get { return m_tDownload == null ? 0f : m_tDownload.m_fProgress; } }

@@ -14,6 +14,7 @@ namespace UnityEngine
 
 		private readonly CancellationTokenSource m_tCancel = new CancellationTokenSource();
 		internal volatile bool m_bDone;
+		internal int m_iDoneFrame;
 		internal float m_fProgress;
 		internal byte[] m_tData;
 		internal string m_sError;
@@ -66,6 +67,7 @@ namespace UnityEngine
 			}
 			finally
 			{
+				m_iDoneFrame = Time.frameCount;
 				m_bDone = true;
 			}
 		}

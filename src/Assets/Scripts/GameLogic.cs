@@ -160,7 +160,7 @@ public class GameLogic : MonoBehaviour
 				CarScript.transform.Rotate(0,1*DifficultySpeed*Time.deltaTime*0.15f,0);
 				Score = Score + 3; 
 			}
-			if(Bar.transform.localPosition.x < 0){
+			else if(Bar.transform.localPosition.x < 0){
 				CarScript.transform.Rotate(0,1*DifficultySpeed*Time.deltaTime*0.1f,0);
 				Score = Score + 4;
 			}

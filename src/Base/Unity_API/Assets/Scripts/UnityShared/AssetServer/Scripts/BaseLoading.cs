@@ -144,17 +144,17 @@ namespace UnityShared.AssetServer
                     else
                     {
                         bool allDone = true;
-                        foreach (UnityWebRequest packageRequest in m_packagesToDownload)
+                        for (int i = 0; i < m_packagesToDownload.Count; i++)
                         {
+                            UnityWebRequest packageRequest = m_packagesToDownload[i];
                             if (packageRequest.isError)
                             {
+                                packageRequest.Dispose();
+                                m_failCount++;
+                                packageRequest = m_packagesToDownload[i] = UnityWebRequest.GetAssetBundle(packageRequest.url, (uint)m_version, 0);
                                 packageRequest.Send();
                             }
-                            if (packageRequest.isDone)
-                            {
-                                BundleDatabase.Get().AddBundleToDatabase((packageRequest.downloadHandler as DownloadHandlerAssetBundle).assetBundle);
-                            }
-                            else
+                            if (!packageRequest.isDone)
                             {
                                 allDone = false;
                             }
@@ -165,6 +165,7 @@ namespace UnityShared.AssetServer
                             m_initStep = initStep.complete;
                             foreach (UnityWebRequest packageRequest in m_packagesToDownload)
                             {
+                                BundleDatabase.Get().AddBundleToDatabase((packageRequest.downloadHandler as DownloadHandlerAssetBundle).assetBundle);
                                 packageRequest.Dispose();
                             }
                             m_packagesToDownload.Clear();
