@@ -5,6 +5,7 @@ namespace Host
 	{
 		public static void Build()
 		{
+			GameSceneServices.Build();
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Game.Tests
 	// Starts the program as `dotnet run --project host` does, with its saved data in a fresh folder.
 	public abstract class HostTest : IDisposable
 	{
-		protected readonly GameHost m_tHost = new GameHost();
+		protected GameHost m_tHost = new GameHost();
 		private readonly string m_sDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
 		protected HostTest()
@@ -26,6 +26,14 @@ namespace Game.Tests
 			{
 				m_tHost.Run(sLine);
 			}
+		}
+
+		// quits, then starts the program again on the same saved data
+		protected void Restart()
+		{
+			m_tHost.Quit();
+			m_tHost = new GameHost();
+			m_tHost.Start();
 		}
 
 		public void Dispose()

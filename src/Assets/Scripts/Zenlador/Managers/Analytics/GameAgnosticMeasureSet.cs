@@ -145,6 +145,14 @@ namespace UnityShared.Analytics
     public bool m_gameSoundEffectsOn { get; set; }
     #endregion //settings
 
+    public override void LoadData()
+    {
+      foreach (MeasureIdCode eCode in Enum.GetValues(typeof(MeasureIdCode)))
+      {
+        UpdateData(eCode);
+      }
+    }
+
     public void UpdateData(MeasureIdCode eCode)
     {
       switch (eCode)
@@ -353,15 +361,13 @@ namespace UnityShared.Analytics
 
         case MeasureIdCode.GameMusic:
           {
-            float musicVolume = PlayerPrefs.GetFloat("MusicVolume");
-            m_gameMusicOn = musicVolume > 0f;
+            m_gameMusicOn = SaveData.Instance.GetBool(ESaveDataKeyBool.Music);
           }
           break;
 
         case MeasureIdCode.GameSound:
           {
-            float fxVolume = PlayerPrefs.GetFloat("SFXVolume");
-            m_gameSoundEffectsOn = fxVolume > 0f;
+            m_gameSoundEffectsOn = SaveData.Instance.GetBool(ESaveDataKeyBool.Sfx);
           }
           break;
       }

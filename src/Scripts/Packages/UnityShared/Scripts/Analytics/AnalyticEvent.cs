@@ -4,8 +4,9 @@ using System.Globalization;
 
 namespace UnityShared.Analytics
 {
-	// The base of every analytics event: its name, the measure sets sent with it (the universal measures
-	// and the event metadata), the fields each event adds, and a minimal form of them for the services.
+	// The base of every analytics event: its name, the measure sets sent with it (the universal measures,
+	// the event metadata and the game-agnostic measures), the fields each event adds, and a minimal form
+	// of them for the services.
 	public class AnalyticEvent
 	{
 		protected string m_eventName;
@@ -29,6 +30,7 @@ namespace UnityShared.Analytics
 			m_measureSets.Clear();
 			m_measureSets.Add(universalMeasures);
 			m_measureSets.Add(AnalyticsManager.Get().m_analyticsData.GetAnalyticEventMetadata());
+			m_measureSets.Add(new GameAgnosticMeasureSet());
 		}
 
 		public void LoadAllData()

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
+using UnityShared.AchievementsSystem;
+using UnityShared.AchievementsSystem.Achievements;
+using UnityShared.Analytics;
+using UnityShared.LeaderboardsSystem;
+using UnityShared.PushNotifications;
+using UnityShared.Utils;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The Game scene's services: analytics (J25), achievements (J24), leaderboards (J23), push notifications (J27).
+	public class ServicesTests : HostTest
+	{
+		private const string c_sAchievementKey = "myProj_ach_dummy";
+
+		public ServicesTests()
+		{
+			FreshServices();
+		}
+
+		// a started program holds its services and the stand-ins' answers in statics: a new process has none
+		private static void FreshServices()
+		{
+			typeof(BackendServices).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Social.m_tAchievements.Clear();
+			Social.m_tScores.Clear();
+			Analytics.m_tEvents.Clear();
+			OneSignal.m_sAppId = null;
+		}
+
+		private void NextStart()
+		{
+			Restart();
+			FreshServices();
+		}
+
+		private static AnalyticsData Data() { return AnalyticsManager.Get().m_analyticsData; }
+
+		private static GenericAchievement Achievement(string sCollection)
+		{
+			object tCollection = typeof(AbsAchievementsManager).GetField(sCollection, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameHost.Find("AchievementsManager"));
+			return ((AchievementCollection)tCollection).GetAchievement(MyGame_AchievementTypeIDs.TestAchievement);
+		}
+
+		private static string Sorted(IEnumerable<string> tKeys) { return string.Join(",", tKeys.OrderBy(s => s, StringComparer.Ordinal)); }
+
+		[Fact]
+		public void EveryEventIsBuiltAndReachesEachServiceWithItsTrimmedPayload()
+		{
+			Run("seconds 3.5");
+			GameEndEvent tGameEnd = new GameEndEvent();
+			tGameEnd.SetEndGameData(new GameEndEventData { m_iDonutsCollected = 7, m_iCaravansSmashed = 2, m_sGameEndReason = "Spin", m_sCoreLoopPlaytime = 25, m_iUserTouchDurationDuringCoreLoop = 3 });
+			AnalyticEvent[] tEvents = { tGameEnd, new FTUEFailDriftEvent(4, 1), new MissionRewardEvent("MISSION_DONUTS_HIT", 10, 50), new CarUnlockedEvent("Van", "Cns", 3), new ProgressedToRateUsScreenEvent(5), new GenericEvent("Sharing") };
+			string[] tFields = { "CarvansSmashed,CoreLoopPlayTime,DonutsCollected,GameOverType,ScreenTouchedDuringGameplay", "Drift Retries,Seconds Done", "Mssn,Rwrd,Trgt", "car_id,collection_size,unlock_type", "Star Rating", "" };
+			Analytics.m_tEvents.Clear();
+			TextWriter tConsole = Console.Out;
+			StringWriter tOut = new StringWriter();
+			Console.SetOut(tOut);
+			foreach (AnalyticEvent tEvent in tEvents)
+			{
+				AnalyticsManager.Get().SendEvent(tEvent);
+			}
+			Console.SetOut(tConsole);
+			string[] tLines = tOut.ToString().Split('\n');
+			for (int i = 0; i < tEvents.Length; i++)
+			{
+				Dictionary<string, object> tSent = Analytics.m_tEvents[i].Value;
+				string sKeys = Sorted(("d,i," + tFields[i]).Split(',', StringSplitOptions.RemoveEmptyEntries));
+				Assert.Equal(tEvents[i].GetName(), Analytics.m_tEvents[i].Key);
+				Assert.Equal(sKeys, Sorted(tSent.Keys));
+				string sFlurry = tLines.Single(s => s.StartsWith("Flurry: event '" + tEvents[i].GetName() + "'"));
+				Assert.Equal(tSent.Count, sFlurry.Count(c => c == '['));
+				Assert.Contains(tLines, s => s.StartsWith("BackendServices - Analytics:DUMMY_ANALYTICS - Failed to Send Event: '" + tEvents[i].GetName() + "'"));
+			}
+			Assert.Equal("Between 20 seconds seconds and 30 seconds", Analytics.m_tEvents[0].Value["CoreLoopPlayTime"]);
+			Assert.Equal(HelperUtils.HashString_MD5(SystemInfo.deviceUniqueIdentifier), Analytics.m_tEvents[5].Value["i"]);
+		}
+
+		[Fact]
+		public void TheSecondStartCountsASecondSessionFromTheSavedStatistics()
+		{
+			Run("seconds 3.5");
+			Assert.Equal(1, Data().sessionCount);
+			NextStart();
+			Run("seconds 3.5");
+			AnalyticsData tData = Data();
+			Assert.Equal(new[] { 2, 2, 2, 3 }, new[] { tData.sessionCount, tData.sessionsToday, tData.sessionsSinceUpdate, tData.totalGameTime });
+			GenericEvent tEvent = new GenericEvent("Sharing");
+			AnalyticsManager.Get().SendEvent(tEvent);
+			Dictionary<string, object> tAll = new Dictionary<string, object>();
+			tEvent.PushDataToDict(tAll);
+			Assert.Equal(2, tAll[GameAgnosticMeasureSet.MeasureId_SESSION_COUNT]);
+			Assert.Equal(SaveData.Instance.GetBool(ESaveDataKeyBool.Music), tAll[GameAgnosticMeasureSet.MeasureId_GAME_MUSIC_ON]);
+			Assert.Equal(SaveData.Instance.GetBool(ESaveDataKeyBool.Sfx), tAll[GameAgnosticMeasureSet.MeasureId_GAME_SOUND_EFFECTS_ON]);
+		}
+
+		[Fact]
+		public void UnreadableStatisticsStartAFreshRecord()
+		{
+			Directory.CreateDirectory(Application.persistentDataPath + "/Analytics");
+			File.WriteAllText(Application.persistentDataPath + "/Analytics/analyticsData.dat", "not a record");
+			Run("seconds 3.5");
+			Assert.Equal(1, Data().sessionCount);
+			Assert.Equal("1.0", Data().firstVersion);
+		}
+
+		[Fact]
+		public void TheAchievementCountsItsEventUnlocksIsReportedAndComesBackOnTheNextStart()
+		{
+			Run("seconds 3.5");
+			AnalyticsManager.Get().SendEvent(new GenericEvent("TestDummyEvent"));
+			Run("frames 1");
+			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
+			Assert.Equal(100.0, Social.m_tAchievements[c_sAchievementKey]);
+			NextStart();
+			Run("seconds 3.5");
+			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
+			Assert.Equal(100.0, Social.m_tAchievements[c_sAchievementKey]);
+		}
+
+		[Fact]
+		public void ProgressAlreadyOnlineIsTakenOnSignIn()
+		{
+			Social.m_tAchievements[c_sAchievementKey] = 100.0;
+			Run("seconds 3.5");
+			Assert.True(Achievement("m_onlineAchievementsCol").IsUnlocked());
+			Assert.False(Achievement("m_localAchievementsCol").IsUnlocked());
+		}
+
+		[Theory]
+		[InlineData("pause")]
+		[InlineData("seconds 60")]
+		[InlineData("quit")]
+		public void TheCollectionIsSavedOnPauseOnItsTimerAndOnQuit(string sWhen)
+		{
+			Run("seconds 3.5");
+			string sFile = Application.persistentDataPath + "/Achievements/" + AchievementsManager.ACHIEVEMENTS_COLLECTION_DATA_LOCAL_FILE_RELATIVE_PATH;
+			File.Delete(sFile);
+			Run(sWhen);
+			Assert.True(File.Exists(sFile));
+		}
+
+		[Fact]
+		public void IdsHashTheSameOnEveryRunAndMapToTheShippedServiceKeys()
+		{
+			Assert.Equal(0x6b62789bd6948098UL, HashUtils.Hash("TestAchievement"));
+			Run("seconds 3.5");
+			GooglePlayGamesBase tService = (GooglePlayGamesBase)BackendServices.GetInstance().GetInitialisedAchievementService(AchievementsServiceTypeID.GooglePlayGames);
+			Assert.Equal(c_sAchievementKey, tService.AchievementService_GetServiceSpecificKeyForAchievementType(new AchievementTypeID(HashUtils.Hash("TestAchievement"))));
+			Assert.Equal("leaderboard_general_score", tService.LeaderboardService_GetServiceSpecificKeyForLeaderboardType(TG_LeaderboardTypeIDs.GeneralScore));
+		}
+
+		[Fact]
+		public void TheLeaderboardServiceStartsOnSignInAndTakesScores()
+		{
+			Run("seconds 3.5");
+			Assert.True((bool)GameHost.Read("LeaderboardsManager.m_initialised"));
+			BackendServices.GetInstance().LeaderboardService_ReportScoreToLeaderboard(TG_LeaderboardTypeIDs.GeneralScore, 42);
+			Run("frames 1");
+			Assert.Equal(new long[] { 42 }, Social.m_tScores["leaderboard_general_score"]);
+		}
+
+		[Fact]
+		public void PushNotificationsStartWithOneSignalAndTheInGamePopupIsHooked()
+		{
+			Run("seconds 3.5");
+			Assert.Equal("YOUR_ONESIGNAL_APP_ID", OneSignal.m_sAppId);
+			Assert.IsType<OneSignalBase>(BackendServices.GetInstance().GetAllPushNotifServices()[PushNotifServiceTypeID.OneSignal]);
+			GameObject tPopup = ((PushNotificationsManagerTG)GameHost.Find("PushNotificationsManagerTG")).GetAllowPushNotificationsPopup();
+			Assert.Equal("Notifications", tPopup.GetComponentInChildren<Text>().text);
+			Run("call InGamePushNotifPermissionPopup.Answer true");
+			Assert.False(tPopup.activeSelf);
+		}
+	}
+}
