@@ -93,7 +93,7 @@ namespace Game.Tests
 			NextStart();
 			Run("seconds 3.5");
 			AnalyticsData tData = Data();
-			Assert.Equal(new[] { 2, 2, 2, 3 }, new[] { tData.sessionCount, tData.sessionsToday, tData.sessionsSinceUpdate, tData.totalGameTime });
+			Assert.Equal(new[] { 2, 2, 2, 3, 0 }, new[] { tData.sessionCount, tData.sessionsToday, tData.sessionsSinceUpdate, tData.totalGameTime, tData.consecutiveDaysPlaying });
 			GenericEvent tEvent = new GenericEvent("Sharing");
 			AnalyticsManager.Get().SendEvent(tEvent);
 			Dictionary<string, object> tAll = new Dictionary<string, object>();

@@ -114,11 +114,11 @@ namespace UnityShared.Analytics
 			}
 
 			// update consecutive days played
-			if (sinceLastDay.Days < 2)
+			if (sinceLastDay.Days == 1)
 			{
 				consecutiveDaysPlaying ++;
 			}
-			else
+			else if (sinceLastDay.Days > 1)
 			{
 				consecutiveDaysPlaying = 0;
 			}
