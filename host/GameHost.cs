@@ -181,13 +181,19 @@ namespace Host
 			return System.Convert.ChangeType(sValue, tType, CultureInfo.InvariantCulture);
 		}
 
-		// Type.member[.member...]
+		// Type.member[.member or list index...]
 		public static object Read(string sPath)
 		{
 			string[] tParts = sPath.Split('.');
 			object tValue = Find(tParts[0]);
 			for (int i = 1; i < tParts.Length && tValue != null; i++)
 			{
+				int iIndex;
+				if (tValue is System.Collections.IList && int.TryParse(tParts[i], out iIndex))
+				{
+					tValue = ((System.Collections.IList)tValue)[iIndex];
+					continue;
+				}
 				Type tType = tValue.GetType();
 				FieldInfo tField = tType.GetField(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
 				PropertyInfo tProperty = tField == null ? tType.GetProperty(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;

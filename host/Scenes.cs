@@ -11,6 +11,7 @@ namespace Host
 		{
 			EngineLoop.RegisterScene("Splash", BuildSplash);
 			EngineLoop.RegisterScene("Game", GameScene.Build);
+			EngineLoop.RegisterScene("Runner", RunnerScene.Build);
 		}
 
 		private static void BuildSplash()

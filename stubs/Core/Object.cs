@@ -456,6 +456,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -565,6 +566,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { m_tGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_tGameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_tGameObject.SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_tGameObject.SendMessage(methodName, value, options); }
 	}
 

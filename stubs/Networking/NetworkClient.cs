@@ -1,6 +1,7 @@
 // Stand-in for UNet's NetworkClient and ClientScene, in-process: a client connects to the server of this process
-// that listens on its port (the address is not looked at); adding or removing a player reaches the server's
-// NetworkManager at once, with a reader of the serialised extra message.
+// that listens on its port (the address is not looked at); it keeps the handlers of the messages the server sends
+// it; adding or removing a player reaches the server's NetworkManager at once, with a reader of the serialised
+// extra message.
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking
@@ -11,6 +12,7 @@ namespace UnityEngine.Networking
 
 		internal NetworkManager m_tManager;
 		internal NetworkConnection m_tConnection;
+		internal readonly Dictionary<short, NetworkMessageDelegate> m_tHandlers = new Dictionary<short, NetworkMessageDelegate>();
 
 		internal NetworkClient(NetworkManager tManager)
 		{
@@ -18,14 +20,18 @@ namespace UnityEngine.Networking
 			s_tClients.Add(this);
 		}
 
-		public static bool active
+		public static List<NetworkClient> allClients
 		{
 			get
 			{
 				s_tClients.RemoveAll(c => c.m_tManager == null);
-				return s_tClients.Count > 0;
+				return s_tClients;
 			}
 		}
+
+		public static bool active { get { return allClients.Count > 0; } }
+
+		public void RegisterHandler(short msgType, NetworkMessageDelegate handler) { m_tHandlers[msgType] = handler; }
 
 		// the link is in-process: no round trip time
 		public int GetRTT() { return 0; }

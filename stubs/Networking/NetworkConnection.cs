@@ -1,5 +1,5 @@
 // Stand-in for UNet's NetworkConnection: one end of an in-process link between a client and the server. Send
-// serialises the message and hands a reader of it to the handler registered on the server's side.
+// serialises the message and hands a reader of it to the handler registered on the other side (the server, or the client).
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking
@@ -20,7 +20,7 @@ namespace UnityEngine.Networking
 			{
 				return false;
 			}
-			if (!m_tPeer.m_bServerSide || !NetworkServer.s_tHandlers.TryGetValue(msgType, out tHandler))
+			if (!(m_tPeer.m_bServerSide ? NetworkServer.s_tHandlers : m_tPeer.m_tClient.m_tHandlers).TryGetValue(msgType, out tHandler))
 			{
 				Debug.LogError("Unknown message ID " + msgType + " connId:" + connectionId);
 				return false;

@@ -1,6 +1,7 @@
 // Stand-in for UNet's NetworkManager, in-process: StartHost starts the server (after switching to onlineScene if it
-// is another scene) and connects a client of this process to it; StartClient connects to the server of this process
-// that listens on networkPort; the virtual callbacks are called as UNet does, and the base ones do what UNet's do.
+// is another scene) and connects a client of this process to it; StartClient connects, at the next frame as a remote
+// link takes time, to the server of this process that listens on networkPort; the virtual callbacks are called as
+// UNet does, and the base ones do what UNet's do.
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
@@ -50,7 +51,7 @@ namespace UnityEngine.Networking
 		{
 			client = new NetworkClient(this);
 			OnStartClient(client);
-			NetworkServer.Connect(client, networkPort);
+			NetworkServer.s_tConnecting.Add(client);
 			return client;
 		}
 

@@ -1,7 +1,8 @@
 // Stand-in for UNet's NetworkServer, in-process: it is active while the NetworkManager that started it lives; it
 // keeps the links to the clients of this process, the message handlers and the spawned objects (one shared object
-// per spawn, which is the server's and every client's copy), calls their network callbacks, and each frame calls
-// the hook of every [SyncVar(hook=...)] field whose value changed.
+// per spawn, which is the server's and every client's copy), calls their network callbacks, and each frame connects
+// the remote clients started since the last frame and calls the hook of every [SyncVar(hook=...)] field whose value
+// changed.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -12,13 +13,14 @@ namespace UnityEngine.Networking
 		internal static readonly Dictionary<short, NetworkMessageDelegate> s_tHandlers = new Dictionary<short, NetworkMessageDelegate>();
 		private static readonly List<NetworkConnection> s_tConnections = new List<NetworkConnection>();
 		private static readonly List<NetworkIdentity> s_tSpawned = new List<NetworkIdentity>();
+		internal static readonly List<NetworkClient> s_tConnecting = new List<NetworkClient>();
 		internal static NetworkManager s_tManager;
 		private static int s_iPort;
 		private static int s_iNextConnectionId;
 
 		static NetworkServer()
 		{
-			EngineLoop.PhysicsStep += CheckSyncVars;
+			EngineLoop.PhysicsStep += Step;
 		}
 
 		public static bool active { get { return s_tManager != null; } }
@@ -219,8 +221,16 @@ namespace UnityEngine.Networking
 			s_tManager = null;
 		}
 
-		private static void CheckSyncVars()
+		private static void Step()
 		{
+			foreach (NetworkClient tClient in s_tConnecting.ToArray())
+			{
+				s_tConnecting.Remove(tClient);
+				if (tClient.m_tManager != null && tClient.m_tManager.client == tClient)
+				{
+					Connect(tClient, tClient.m_tManager.networkPort);
+				}
+			}
 			s_tSpawned.RemoveAll(t => t == null);
 			foreach (NetworkIdentity tIdentity in s_tSpawned.ToArray())
 			{

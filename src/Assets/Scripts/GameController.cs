@@ -61,12 +61,12 @@ public class GameController : MonoBehaviour
 
 	public void StartGame()
 	{
-
+		NetworkGameController.Instance.StartGame();
 	}
 
 	public void RestartGame()
 	{
-
+		NetworkGameController.Instance.RestartGame();
 	}
 
 	public void Restart()

@@ -113,6 +113,7 @@ public class NetworkObjectPoolController : NetworkBehaviour
                         Debug.LogWarning(string.Format("{0} object pool overflow! Overwriting earlier object...", i_tNetworkPoolObject.m_sObjectName));
                     }
 
+                    i_tNetworkPoolObject.ObjectPool[i_iIndex].Unspawn();
                     i_tNetworkPoolObject.ObjectPool[i_iIndex].Spawn(i_tNetworkPoolObject.Id);
                     return i_tNetworkPoolObject.ObjectPool[i_iIndex];
                 }

@@ -339,7 +339,7 @@ public class NetworkPlayerController : MonoBehaviour
         bool[] bTeamDeadCount = new bool[iTeamCount];
         int[] iTeamAliveCount = new int[iTeamCount];
 
-        foreach (TNetworkPlayer tNetworkPlayer in m_tNetworkPlayers)
+        foreach (TNetworkPlayer tNetworkPlayer in m_tNetworkPlayers.FindAll(p => p.m_iTeam != -1))
         {
             if (tNetworkPlayer.m_tNetworkSyncPlayer.IsPlayerAlive() || (i_bSpawningIsAlive && tNetworkPlayer.m_tNetworkSyncPlayer.IsPlayerSpawning()))
             {

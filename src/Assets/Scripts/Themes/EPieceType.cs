@@ -1,4 +1,6 @@
 // Kind of themed sprite piece; values are scene data.
 public enum EPieceType
 {
+	Ground,
+	Bush
 }

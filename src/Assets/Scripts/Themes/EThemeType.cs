@@ -2,5 +2,6 @@
 public enum EThemeType
 {
 	Racing,
+	Winter,
 	Noof
 }

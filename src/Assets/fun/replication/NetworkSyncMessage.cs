@@ -18,7 +18,7 @@ public class NetworkSyncMessage : NetworkBehaviour
 
     void Awake()
     {
-        NetworkServer.RegisterHandler((short)49, OnNetworkSyncMessage);
+        NetworkClient.allClients.ForEach(c => c.RegisterHandler((short)49, OnNetworkSyncMessage));
     }
 
     public void CmdOrDoSendMessageToOthers(string i_sMethod)
