@@ -162,7 +162,7 @@ namespace Host
 			tThemes.m_tThemes = new[]
 			{
 				Theme(EThemeType.Racing, ECloudPositionPivot.Top, -1f, 1f, new Color(0.2f, 0.6f, 0.2f, 1f)),
-				Theme(EThemeType.Winter, ECloudPositionPivot.Middle, 0.5f, 1.5f, Color.white)
+				Theme(EThemeType.Winter, ECloudPositionPivot.Middle, 0.5f, 1.5f, new Color(0.9f, 0.95f, 1f, 1f))
 			};
 		}
 
