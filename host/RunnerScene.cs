@@ -49,7 +49,6 @@ namespace Host
 			tCoinCounter.m_tHomingCoin = Prefab("HomingCoin", typeof(RectTransform), typeof(Image)).AddComponent<UI_HomingCoin>();
 			tCoinCounter.m_tCoinTarget = tCoinCounter.resultsScreenTarget = Ui("CoinTarget", tCanvas.transform).GetComponent<RectTransform>();
 			tCoinCounter.inGameCurrentSoftCurrencyText = Ui("Coins", tCanvas.transform).AddComponent<Text>();
-			tCoinCounter.m_fDelay = 0.1f;
 			tCoinCounter.m_fTime = 0.5f;
 			UI_Controller tUI = new GameObject("UI_Controller").AddComponent<UI_Controller>();
 			tUI.m_tScreenManager = tScreens;
@@ -223,7 +222,6 @@ namespace Host
 			tBox.offset = new Vector2(-0.45f, 0.45f);
 			tHorse.AddComponent<Rigidbody2D>();
 			tPlayer.m_tJockeyAnimator = Child("Jockey", tHorse.transform, new Vector3(-0.45f, 0.7f, 0f)).AddComponent<Animator>();
-			tPlayer.m_tJockeyRenderer = Art(tPlayer.m_tJockeyAnimator.gameObject, 0.4f, 0.4f);
 			tPlayer.m_tHorseAnimator = Child("Horse", tHorse.transform, new Vector3(-0.45f, 0.35f, 0f)).AddComponent<Animator>();
 			tPlayer.m_tHorseRenderer = Art(tPlayer.m_tHorseAnimator.gameObject, 0.9f, 0.7f);
 			tPlayer.m_tHorseRenderer.color = tColor;
@@ -243,8 +241,6 @@ namespace Host
 			tPlayer.m_tCoinLayer = 1 << c_iCoinLayer;
 			tPlayer.m_iJumpScore = 2;
 			tPlayer.m_iMoveScore = 1;
-			tPlayer.m_fMinMiscAmbTime = tPlayer.m_fMinCommTime = 5f;
-			tPlayer.m_fMaxMiscAmbTime = tPlayer.m_fMaxCommTime = 10f;
 			return tSync;
 		}
 
