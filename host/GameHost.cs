@@ -181,17 +181,22 @@ namespace Host
 			return System.Convert.ChangeType(sValue, tType, CultureInfo.InvariantCulture);
 		}
 
-		// Type.member[.member...]
+		// Type.member[.member...], a member of a list or dictionary as member[index] or member[key]
 		public static object Read(string sPath)
 		{
 			string[] tParts = sPath.Split('.');
 			object tValue = Find(tParts[0]);
 			for (int i = 1; i < tParts.Length && tValue != null; i++)
 			{
+				string[] tIndexed = tParts[i].Split('[', ']');
 				Type tType = tValue.GetType();
-				FieldInfo tField = tType.GetField(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
-				PropertyInfo tProperty = tField == null ? tType.GetProperty(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;
+				FieldInfo tField = tType.GetField(tIndexed[0], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+				PropertyInfo tProperty = tField == null ? tType.GetProperty(tIndexed[0], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;
 				tValue = tField != null ? tField.GetValue(tValue) : tProperty?.GetValue(tValue);
+				if (tIndexed.Length > 1 && tValue != null)
+				{
+					tValue = tValue is System.Collections.IDictionary ? ((System.Collections.IDictionary)tValue)[tIndexed[1]] : ((System.Collections.IList)tValue)[int.Parse(tIndexed[1], CultureInfo.InvariantCulture)];
+				}
 			}
 			return tValue;
 		}

@@ -81,6 +81,7 @@ public class RivalManager : MonoBehaviour
                 coreLoopRivalHeader.text = Linguam.Get().GetTranslation(rivalBeatenString);
                 bBarShowing = true;
                 bShownCoreLoopRivalUi = true;
+                coreLoopRival.ShowScreen(false);
             }
             else if (bRivalAssigned)
             {
@@ -104,7 +105,7 @@ public class RivalManager : MonoBehaviour
             if (scoreToCheck > currentRivalScore)
             {
                 bRivalBeaten = true;
-                coreLoopRival.ShowScreen(false);
+                SetCoreLoopRivalShowing(true);
             }
         }
     }

@@ -148,7 +148,7 @@ public class CaravanController : MonoBehaviour {
             //Translate forward
             else if(logicRef.bGameOver == false && logicRef.bPaused == false )
             {
-	            gameObject.transform.Translate(Vector3.forward * Time.deltaTime * Speed, Space.World);
+	            gameObject.transform.Translate(Vector3.forward * Time.deltaTime * Speed, Space.Self);
             }
         
         }

@@ -786,7 +786,7 @@ public class TheLogic : MonoBehaviour
 		if (!bPaused)
 		{
 			bPaused = true;
-			UI_Controller.Instance.SwitchScreens(EScreenType.PauseScreen);
+			UI_Controller.Instance.ShowScreens(EScreenType.PauseScreen);
 		}
 	}
 
@@ -1068,6 +1068,7 @@ public class TheLogic : MonoBehaviour
 	public void TriggerMiddleGameOver()
 	{
 		bHitMiddle = true;
+		GOreason = "Robber";
 		SpawnGameOverExplosion();
 		StartCoroutine(GameOverCountdown());
 
@@ -1091,6 +1092,7 @@ public class TheLogic : MonoBehaviour
 
 	IEnumerator DoSpin()
 	{
+		bool bMiddleSpin = bHitMiddle;
 		while (percentageComplete < 1)
 		{
 			currSkidTime += Time.deltaTime;
@@ -1104,14 +1106,14 @@ public class TheLogic : MonoBehaviour
 			yield return null;
 		}
 
-		//if we weren't skidding because we hit the middle, continue the skid into game over as normal (from hitting the boundary by going too fast)
-		if (bHitMiddle == false)
-		{
-			bGameOver = true;
-			currSkidTime = 0f;
-			percentageComplete = 0f;
-			bSkidding = false;
+		bGameOver = true;
+		currSkidTime = 0f;
+		percentageComplete = 0f;
+		bSkidding = false;
 
+		//if we weren't skidding because we hit the middle, continue the skid into game over as normal (from hitting the boundary by going too fast)
+		if (bMiddleSpin == false)
+		{
 			if (!bFtueActive)
 			{
 				GOreason = "Boundry";
