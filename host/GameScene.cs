@@ -254,7 +254,7 @@ namespace Host
 			tReward.waitObject = Ui("FreeGiftWait", tPanel);
 			tReward.timerText = Label("Timer", tReward.waitObject.transform);
 			tReward.readyObject = Ui("FreeGiftReady", tPanel);
-			tReward.caravanPrefab = tCaravan;
+			tReward.caravanPrefab = Art("RewardCaravan", s_tPrefabs, new Vector3(1.5f, 1.5f, 3f));
 			tReward.explosionPrefab = tExplosion;
 			tReward.rewards = new int[] { 10, 20, 50 };
 			tReward.caravanSpawnPoint = new GameObject("RewardCaravanSpawnPoint");
