@@ -14,6 +14,10 @@ namespace Host
 	{
 		public const string c_sDefaultCar = "Car_Default";
 
+		private static TheLogic s_tLogic;
+		private static FTUEController s_tFtue;
+		private static UI_Controller s_tUi;
+		private static Camera s_tUiCamera;
 		private static Transform s_tPrefabs;
 		private static Transform s_tCanvas;
 
@@ -22,8 +26,22 @@ namespace Host
 			AddSaveData();
 			AddSettings();
 			AudioHandler tAudio = AddAudio();
+			AddServices();
+			AddArena(tAudio);
+			AddPrefabs();
+			AddUi();
+			AddResults();
+			AddRival();
+			AddStore();
+			AddTutorial();
 
-			// the singletons the UI code reaches for
+			// the app going to the background and back pauses the run (the pause countdown hears it here)
+			new GameObject("ApplicationPauseManager", typeof(ApplicationPauseManager)).GetComponent<ApplicationPauseManager>().m_tPauseEvent.AddListener(s_tUi.m_tPauseManager.ApplicationPause);
+		}
+
+		// the singletons the UI code reaches for; the network game is a round that plays once the game is up
+		private static void AddServices()
+		{
 			new GameObject("GameController", typeof(GameController));
 			GameObject tNetwork = new GameObject("NetworkGameController", typeof(NetworkGameController), typeof(NetworkPlayerController));
 			NetworkGameController tNetworkGame = tNetwork.GetComponent<NetworkGameController>();
@@ -33,16 +51,22 @@ namespace Host
 			GameObject tAds = new GameObject("AdManager", typeof(AdServiceUnityAds), typeof(AdManager));
 			tAds.GetComponent<AdManager>().m_tEnabledServices.Add(tAds.GetComponent<AdServiceUnityAds>());
 			new GameObject("LeaderboardsManager", typeof(LeaderboardsManager));
-			StoreManager tStore = new GameObject("StoreManager", typeof(StoreManager)).GetComponent<StoreManager>();
+			new GameObject("StoreManager", typeof(StoreManager));
+		}
 
-			// the arena: the bar turns about the centre, the ball (the car's place on it) slides along it
+		// the arena: the bar turns about the centre, the ball (the car's place on it) slides along it; the cameras
+		private static void AddArena(AudioHandler tAudio)
+		{
 			GameObject tLogicObject = new GameObject("TheLogic_Hi", typeof(TheLogic), typeof(ParticleDebrisManager));
-			TheLogic tLogic = tLogicObject.GetComponent<TheLogic>();
-			FTUEController tFtue = new GameObject("FTUE", typeof(FTUEController)).GetComponent<FTUEController>();
+			s_tLogic = tLogicObject.GetComponent<TheLogic>();
+			s_tFtue = new GameObject("FTUE", typeof(FTUEController)).GetComponent<FTUEController>();
+			TheLogic tLogic = s_tLogic;
+			tLogic.AudioStuff = tAudio;
+			tLogic.ftueCont = s_tFtue;
 			tLogic.DriveableArea = Art("DriveableArea", null, new Vector3(20f, 1f, 20f));
 			tLogic.CentrePoint = new GameObject("CentrePoint");
 			tLogic.productionOffice = Art("ProductionOffice", null, Vector3.one);
-			GameObject tPodium = Trigger(new GameObject("Podium"), "Podium", new Vector3(4f, 2f, 4f));
+			Trigger(new GameObject("Podium"), "Podium", new Vector3(4f, 2f, 4f));
 			tLogic.RotatingBar = Art("RotatingBar", null, new Vector3(20f, 1f, 20f));
 			tLogic.Ball = Make("Ball", tLogic.RotatingBar.transform);
 			tLogic.Ball.transform.localPosition = new Vector3(0.35f, 0f, 0f);
@@ -60,51 +84,45 @@ namespace Host
 			tLogic.RightWheel.transform.localPosition = new Vector3(0.6f, 0f, -1f);
 			tLogic.CrosserBar = new GameObject("CrosserBar");
 			Trigger(Make("DonutsDoneBar", tLogic.CrosserBar.transform), "DonutsDoneBar", new Vector3(11f, 2f, 0.2f)).GetComponent<BoxCollider>().center = new Vector3(5.5f, 0f, 0f);
-			tLogic.GrannySpawnPoint = new GameObject("GrannySpawnPoint");
-			tLogic.GrannySpawnPoint.transform.position = new Vector3(-15f, 0f, 0f);
-			tLogic.BaddySpawnPoint = new GameObject("BaddySpawnPoint");
-			tLogic.BaddySpawnPoint.transform.position = new Vector3(15f, 0f, 0f);
-			tLogic.shopCarPosition = new GameObject("ShopCarPosition");
-			tLogic.shopCarPosition.transform.position = new Vector3(0f, -100f, 0f);
+			tLogic.GrannySpawnPoint = Place("GrannySpawnPoint", new Vector3(-15f, 0f, 0f));
+			tLogic.BaddySpawnPoint = Place("BaddySpawnPoint", new Vector3(15f, 0f, 0f));
+			tLogic.shopCarPosition = Place("ShopCarPosition", new Vector3(0f, -100f, 0f));
 			tLogic.shopCarPosition.layer = 8;
 
-			// cameras: the game's, the UI's (scaled to the screen) and the store's, shown while a shop car is
-			tLogic.TheCamera = new GameObject("GameCamera", typeof(Camera));
+			// the game's camera, the UI's (scaled to the screen) and the store's, shown while a shop car is
+			tLogic.TheCamera = Place("GameCamera", new Vector3(0f, 28f, -22f), typeof(Camera));
 			tLogic.TheCamera.tag = "MainCamera";
-			tLogic.TheCamera.transform.position = new Vector3(0f, 28f, -22f);
 			tLogic.TheCamera.transform.rotation = Quaternion.Euler(52f, 0f, 0f);
-			GameObject tUiCamera = new GameObject("UICamera", typeof(Camera), typeof(CameraScaler));
-			tUiCamera.transform.position = new Vector3(0f, 0f, -10f);
-			tUiCamera.GetComponent<Camera>().orthographic = true;
-			CameraScaler tScaler = tUiCamera.GetComponent<CameraScaler>();
-			tScaler.m_tCamera = tUiCamera.GetComponent<Camera>();
+			s_tUiCamera = Place("UICamera", new Vector3(0f, 0f, -10f), typeof(Camera), typeof(CameraScaler)).GetComponent<Camera>();
+			s_tUiCamera.orthographic = true;
+			CameraScaler tScaler = s_tUiCamera.GetComponent<CameraScaler>();
+			tScaler.m_tCamera = s_tUiCamera;
 			tScaler.logicRef = tLogic;
 			tScaler.m_fPortraitWidth = 10.8f;
 			tScaler.m_fPortraitHeight = 19.2f;
 			tScaler.m_fLandscapeWidth = 19.2f;
 			tScaler.m_fLandscapeHeight = 10.8f;
-			tLogic.shopCarCamera = new GameObject("ShopCarCamera", typeof(Camera));
-			tLogic.shopCarCamera.transform.position = new Vector3(0f, -98f, -6f);
+			tLogic.shopCarCamera = Place("ShopCarCamera", new Vector3(0f, -98f, -6f), typeof(Camera));
 			tLogic.shopCarCamera.SetActive(false);
+		}
 
-			// prefabs: children of an inactive container, never awake themselves
+		// the prefabs, children of an inactive container (they never awake themselves), and the core loop's tuning as shipped
+		private static void AddPrefabs()
+		{
+			TheLogic tLogic = s_tLogic;
 			s_tPrefabs = new GameObject("Prefabs").transform;
 			s_tPrefabs.gameObject.SetActive(false);
-			GameObject tDonut = Trigger(Art("Donut", s_tPrefabs, Vector3.one * 1.5f, typeof(Rigidbody), typeof(DonutFire)), "Donut", Vector3.one);
-			Make("dShadow", tDonut.transform);
-			GameObject tCaravan = Trigger(Art("Caravan", s_tPrefabs, new Vector3(1.5f, 1.5f, 3f), typeof(Rigidbody), typeof(CaravanController)), "Caravan", Vector3.one);
-			GameObject tExplosion = Burst("Explosion", 2f);
-			ExplosionPrefabs tDebris = Make("Debris", tExplosion.transform, typeof(ExplosionPrefabs)).GetComponent<ExplosionPrefabs>();
+			tLogic.DonutPrefab = Trigger(Art("Donut", s_tPrefabs, Vector3.one * 1.5f, typeof(Rigidbody), typeof(DonutFire)), "Donut", Vector3.one);
+			Make("dShadow", tLogic.DonutPrefab.transform);
+			tLogic.caravanPrefab = Trigger(Art("Caravan", s_tPrefabs, new Vector3(1.5f, 1.5f, 3f), typeof(Rigidbody), typeof(CaravanController)), "Caravan", Vector3.one);
+			tLogic.explosionPrefab = Burst("Explosion", 2f);
 			DebrisItem tPiece = Art("DebrisPiece", s_tPrefabs, Vector3.one * 0.3f, typeof(Rigidbody), typeof(DebrisItem)).GetComponent<DebrisItem>();
 			tPiece.minNumber = 2;
 			tPiece.maxNumber = 4;
 			tPiece.WeightVariation = 0.5f;
 			tPiece.ScaleVariation = Vector3.one * 0.1f;
 			tPiece.itemTransform = tPiece.transform;
-			tDebris.m_tDebrisItems = new DebrisItem[] { tPiece };
-			tLogic.DonutPrefab = tDonut;
-			tLogic.caravanPrefab = tCaravan;
-			tLogic.explosionPrefab = tExplosion;
+			Make("Debris", tLogic.explosionPrefab.transform, typeof(ExplosionPrefabs)).GetComponent<ExplosionPrefabs>().m_tDebrisItems = new DebrisItem[] { tPiece };
 			tLogic.DonutExplosionPrefab = Burst("DonutExplosion", 1f);
 			tLogic.GameOverExplosionPrefab = Make("GameOverExplosion", s_tPrefabs, typeof(ParticleSystem));
 			tLogic.SkidMarksPrefab = Make("SkidMarks", s_tPrefabs, typeof(TrailRenderer));
@@ -115,7 +133,6 @@ namespace Host
 			tLogic.BaddyPrefab.GetComponent<BaddyWalk>().logicRef = tLogic;
 			tLogic.BaddyPrefab.GetComponent<BaddyWalk>().Speed = 3f;
 
-			// the core loop's tuning, as shipped
 			tLogic.bSpawnCaravans = true;
 			tLogic.bCollideCaravans = true;
 			tLogic.maxRotateSpeedMultiplier = 200f;
@@ -124,117 +141,104 @@ namespace Host
 			tLogic.GOboundry = new string[] { "You spun out!", "Too fast, too wide!" };
 			tLogic.GOrobber = new string[] { "The caravans got to the donuts!", "Robbed!" };
 			tLogic.GOgranny = new string[] { "Mind the granny!" };
-			tLogic.AudioStuff = tAudio;
-			tLogic.ftueCont = tFtue;
+		}
 
-			// the UI: one canvas; UI_Controller and its managers sit on it
+		// the UI: one canvas; UI_Controller and its managers sit on it (UI_Controller first: the store's Awake uses it);
+		// the screens are made of items, each shown and hidden by its screens, ticking its managers while shown
+		private static void AddUi()
+		{
 			GameObject tCanvasObject = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster), typeof(UI_Controller), typeof(UI_ScreenManager),
 				typeof(UI_ScoreManager), typeof(UI_CoinCounterManager), typeof(UI_MissionManager), typeof(UI_PauseManager), typeof(UI_ExtraChanceManager), typeof(UI_CharacterStoreManager));
 			s_tCanvas = tCanvasObject.transform;
 			((RectTransform)s_tCanvas).sizeDelta = new Vector2(1080f, 1920f);
-			UI_Controller tUi = tCanvasObject.GetComponent<UI_Controller>();
-			UI_ScreenManager tScreenManager = tCanvasObject.GetComponent<UI_ScreenManager>();
-			UI_ScoreManager tScore = tCanvasObject.GetComponent<UI_ScoreManager>();
-			UI_CoinCounterManager tCoins = tCanvasObject.GetComponent<UI_CoinCounterManager>();
-			UI_MissionManager tMissions = tCanvasObject.GetComponent<UI_MissionManager>();
-			UI_PauseManager tPause = tCanvasObject.GetComponent<UI_PauseManager>();
-			UI_ExtraChanceManager tExtraChance = tCanvasObject.GetComponent<UI_ExtraChanceManager>();
-			UI_CharacterStoreManager tCarStore = tCanvasObject.GetComponent<UI_CharacterStoreManager>();
+			UI_Controller tUi = s_tUi = tCanvasObject.GetComponent<UI_Controller>();
 			tUi.m_tCanvas = tCanvasObject.GetComponent<Canvas>();
-			tUi.m_tScreenManager = tScreenManager;
-			tUi.m_tScoreManager = tScore;
-			tUi.m_tCoinCounterManager = tCoins;
-			tUi.m_tMissionManager = tMissions;
-			tUi.m_tPauseManager = tPause;
-			tUi.m_tExtraChanceManager = tExtraChance;
-			tUi.m_tCharacterStoreManager = tCarStore;
+			tUi.m_tScreenManager = tCanvasObject.GetComponent<UI_ScreenManager>();
+			tUi.m_tScoreManager = tCanvasObject.GetComponent<UI_ScoreManager>();
+			tUi.m_tCoinCounterManager = tCanvasObject.GetComponent<UI_CoinCounterManager>();
+			tUi.m_tMissionManager = tCanvasObject.GetComponent<UI_MissionManager>();
+			tUi.m_tPauseManager = tCanvasObject.GetComponent<UI_PauseManager>();
+			tUi.m_tExtraChanceManager = tCanvasObject.GetComponent<UI_ExtraChanceManager>();
+			tUi.m_tCharacterStoreManager = tCanvasObject.GetComponent<UI_CharacterStoreManager>();
 			tUi.FEBlurLayout = Ui("FEBlur", s_tCanvas);
 			tUi.GeneralBlurLayout = Ui("GeneralBlur", s_tCanvas);
-			tScreenManager.m_tDebugCanvas = Ui("DebugCanvas", s_tCanvas, typeof(Canvas)).GetComponent<Canvas>();
-			tLogic.UICon = tUi;
-			tLogic.CharacterStoreManager = tCarStore;
+			tUi.m_tScreenManager.m_tDebugCanvas = Ui("DebugCanvas", s_tCanvas, typeof(Canvas)).GetComponent<Canvas>();
+			s_tLogic.UICon = tUi;
+			s_tLogic.CharacterStoreManager = tUi.m_tCharacterStoreManager;
 
-			// the items screens are made of, hidden until a screen shows them
-			UI_ActivateBaseScreen tFrontEnd = Item("FrontEnd");
 			UI_ActivateBaseScreen tTapToStart = Item("TapToStart");
 			Press("PlayButton", tTapToStart.transform, () => tUi.ShowInterstitialAdAndStartTheGame(false));
-			tTapToStart.m_tSetActiveEvent.AddListener(tNetworkGame.StartGame);
+			tTapToStart.m_tSetActiveEvent.AddListener(UnityEngine.Object.FindObjectOfType<NetworkGameController>().StartGame);
+			UI_ScoreManager tScore = tUi.m_tScoreManager;
 			UI_ActivateBaseScreen tHud = Item("HUD", tScore);
-			tLogic.ScoreText = Label("ScoreText", tHud.transform, "0");
-			tLogic.tapToStartAnim = Ui("TapToStartAnim", tHud.transform);
-			tLogic.BestScoreStar = Ui("BestScoreStar", tHud.transform);
-			tLogic.BestScoreStar.SetActive(false);
-			tLogic.UI_GlowImages.Add(Ui("Glow", tHud.transform, typeof(Image)).GetComponent<Image>());
+			s_tLogic.ScoreText = tScore.m_tScoreText = Label("ScoreText", tHud.transform, "0");
+			s_tLogic.tapToStartAnim = Ui("TapToStartAnim", tHud.transform);
+			s_tLogic.BestScoreStar = Ui("BestScoreStar", tHud.transform);
+			s_tLogic.BestScoreStar.SetActive(false);
+			s_tLogic.UI_GlowImages.Add(Ui("Glow", tHud.transform, typeof(Image)).GetComponent<Image>());
 			GameObject tBest = Ui("BestScore", tHud.transform);
 			tScore.m_tBestScoreObjects = new GameObject[] { tBest };
 			tScore.m_tBestScoreText = Label("BestScoreText", tBest.transform, "0");
-			tScore.m_tScoreText = tLogic.ScoreText;
+			UI_CoinCounterManager tCoins = tUi.m_tCoinCounterManager;
 			UI_ActivateBaseScreen tCoinHud = Item("CoinHUD", tCoins);
 			tCoins.m_tCoinTarget = (RectTransform)Ui("CoinTarget", tCoinHud.transform).transform;
 			tCoins.inGameCurrentSoftCurrencyText = Label("InGameCoins", tCoins.m_tCoinTarget, "0");
 			tCoins.inGameTotalSoftCurrencyText = Label("TotalCoins", tCoins.m_tCoinTarget, "0");
-			UI_ActivateBaseScreen tPauseItem = Item("Pause", tPause);
-			tPause.m_tTimerText = Label("Timer", tPauseItem.transform);
-			tPause.m_fTime = 3f;
-			UI_ActivateBaseScreen tWatchAd = Item("WatchAd", tExtraChance);
-			Press("ExtraChanceButton", tWatchAd.transform, tExtraChance.DoExtraChance);
+			UI_ActivateBaseScreen tPause = Item("Pause", tUi.m_tPauseManager);
+			tUi.m_tPauseManager.m_tTimerText = Label("Timer", tPause.transform);
+			tUi.m_tPauseManager.m_fTime = 3f;
+			UI_ActivateBaseScreen tWatchAd = Item("WatchAd", tUi.m_tExtraChanceManager);
+			Press("ExtraChanceButton", tWatchAd.transform, tUi.m_tExtraChanceManager.DoExtraChance);
 			Press("NoThanksButton", tWatchAd.transform, tUi.ShowGameOver);
-			UI_ActivateBaseScreen tResults = Item("Results", tMissions);
 			UI_ActivateBaseScreen tCoinCounter = Item("CoinCounter");
 			tCoins.m_tCounterText = Label("Counter", tCoinCounter.transform, "0");
-			UI_ActivateBaseScreen tStoreItem = Item("CharacterStore", tCarStore);
-			UI_ActivateBaseScreen tDailyReward = Item("DailyReward");
-			UI_ActivateBaseScreen tFtueItem = Item("InteractiveFTUE");
-			UI_ActivateBaseScreen tExtraChanceItem = Item("GameOver_ExtraChance");
-			UI_ActivateBaseScreen tGatchaItem = Item("GameOver_Gatcha");
-			// overlays that code shows and hides one by one
-			UI_ActivateBaseScreen tRivalBar = Item("RivalBar");
-			UI_ActivateBaseScreen tMissionBar = Item("MissionBar");
-			UI_ActivateBaseScreen tResultsButtons = Item("ResultsButtons");
-			Press("PlayAgainButton", tResultsButtons.transform, () => tUi.ShowInterstitialAdAndStartTheGame(false));
-			UI_ActivateBaseScreen tChoicePopUp = Item("PopUpChoice");
-			UI_ActivateBaseScreen tGenericPopUp = Item("PopUpGeneric");
-			UI_ActivateBaseScreen[] tRatePopUps = { Item("PopUpRateUs"), Item("PopUp1Star"), Item("PopUp1StarThanks"), Item("PopUp5Star") };
 
-			UI_ActivateScreens tCoreGame = Screens("CoreGameScreen", tHud, tCoinHud);
-			UI_ActivateScreens tGameOver = Screens("GameOverScreen", tCoinHud, tResults, tCoinCounter);
-			UI_ActivateScreens tStoreScreen = Screens("CharacterStoreScreen", tStoreItem);
-			UI_ActivateScreens tFtueScreen = Screens("InteractiveFTUEScreen", tHud, tCoinHud, tFtueItem);
+			tCoins.inGameScreen = Screens("CoreGameScreen", tHud, tCoinHud);
+			tCoins.gameOverScreen = Screens("GameOverScreen", tCoinHud, Item("Results", tUi.m_tMissionManager), tCoinCounter);
 			tUi.m_tScreens = new UI_Controller.TScreen[]
 			{
-				Screen(EScreenType.FrontEnd, Screens("FrontEndScreen", tFrontEnd)),
+				Screen(EScreenType.FrontEnd, Screens("FrontEndScreen", Item("FrontEnd"))),
 				Screen(EScreenType.TapToStart, Screens("TapToStartScreen", tTapToStart)),
-				Screen(EScreenType.CoreGame, tCoreGame),
-				Screen(EScreenType.PauseScreen, Screens("PauseScreen", tPauseItem)),
+				Screen(EScreenType.CoreGame, tCoins.inGameScreen),
+				Screen(EScreenType.PauseScreen, Screens("PauseScreen", tPause)),
 				Screen(EScreenType.WatchAd, Screens("WatchAdScreen", tCoinHud, tWatchAd)),
-				Screen(EScreenType.GameOver, tGameOver),
-				Screen(EScreenType.GameOver_ExtraChance, Screens("GameOverExtraChanceScreen", tExtraChanceItem)),
-				Screen(EScreenType.GameOver_Gatcha, Screens("GameOverGatchaScreen", tGatchaItem)),
-				Screen(EScreenType.CharacterStore, tStoreScreen),
-				Screen(EScreenType.DailyReward, Screens("DailyRewardScreen", tDailyReward)),
-				Screen(EScreenType.InteractiveFTUE, tFtueScreen)
+				Screen(EScreenType.GameOver, tCoins.gameOverScreen),
+				Screen(EScreenType.GameOver_ExtraChance, Screens("GameOverExtraChanceScreen", Item("GameOver_ExtraChance"))),
+				Screen(EScreenType.GameOver_Gatcha, Screens("GameOverGatchaScreen", Item("GameOver_Gatcha"))),
+				Screen(EScreenType.CharacterStore, Screens("CharacterStoreScreen", Item("CharacterStore", tUi.m_tCharacterStoreManager))),
+				Screen(EScreenType.DailyReward, Screens("DailyRewardScreen", Item("DailyReward"))),
+				Screen(EScreenType.InteractiveFTUE, Screens("InteractiveFTUEScreen", tHud, tCoinHud, Item("InteractiveFTUE")))
 			};
-			Screens("Overlays", tRivalBar, tMissionBar, tResultsButtons, tChoicePopUp, tGenericPopUp, tRatePopUps[0], tRatePopUps[1], tRatePopUps[2], tRatePopUps[3]);
+			// overlays that code shows and hides one by one (listed in a screen of their own that is never switched to)
+			Screens("Overlays", Item("RivalBar"), Item("MissionBar"), Item("ResultsButtons"), Item("PopUpChoice"), Item("PopUpGeneric"), Item("PopUpRateUs"), Item("PopUp1Star"), Item("PopUp1StarThanks"), Item("PopUp5Star"));
+			Press("PlayAgainButton", Find("ResultsButtons").transform, () => tUi.ShowInterstitialAdAndStartTheGame(false));
 			tUi.m_tCanvasScreens = s_tCanvas.GetComponentsInChildren<UI_ActivateBaseScreen>(true);
+		}
 
-			// the results: scores, rival, mission, gatcha bar, free-gift state and promos
-			Transform tPanel = tResults.transform;
-			GameOverScoreEvent tScoreEvent = tResults.gameObject.AddComponent<GameOverScoreEvent>();
-			tLogic.GOexplain = Label("GameOverReason", tPanel);
+		// the results: the reason, scores, mission, gatcha bar, free-gift state, promos, and the dialogs before the buttons
+		private static void AddResults()
+		{
+			Transform tPanel = Find("Results").transform;
+			GameOverScoreEvent tScoreEvent = tPanel.gameObject.AddComponent<GameOverScoreEvent>();
+			UI_ScoreManager tScore = s_tUi.m_tScoreManager;
+			UI_CoinCounterManager tCoins = s_tUi.m_tCoinCounterManager;
+			UI_MissionManager tMissions = s_tUi.m_tMissionManager;
+			s_tLogic.GOexplain = Label("GameOverReason", tPanel);
 			tScore.m_tGameOverScoreText = Label("GameOverScore", tPanel, "0");
 			tScore.m_tGameOverBestScoreText = Label("GameOverBest", tPanel, "0");
 			tScore.m_tNewRecord = Ui("NewRecord", tPanel);
 			tCoins.resultsScreenTarget = (RectTransform)Ui("ResultsCoinTarget", tPanel).transform;
+
 			tMissions.m_tMissionProgress = Ui("MissionProgress", tPanel);
 			tMissions.m_tProgressText = Label("MissionProgressText", tMissions.m_tMissionProgress.transform);
 			tMissions.m_tDefaultProgressObject = Ui("MissionIcon", tMissions.m_tMissionProgress.transform);
 			tMissions.m_tMissionComplete = Ui("MissionComplete", tPanel);
 			tMissions.m_tCompleteText = Label("MissionCompleteText", tMissions.m_tMissionComplete.transform);
 			tMissions.missionRewardTextResults = Label("MissionReward", tPanel);
-			tMissions.missionRewardTextInGame = Label("MissionReward", tMissionBar.transform);
-			tMissions.missionProgressTextInGame = Label("MissionProgress", tMissionBar.transform);
-			tMissions.coreLoopMission = tMissionBar;
-			tMissions.logicRef = tLogic;
+			tMissions.coreLoopMission = Find("MissionBar");
+			tMissions.missionRewardTextInGame = Label("MissionReward", tMissions.coreLoopMission.transform);
+			tMissions.missionProgressTextInGame = Label("MissionProgress", tMissions.coreLoopMission.transform);
+			tMissions.logicRef = s_tLogic;
 			tMissions.m_iCoins = 10;
 			tMissions.m_tMissions.Add(Mission(ESaveDataKeyMission.CaravansHit, "MISSION_CARAVANS_HIT", false, 5, 15, 30));
 			tMissions.m_tMissions.Add(Mission(ESaveDataKeyMission.TotalDonutsHit, "MISSION_TOTAL_DONUTS_HIT", false, 25, 100, 250));
@@ -255,104 +259,89 @@ namespace Host
 			tReward.timerText = Label("Timer", tReward.waitObject.transform);
 			tReward.readyObject = Ui("FreeGiftReady", tPanel);
 			tReward.caravanPrefab = Art("RewardCaravan", s_tPrefabs, new Vector3(1.5f, 1.5f, 3f));
-			tReward.explosionPrefab = tExplosion;
+			tReward.explosionPrefab = s_tLogic.explosionPrefab;
 			tReward.rewards = new int[] { 10, 20, 50 };
-			tReward.caravanSpawnPoint = new GameObject("RewardCaravanSpawnPoint");
-			tReward.caravanSpawnPoint.transform.position = new Vector3(0f, -200f, 0f);
-			tReward.caravanCamera = new GameObject("RewardCaravanCamera", typeof(Camera));
+			tReward.caravanSpawnPoint = Place("RewardCaravanSpawnPoint", new Vector3(0f, -200f, 0f));
+			tReward.caravanCamera = Place("RewardCaravanCamera", new Vector3(0f, -198f, -6f), typeof(Camera));
 			tReward.caravanCamera.SetActive(false);
-			ResultsPromoController tPromo = Ui("Promos", tPanel, typeof(ResultsPromoController)).GetComponent<ResultsPromoController>();
+			ResultsPromoController tPromo = tCoins.resultsPromoCont = Ui("Promos", tPanel, typeof(ResultsPromoController)).GetComponent<ResultsPromoController>();
 			tPromo.rewardScreenCont = tReward;
-			tPromo.charStoreMan = tCarStore;
+			tPromo.charStoreMan = s_tUi.m_tCharacterStoreManager;
 			tPromo.donutDoublerPromoObject = Ui("DoublerPromo", tPromo.transform);
 			tPromo.regularPromoObject = Ui("CarPromo", tPromo.transform);
 			tPromo.regularCarIcon = Ui("Icon", tPromo.regularPromoObject.transform, typeof(Image)).GetComponent<Image>();
 			tPromo.regularCarName = Label("Name", tPromo.regularPromoObject.transform);
 			tPromo.regularCarPrice = Label("Price", tPromo.regularPromoObject.transform);
-			tPromo.characterStoreRef = tStoreScreen;
-			tCoins.resultsPromoCont = tPromo;
+			tPromo.characterStoreRef = s_tCanvas.Find("CharacterStoreScreen").GetComponent<UI_ActivateScreens>();
 
-			PopUpChoiceController tChoice = tChoicePopUp.gameObject.AddComponent<PopUpChoiceController>();
+			UI_ActivateBaseScreen tChoicePopUp = Find("PopUpChoice");
+			PopUpChoiceController tChoice = tCoins.popUpChoiceCont = tScoreEvent.popUpChoiceCont = new GameObject("PopUpChoiceController", typeof(PopUpChoiceController)).GetComponent<PopUpChoiceController>();
 			tChoice.PopUpChoiceScreen = tChoicePopUp;
 			tChoice.headerObject = Translated("Header", tChoicePopUp.transform, "");
 			tChoice.bodyObject = Translated("Body", tChoicePopUp.transform, "");
 			tChoice.yesButtonObject = Translated("Yes", tChoicePopUp.transform, "");
 			tChoice.noButtonObject = Translated("No", tChoicePopUp.transform, "");
 			tChoice.coinCounterMan = tCoins;
-			PopUpRateUsController tRate = new GameObject("PopUpRateUs", typeof(PopUpRateUsController)).GetComponent<PopUpRateUsController>();
-			tRate.PopUpRateUsScreen = tRatePopUps[0];
-			tRate.PopUp1StarScreen = tRatePopUps[1];
-			tRate.PopUp1StarThanksScreen = tRatePopUps[2];
-			tRate.PopUp5Screen = tRatePopUps[3];
+			PopUpRateUsController tRate = tCoins.popUpRateUsCont = new GameObject("PopUpRateUsController", typeof(PopUpRateUsController)).GetComponent<PopUpRateUsController>();
+			tRate.PopUpRateUsScreen = Find("PopUpRateUs");
+			tRate.PopUp1StarScreen = Find("PopUp1Star");
+			tRate.PopUp1StarThanksScreen = Find("PopUp1StarThanks");
+			tRate.PopUp5Screen = Find("PopUp5Star");
 			tRate.coinCounterMan = tCoins;
-			PopUpGenericController tGeneric = new GameObject("PopUpGeneric", typeof(PopUpGenericController)).GetComponent<PopUpGenericController>();
-			tGeneric.PopUpScreen = tGenericPopUp;
-			tGeneric.header = Label("Header", tGenericPopUp.transform);
-			tGeneric.body = Label("Body", tGenericPopUp.transform);
-			tGeneric.charStoreMan = tCarStore;
-			tGeneric.ftueCont = tFtue;
+			PopUpGenericController tGeneric = s_tUi.m_tCharacterStoreManager.popUpCont = new GameObject("PopUpGenericController", typeof(PopUpGenericController)).GetComponent<PopUpGenericController>();
+			tGeneric.PopUpScreen = Find("PopUpGeneric");
+			tGeneric.header = Label("Header", tGeneric.PopUpScreen.transform);
+			tGeneric.body = Label("Body", tGeneric.PopUpScreen.transform);
+			tGeneric.charStoreMan = s_tUi.m_tCharacterStoreManager;
+			tGeneric.ftueCont = s_tFtue;
 
 			tCoins.m_tHomingCoin = Ui("HomingCoin", s_tPrefabs, typeof(Image), typeof(UI_HomingCoin)).GetComponent<UI_HomingCoin>();
 			tCoins.m_iStartingCoins = 10;
 			tCoins.m_fDelay = 0.05f;
 			tCoins.m_fTime = 0.5f;
-			tCoins.inGameScreen = tCoreGame;
-			tCoins.gameOverScreen = tGameOver;
-			tCoins.coinCounter = tCoinCounter;
-			tCoins.resultsButtons = tResultsButtons;
-			tCoins.screenManager = tScreenManager;
-			tCoins.popUpChoiceCont = tChoice;
-			tCoins.popUpRateUsCont = tRate;
-			tScoreEvent.popUpChoiceCont = tChoice;
+			tCoins.coinCounter = Find("CoinCounter");
+			tCoins.resultsButtons = Find("ResultsButtons");
+			tCoins.screenManager = s_tUi.m_tScreenManager;
+		}
 
-			// the rival: shown in the run and on the results
-			RivalManager tRival = new GameObject("RivalManager", typeof(RivalManager)).GetComponent<RivalManager>();
-			tRival.logicRef = tLogic;
-			tRival.scoreMan = tScore;
+		// the rival: shown in the run and on the results
+		private static void AddRival()
+		{
+			RivalManager tRival = s_tLogic.rivalMan = s_tUi.m_tScoreManager.rivalMan = new GameObject("RivalManager", typeof(RivalManager)).GetComponent<RivalManager>();
+			tRival.logicRef = s_tLogic;
+			tRival.scoreMan = s_tUi.m_tScoreManager;
 			tRival.fakeRivalNames = new string[] { "Jezza", "Hamster", "Captain Slow", "The Stig", "Burt" };
-			tRival.coreLoopRival = tRivalBar;
-			tRival.coreLoopRivalHeader = Label("Header", tRivalBar.transform);
-			tRival.coreLoopRivalName = Label("Name", tRivalBar.transform);
-			tRival.coreLoopRivalScore = Label("Score", tRivalBar.transform);
-			tRival.resultsRival = Ui("ResultsRival", tPanel);
+			tRival.coreLoopRival = Find("RivalBar");
+			tRival.coreLoopRivalHeader = Label("Header", tRival.coreLoopRival.transform);
+			tRival.coreLoopRivalName = Label("Name", tRival.coreLoopRival.transform);
+			tRival.coreLoopRivalScore = Label("Score", tRival.coreLoopRival.transform);
+			tRival.resultsRival = Ui("ResultsRival", Find("Results").transform);
 			tRival.resultsRival.SetActive(false);
 			tRival.resultsRivalHeader = Label("Header", tRival.resultsRival.transform);
 			tRival.resultsRivalName = Label("Name", tRival.resultsRival.transform);
 			tRival.resultsRivalScore = Label("Score", tRival.resultsRival.transform);
-			tScore.rivalMan = tRival;
-			tLogic.rivalMan = tRival;
+		}
 
-			BuildStore(tCarStore, tStoreItem.transform, tUiCamera.GetComponent<Camera>(), tPromo, tGeneric);
-			tStore.m_tStoreEvent.AddListener(tCarStore.StoreEventCallback);
-			GatchaManager tGatcha = new GameObject("GatchaManager", typeof(GatchaManager)).GetComponent<GatchaManager>();
-			tGatcha.SpinPrices.AddRange(new int[] { 50, 100, 200, 400 });
-			tGatcha.StoreManager = tCarStore;
-			tGatcha.m_tGatchaButton = tGatchaBar.GatchaButton.gameObject;
-			tGatcha.m_tPlayButton = tCarStore.m_tPlayButton;
-			tGatcha.backButton = Press("BackButton", tStoreItem.transform, () => tUi.SwitchScreens(EScreenType.GameOver)).gameObject;
-			tGatcha.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-
-			// the tutorial's screen and its wiring
-			tFtue.logicRef = tLogic;
-			tFtue.uiCon = tUi;
-			tFtue.screenManager = tScreenManager;
-			tFtue.scoreManager = tScore;
-			tFtue.FTUEscreen = tFtueScreen;
-			tFtue.coreGameScreen = tCoreGame;
-			tFtue.headerTextObject = Label("Header", tFtueItem.transform).gameObject;
-			tFtue.subText1Object = Translated("SubText1", tFtueItem.transform, tFtue.pressInString);
-			tFtue.subText2Object = Translated("SubText2", tFtueItem.transform, tFtue.pressOutString);
-			tFtue.officeLabel = Ui("OfficeLabel", tFtueItem.transform);
-			tFtue.interactiveFtueTransform = (RectTransform)Ui("CaravanLabels", tFtueItem.transform).transform;
-			GameObject tLabel = Ui("CaravanLabel", s_tPrefabs, typeof(Image));
-			Translated("Text", tLabel.transform, "");
-			tFtue.caravanLabelPrefab = tLabel;
+		// the tutorial's screen and its wiring
+		private static void AddTutorial()
+		{
+			FTUEController tFtue = s_tFtue;
+			Transform tPanel = Find("InteractiveFTUE").transform;
+			tFtue.logicRef = s_tLogic;
+			tFtue.uiCon = s_tUi;
+			tFtue.screenManager = s_tUi.m_tScreenManager;
+			tFtue.scoreManager = s_tUi.m_tScoreManager;
+			tFtue.FTUEscreen = s_tCanvas.Find("InteractiveFTUEScreen").GetComponent<UI_ActivateScreens>();
+			tFtue.coreGameScreen = s_tUi.m_tCoinCounterManager.inGameScreen;
+			tFtue.headerTextObject = Label("Header", tPanel).gameObject;
+			tFtue.subText1Object = Translated("SubText1", tPanel, tFtue.pressInString);
+			tFtue.subText2Object = Translated("SubText2", tPanel, tFtue.pressOutString);
+			tFtue.officeLabel = Ui("OfficeLabel", tPanel);
+			tFtue.interactiveFtueTransform = (RectTransform)Ui("CaravanLabels", tPanel).transform;
+			tFtue.caravanLabelPrefab = Ui("CaravanLabel", s_tPrefabs, typeof(Image));
+			Translated("Text", tFtue.caravanLabelPrefab.transform, "");
 			tFtue.FtueAcceptableCaravanSpawnPoints = new int[] { 1, 3, 5, 7 };
 			tFtue.caravanLabelColor = Color.white;
-
-			// the app going to the background and back pauses the run (the pause countdown hears it here)
-			ApplicationPauseManager tAppPause = new GameObject("ApplicationPauseManager", typeof(ApplicationPauseManager)).GetComponent<ApplicationPauseManager>();
-			tAppPause.m_tPauseEvent.AddListener(tPause.ApplicationPause);
 		}
 
 		private static void AddSaveData()
@@ -424,9 +413,12 @@ namespace Host
 			};
 		}
 
-		// the car store: the cars' store items (prefabs), with the car each drives; the default car is owned
-		private static void BuildStore(UI_CharacterStoreManager tStore, Transform tPanel, Camera tCamera, ResultsPromoController tPromo, PopUpGenericController tPopUp)
+		// the car store: the cars' store items (prefabs) with the car each drives (the default car is owned), the
+		// store screen, the gatcha that picks a car, and the in-app store's prices handed to the store screen
+		private static void AddStore()
 		{
+			UI_CharacterStoreManager tStore = s_tUi.m_tCharacterStoreManager;
+			Transform tPanel = Find("CharacterStore").transform;
 			tStore.m_tAllHorseProperties.Add(Car(c_sDefaultCar, "The Estate", 0, true));
 			tStore.m_tAllHorseProperties.Add(Car("Car_Hatchback", "The Hatchback", 150, false));
 			tStore.m_tContentPanel = (RectTransform)Ui("Content", tPanel).transform;
@@ -442,12 +434,20 @@ namespace Host
 			tStore.progressText = Label("Progress", tPanel);
 			tStore.progressTextLinguam = "STORE_CARS_OWNED";
 			tStore.spinnyShine = Ui("SpinnyShine", tPanel);
-			tStore.m_tCamera = tCamera;
+			tStore.m_tCamera = s_tUiCamera;
 			tStore.m_tCanvas = s_tCanvas.GetComponent<Canvas>();
 			tStore.m_fScaleModifier = 0.7f;
 			tStore.m_fSpacing = 0.2f;
-			tStore.resultsPromoCont = tPromo;
-			tStore.popUpCont = tPopUp;
+			tStore.resultsPromoCont = s_tUi.m_tCoinCounterManager.resultsPromoCont;
+			UnityEngine.Object.FindObjectOfType<StoreManager>().m_tStoreEvent.AddListener(tStore.StoreEventCallback);
+
+			GatchaManager tGatcha = new GameObject("GatchaManager", typeof(GatchaManager)).GetComponent<GatchaManager>();
+			tGatcha.SpinPrices.AddRange(new int[] { 50, 100, 200, 400 });
+			tGatcha.StoreManager = tStore;
+			tGatcha.m_tGatchaButton = s_tUi.m_tCoinCounterManager.gatchaBarController.GatchaButton.gameObject;
+			tGatcha.m_tPlayButton = tStore.m_tPlayButton;
+			tGatcha.backButton = Press("BackButton", tPanel, () => s_tUi.SwitchScreens(EScreenType.GameOver)).gameObject;
+			tGatcha.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		}
 
 		private static UI_HorseProperties Car(string sName, string sTitle, int iCoinCost, bool bOwned)
@@ -496,6 +496,20 @@ namespace Host
 			tItem.gameObject.SetActive(false);
 			tItem.m_tManagers = tManagers;
 			return tItem;
+		}
+
+		// a screen item made before, by its name
+		private static UI_ActivateBaseScreen Find(string sName)
+		{
+			return s_tCanvas.Find(sName).GetComponent<UI_ActivateBaseScreen>();
+		}
+
+		// a scene object at a place
+		private static GameObject Place(string sName, Vector3 vPosition, params Type[] tTypes)
+		{
+			GameObject tObject = new GameObject(sName, tTypes);
+			tObject.transform.position = vPosition;
+			return tObject;
 		}
 
 		private static GameObject Make(string sName, Transform tParent, params Type[] tTypes)
