@@ -39,7 +39,9 @@ namespace Host
 			new GameObject("ApplicationPauseManager", typeof(ApplicationPauseManager)).GetComponent<ApplicationPauseManager>().m_tPauseEvent.AddListener(s_tUi.m_tPauseManager.ApplicationPause);
 		}
 
-		// the singletons the UI code reaches for; the network game is a round that plays once the game is up
+		// the singletons the UI code reaches for. The network game controller (asked by the pause countdown whether a
+		// round plays) is switched off, as its Update asks for a discovery controller this scene has no use for; the
+		// tap-to-start screen starts its round once the game is up (see AddUi)
 		private static void AddServices()
 		{
 			new GameObject("GameController", typeof(GameController));
