@@ -181,7 +181,7 @@ namespace Host
 			return System.Convert.ChangeType(sValue, tType, CultureInfo.InvariantCulture);
 		}
 
-		// Type.member[.member or list index...]; private fields of base classes too
+		// Type.member[.member...]: a list's item as .index or member[index], a dictionary's as member[key]; private fields of base classes too
 		public static object Read(string sPath)
 		{
 			string[] tParts = sPath.Split('.');
@@ -194,14 +194,19 @@ namespace Host
 					tValue = ((System.Collections.IList)tValue)[iIndex];
 					continue;
 				}
+				string[] tIndexed = tParts[i].Split('[', ']');
 				Type tType = tValue.GetType();
-				FieldInfo tField = tType.GetField(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+				FieldInfo tField = tType.GetField(tIndexed[0], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
 				for (Type tBase = tType.BaseType; tField == null && tBase != null; tBase = tBase.BaseType)
 				{
-					tField = tBase.GetField(tParts[i], BindingFlags.Instance | BindingFlags.NonPublic);
+					tField = tBase.GetField(tIndexed[0], BindingFlags.Instance | BindingFlags.NonPublic);
 				}
-				PropertyInfo tProperty = tField == null ? tType.GetProperty(tParts[i], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;
+				PropertyInfo tProperty = tField == null ? tType.GetProperty(tIndexed[0], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy) : null;
 				tValue = tField != null ? tField.GetValue(tValue) : tProperty?.GetValue(tValue);
+				if (tIndexed.Length > 1 && tValue != null)
+				{
+					tValue = tValue is System.Collections.IDictionary ? ((System.Collections.IDictionary)tValue)[tIndexed[1]] : ((System.Collections.IList)tValue)[int.Parse(tIndexed[1], CultureInfo.InvariantCulture)];
+				}
 			}
 			return tValue;
 		}

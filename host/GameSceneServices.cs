@@ -12,12 +12,6 @@ namespace Host
 	{
 		public static void Build()
 		{
-			// the core scene adds SaveData first; a bare one until it is there
-			if (Object.FindObjectOfType<SaveData>() == null)
-			{
-				new GameObject("SaveData").AddComponent<SaveData>();
-			}
-
 			AnalyticsManager tAnalytics = new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
 			tAnalytics.m_analyticsServices.AddRange(new[] { AnalyticsServiceTypeID.UnityAnalytics, AnalyticsServiceTypeID.Flurry, AnalyticsServiceTypeID.None });
 
