@@ -10,7 +10,7 @@ namespace Host
 {
 	// The scene `Game`: the core loop, its UI and the services it uses. Components are added in the order
 	// their Awake must run (SaveData first, UI_Controller before the store); blank placeholders stand for art.
-	public static class GameScene
+	public static partial class GameScene
 	{
 		public const string c_sDefaultCar = "Car_Default";
 
@@ -20,6 +20,13 @@ namespace Host
 		private static Camera s_tUiCamera;
 		private static Transform s_tPrefabs;
 		private static Transform s_tCanvas;
+
+		// the parts of the scene that the later jobs' files add (GameScene.*.cs)
+		static partial void AddTutorialAndAds();
+		static partial void AddStoreAndRewards();
+		static partial void AddMissionsAndOptions();
+		static partial void AddAccountServices();
+		static partial void AddSceneHelpers();
 
 		public static void Build()
 		{
@@ -35,6 +42,11 @@ namespace Host
 			AddRival();
 			AddStore();
 			AddTutorial();
+			AddTutorialAndAds();
+			AddStoreAndRewards();
+			AddMissionsAndOptions();
+			AddAccountServices();
+			AddSceneHelpers();
 
 			// the app going to the background and back pauses the run (the pause countdown hears it here)
 			new GameObject("ApplicationPauseManager", typeof(ApplicationPauseManager)).GetComponent<ApplicationPauseManager>().m_tPauseEvent.AddListener(s_tUi.m_tPauseManager.ApplicationPause);

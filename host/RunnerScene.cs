@@ -11,13 +11,16 @@ namespace Host
 	// of the scrolling camera, crowd, clouds and themes, and the plain UI the player calls. "LanPeer", a plain
 	// NetworkManager and NetworkDiscovery, stands for a second device on the LAN. The track is a row of 1-unit cells
 	// along x (a player at x stands on the cell that ends at x), the ground's top at y 0.
-	public static class RunnerScene
+	public static partial class RunnerScene
 	{
 		public const int c_iObstacleLayer = 8;
 		public const int c_iWaterLayer = 9;
 		public const int c_iCoinLayer = 10;
 
 		private static Transform s_tPrefabs;
+
+		// the scene helpers' file (RunnerScene.Helpers.cs) adds them
+		static partial void AddSceneHelpers();
 
 		public static void Build()
 		{
@@ -163,6 +166,7 @@ namespace Host
 				Theme(EThemeType.Racing, ECloudPositionPivot.Top, -1f, 1f, new Color(0.2f, 0.6f, 0.2f, 1f)),
 				Theme(EThemeType.Winter, ECloudPositionPivot.Middle, 0.5f, 1.5f, new Color(0.9f, 0.95f, 1f, 1f))
 			};
+			AddSceneHelpers();
 		}
 
 		private static GameObject Prefab(string sName, params Type[] tComponents)
