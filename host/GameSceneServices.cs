@@ -23,8 +23,10 @@ namespace Host
 			tLeaderboards.Enable_GooglePlayGames = true;
 			tLeaderboards.m_socialManagerRef = tSocial;
 
-			// the in-game popup that asks to allow push notifications; its buttons answer it
+			// the in-game popup that asks to allow push notifications, saved hidden: nothing in the game shows it (the
+			// game asks through PopUpChoiceController); its buttons answer it, and the manager then hides it
 			GameObject tPopup = new GameObject("AllowPushNotificationsPopup", typeof(RectTransform));
+			tPopup.SetActive(false);
 			tPopup.AddComponent<InGamePushNotifPermissionPopup>();
 			GameObject tHeader = new GameObject("Header", typeof(RectTransform));
 			tHeader.transform.SetParent(tPopup.transform, false);

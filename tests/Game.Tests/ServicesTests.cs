@@ -53,36 +53,52 @@ namespace Game.Tests
 
 		private static string Sorted(IEnumerable<string> tKeys) { return string.Join(",", tKeys.OrderBy(s => s, StringComparer.Ordinal)); }
 
-		[Fact]
-		public void EveryEventIsBuiltAndReachesEachServiceWithItsTrimmedPayload()
+		private static string Logged(Action tAction)
 		{
-			Run("seconds 3.5");
-			GameEndEvent tGameEnd = new GameEndEvent();
-			tGameEnd.SetEndGameData(new GameEndEventData { m_iDonutsCollected = 7, m_iCaravansSmashed = 2, m_sGameEndReason = "Spin", m_sCoreLoopPlaytime = 25, m_iUserTouchDurationDuringCoreLoop = 3 });
-			AnalyticEvent[] tEvents = { tGameEnd, new FTUEFailDriftEvent(4, 1), new MissionRewardEvent("MISSION_DONUTS_HIT", 10, 50), new CarUnlockedEvent("Van", "Cns", 3), new ProgressedToRateUsScreenEvent(5), new GenericEvent("Sharing") };
-			string[] tFields = { "CarvansSmashed,CoreLoopPlayTime,DonutsCollected,GameOverType,ScreenTouchedDuringGameplay", "Drift Retries,Seconds Done", "Mssn,Rwrd,Trgt", "car_id,collection_size,unlock_type", "Star Rating", "" };
-			Analytics.m_tEvents.Clear();
 			TextWriter tConsole = Console.Out;
 			StringWriter tOut = new StringWriter();
 			Console.SetOut(tOut);
-			foreach (AnalyticEvent tEvent in tEvents)
-			{
-				AnalyticsManager.Get().SendEvent(tEvent);
-			}
+			tAction();
 			Console.SetOut(tConsole);
-			string[] tLines = tOut.ToString().Split('\n');
-			for (int i = 0; i < tEvents.Length; i++)
+			return tOut.ToString();
+		}
+
+		// the game scene, the tutorial seen, a run started, a caravan smashed, the car let go: it spins out
+		private void ARun()
+		{
+			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5", "tap");
+			UnityEngine.Object.Instantiate(TheLogic.Instance.caravanPrefab, TheLogic.Instance.TheCar.transform.position, Quaternion.identity);
+			Run("frames 1", "seconds 4");
+			Assert.True(TheLogic.Instance.bGameOver);
+		}
+
+		// a run's events (App Open twice on start, Game Start, Game End) and the events of the other jobs
+		[Fact]
+		public void EveryEventIsBuiltAndReachesEachServiceWithItsTrimmedPayload()
+		{
+			AnalyticEvent[] tEvents = { new FTUEFailDriftEvent(4, 1), new MissionRewardEvent("MISSION_DONUTS_HIT", 10, 50), new CarUnlockedEvent("Van", "Cns", 3), new ProgressedToRateUsScreenEvent(5), new GenericEvent("Sharing") };
+			string[] tLines = Logged(() =>
+			{
+				ARun();
+				foreach (AnalyticEvent tEvent in tEvents)
+				{
+					AnalyticsManager.Get().SendEvent(tEvent);
+				}
+			}).Split('\n');
+			string[] tNames = new[] { "App Open", "App Open Part 2", "Game Start", "Game End" }.Concat(tEvents.Select(t => t.GetName())).ToArray();
+			string[] tFields = { "", "", "Car", "CarvansSmashed,CoreLoopPlayTime,DonutsCollected,GameOverType,ScreenTouchedDuringGameplay", "Drift Retries,Seconds Done", "Mssn,Rwrd,Trgt", "car_id,collection_size,unlock_type", "Star Rating", "" };
+			Assert.Equal(tNames, Analytics.m_tEvents.Select(t => t.Key));
+			for (int i = 0; i < tNames.Length; i++)
 			{
 				Dictionary<string, object> tSent = Analytics.m_tEvents[i].Value;
-				string sKeys = Sorted(("d,i," + tFields[i]).Split(',', StringSplitOptions.RemoveEmptyEntries));
-				Assert.Equal(tEvents[i].GetName(), Analytics.m_tEvents[i].Key);
-				Assert.Equal(sKeys, Sorted(tSent.Keys));
-				string sFlurry = tLines.Single(s => s.StartsWith("Flurry: event '" + tEvents[i].GetName() + "'"));
+				Assert.Equal(Sorted(("d,i," + tFields[i]).Split(',', StringSplitOptions.RemoveEmptyEntries)), Sorted(tSent.Keys));
+				string sFlurry = tLines.Single(s => s.StartsWith("Flurry: event '" + tNames[i] + "'"));
 				Assert.Equal(tSent.Count, sFlurry.Count(c => c == '['));
-				Assert.Contains(tLines, s => s.StartsWith("BackendServices - Analytics:DUMMY_ANALYTICS - Failed to Send Event: '" + tEvents[i].GetName() + "'"));
+				Assert.Contains(tLines, s => s.StartsWith("BackendServices - Analytics:DUMMY_ANALYTICS - Failed to Send Event: '" + tNames[i] + "'"));
 			}
-			Assert.Equal("Between 20 seconds seconds and 30 seconds", Analytics.m_tEvents[0].Value["CoreLoopPlayTime"]);
-			Assert.Equal(HelperUtils.HashString_MD5(SystemInfo.deviceUniqueIdentifier), Analytics.m_tEvents[5].Value["i"]);
+			Dictionary<string, object> tEnd = Analytics.m_tEvents[3].Value;
+			Assert.Equal(new object[] { "The Estate", 1, "Spin out", "Between 1 second and 10 seconds" }, new[] { Analytics.m_tEvents[2].Value["Car"], tEnd["CarvansSmashed"], tEnd["GameOverType"], tEnd["CoreLoopPlayTime"] });
+			Assert.Equal(HelperUtils.HashString_MD5(SystemInfo.deviceUniqueIdentifier), Analytics.m_tEvents[8].Value["i"]);
 		}
 
 		[Fact]
@@ -94,13 +110,14 @@ namespace Game.Tests
 			Run("seconds 3.5");
 			AnalyticsData tData = Data();
 			Assert.Equal(new[] { 2, 2, 2, 3, 0 }, new[] { tData.sessionCount, tData.sessionsToday, tData.sessionsSinceUpdate, tData.totalGameTime, tData.consecutiveDaysPlaying });
+			Run("call SaveData.SetBool Music False");
 			GenericEvent tEvent = new GenericEvent("Sharing");
 			AnalyticsManager.Get().SendEvent(tEvent);
 			Dictionary<string, object> tAll = new Dictionary<string, object>();
 			tEvent.PushDataToDict(tAll);
 			Assert.Equal(2, tAll[GameAgnosticMeasureSet.MeasureId_SESSION_COUNT]);
-			Assert.Equal(SaveData.Instance.GetBool(ESaveDataKeyBool.Music), tAll[GameAgnosticMeasureSet.MeasureId_GAME_MUSIC_ON]);
-			Assert.Equal(SaveData.Instance.GetBool(ESaveDataKeyBool.Sfx), tAll[GameAgnosticMeasureSet.MeasureId_GAME_SOUND_EFFECTS_ON]);
+			Assert.Equal(false, tAll[GameAgnosticMeasureSet.MeasureId_GAME_MUSIC_ON]);
+			Assert.Equal(true, tAll[GameAgnosticMeasureSet.MeasureId_GAME_SOUND_EFFECTS_ON]);
 		}
 
 		[Fact]
@@ -121,6 +138,7 @@ namespace Game.Tests
 			Run("frames 1");
 			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
 			Assert.Equal(100.0, Social.m_tAchievements[c_sAchievementKey]);
+			Assert.Contains("Social.ShowAchievementsUI: 1 achievements", Logged(() => Run("call UI_Controller.ShowAchievements")));
 			NextStart();
 			Run("seconds 3.5");
 			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
@@ -160,22 +178,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheLeaderboardServiceStartsOnSignInAndTakesScores()
+		public void ARunsScoreIsPostedWhenItStartsAtGameOverAndOnTheTimerAndTheBoardShows()
 		{
-			Run("seconds 3.5");
-			Assert.True((bool)GameHost.Read("LeaderboardsManager.m_initialised"));
-			BackendServices.GetInstance().LeaderboardService_ReportScoreToLeaderboard(TG_LeaderboardTypeIDs.GeneralScore, 42);
-			Run("frames 1");
-			Assert.Equal(new long[] { 42 }, Social.m_tScores["leaderboard_general_score"]);
+			ARun();
+			List<long> tScores = Social.m_tScores["leaderboard_general_score"];
+			Assert.Equal(new long[] { 0, 1 }, tScores);
+			Run("seconds 60");
+			Assert.Equal(new long[] { 0, 1, 1 }, tScores);
+			Assert.Contains("Social.ShowLeaderboardUI: 1 leaderboards", Logged(() => Run("call UI_Controller.ShowLeaderboards")));
+			Assert.Equal("Leaderboards", Analytics.m_tEvents.Last().Key);
+			Assert.Equal(0, EngineLoop.ExceptionsLogged);
 		}
 
+		// a text with a key shows the key's text once shown
 		[Fact]
-		public void PushNotificationsStartWithOneSignalAndTheInGamePopupIsHooked()
+		public void TheResultsShowTranslatedTexts()
+		{
+			ARun();
+			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent");
+			Assert.Equal("Next car unlock", ((ProgressBarGatcha)GameHost.Find("ProgressBarGatcha")).gatchaBarSubtitleObject.GetComponent<Text>().text);
+		}
+
+		// nothing in the game shows the popup (the game asks through its choice pop-up): it stays hidden until shown
+		[Fact]
+		public void PushNotificationsStartWithOneSignalAndTheHiddenInGamePopupIsHooked()
 		{
 			Run("seconds 3.5");
 			Assert.Equal("YOUR_ONESIGNAL_APP_ID", OneSignal.m_sAppId);
 			Assert.IsType<OneSignalBase>(BackendServices.GetInstance().GetAllPushNotifServices()[PushNotifServiceTypeID.OneSignal]);
 			GameObject tPopup = ((PushNotificationsManagerTG)GameHost.Find("PushNotificationsManagerTG")).GetAllowPushNotificationsPopup();
+			Assert.False(tPopup.activeSelf);
+			tPopup.SetActive(true);
 			Assert.Equal("Notifications", tPopup.GetComponentInChildren<Text>().text);
 			Run("call InGamePushNotifPermissionPopup.Answer true");
 			Assert.False(tPopup.activeSelf);
