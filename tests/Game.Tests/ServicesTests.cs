@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The Game scene's services: analytics (J25), achievements (J24), leaderboards (J23), push notifications (J27).
+	// The Game scene's services: analytics (J25), achievements (J24), leaderboards (J23), push notifications (J27), localisation.
 	public class ServicesTests : HostTest
 	{
 		private const string c_sAchievementKey = "myProj_ach_dummy";
