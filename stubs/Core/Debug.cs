@@ -1,11 +1,12 @@
-// Stand-in for Unity's UnityEngine.Debug: log lines go to standard output; lines drawn are not shown.
+// Stand-in for Unity's UnityEngine.Debug: log lines go to standard output; lines drawn are not shown; the program
+// is a development build (isDebugBuild) unless a test says otherwise.
 using System;
 
 namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		public static bool isDebugBuild { get; set; } = true;
 
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }

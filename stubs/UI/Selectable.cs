@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI Selectable, SpriteState and Button: state only; onClick is a real UnityEvent.
+// Stand-in for Unity's UnityEngine.UI Selectable, SpriteState and Button: state only (a sprite-swap button shows its
+// disabled sprite while not interactable); onClick is a real UnityEvent.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -23,7 +24,21 @@ namespace UnityEngine.UI
 		public Transition transition = Transition.ColorTint;
 		public SpriteState spriteState;
 		public Graphic targetGraphic;
-		public bool interactable = true;
+		[SerializeField]
+		private bool m_bInteractable = true;
+
+		public bool interactable
+		{
+			get { return m_bInteractable; }
+			set
+			{
+				m_bInteractable = value;
+				if (transition == Transition.SpriteSwap && image != null)
+				{
+					image.overrideSprite = value ? null : spriteState.disabledSprite;
+				}
+			}
+		}
 
 		public Image image { get { return targetGraphic as Image; } }
 	}
