@@ -7,7 +7,7 @@ namespace Host
 	// offset), lies on the ground found by a line cast down from the horse, and stays flat; the ground has colliders for it
 	public static partial class RunnerScene
 	{
-		public const int c_iGroundLayer = 11;
+		private const int c_iGroundLayer = 11;
 
 		static partial void AddSceneHelpers()
 		{
