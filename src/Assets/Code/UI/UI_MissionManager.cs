@@ -57,7 +57,8 @@ public class UI_MissionManager : UI_BaseManager
     public bool bMissionCompleted;
 
 
-    private List<int> MissionCache = new List<int>();
+    private List<int> m_tMissionCache = new List<int>();
+    private List<int> MissionCache { get { Init(); return m_tMissionCache; } }
     private TMissionData m_tMissionDataCollectReward;
     private TMission m_tMissionCollectReward;
 
@@ -106,10 +107,10 @@ public class UI_MissionManager : UI_BaseManager
     {
         if (!m_initialised)
         {
-            MissionCache.Clear();
+            m_tMissionCache.Clear();
             for (int i = 0; i < 13; ++i)
             {
-                MissionCache.Add(SaveData.Instance.GetMission((ESaveDataKeyMission)i));
+                m_tMissionCache.Add(SaveData.Instance.GetMission((ESaveDataKeyMission)i));
             }
             m_tMissionDataCollectReward = null;
             m_tMissionCollectReward = null;
@@ -143,7 +144,7 @@ public class UI_MissionManager : UI_BaseManager
             TMission tMission = m_tMissions[i];
             if (!tMission.m_bRepeat)
             {
-                int iCurrent = SaveData.Instance.GetMission(tMission.m_eKey);
+                int iCurrent = MissionCache[(int)tMission.m_eKey];
                 bool bFoundValid = false;
                 foreach (TMissionData tData in tMission.m_tMissionData)
                 {
@@ -185,7 +186,7 @@ public class UI_MissionManager : UI_BaseManager
             TMissionData tMissionData = null;
             if (!tMission.m_bRepeat)
             {
-                int iCurrent = SaveData.Instance.GetMission(tMission.m_eKey);
+                int iCurrent = MissionCache[(int)tMission.m_eKey];
                 int iSmallest = int.MaxValue;
                 for (int i = 0; i < tMission.m_tMissionData.Length; ++i)
                 {
@@ -204,7 +205,7 @@ public class UI_MissionManager : UI_BaseManager
             {
                 int iRand = Random.Range(0, tMission.m_tMissionData.Length);
                 tMissionData = tMission.m_tMissionData[iRand];
-                SaveData.Instance.SetMission(tMission.m_eKey, 0);
+                MissionCache[(int)tMission.m_eKey] = 0;
             }
 
             if (tMissionData == null)
@@ -266,7 +267,7 @@ public class UI_MissionManager : UI_BaseManager
         TMission tTestMission;
         if (GetActiveMissionData(out tTestData, out tTestMission) && tTestMission.m_eKey == i_eKey)
         {
-            SaveData.Instance.SetMission(i_eKey, i_iAmount);
+            MissionCache[(int)i_eKey] = i_iAmount;
             SetText(tTestData, tTestMission);
         }
         else
@@ -276,7 +277,7 @@ public class UI_MissionManager : UI_BaseManager
             {
                 if (!tMission.m_bOnlyWhenActive)
                 {
-                    SaveData.Instance.SetMission(i_eKey, i_iAmount);
+                    MissionCache[(int)i_eKey] = i_iAmount;
                 }
             }
         }
@@ -319,7 +320,7 @@ public class UI_MissionManager : UI_BaseManager
         TMission tMission;
         if (GetActiveMissionData(out tActiveData, out tMission))
         {
-            int iCurrent = SaveData.Instance.GetMission(tMission.m_eKey);
+            int iCurrent = MissionCache[(int)tMission.m_eKey];
             if (iCurrent >= tActiveData.m_iTarget)
             {
                 return true;

@@ -89,7 +89,7 @@ public class UI_OptionsManager : UI_BaseManager
     public void ToggleNotifications()
     {
         bool bValue = SaveData.Instance.GetBool(ESaveDataKeyBool.Notifications);
-        SaveData.Instance.SetBool(ESaveDataKeyBool.Notifications, bValue);
+        SaveData.Instance.SetBool(ESaveDataKeyBool.Notifications, !bValue);
     }
 
     public void ToggleMusic()

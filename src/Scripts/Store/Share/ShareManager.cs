@@ -116,7 +116,7 @@ public class ShareManager : MonoBehaviour
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_STREAM"), tUriObject);
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_SUBJECT"), "Donut Duty!");
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_TEXT"), i_sShareMessage);
-		tIntentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+		tIntentObject.Call<AndroidJavaObject>("setType", "image/png");
 
 		AndroidJavaClass tUnityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject tUnityActivity = tUnityClass.GetStatic<AndroidJavaObject>("currentActivity");
@@ -125,6 +125,11 @@ public class ShareManager : MonoBehaviour
 
 	private void NativeShareText(string i_sShareMessage)
 	{
-		
+		AndroidJavaClass tIntentClass = new AndroidJavaClass("android.content.Intent");
+		AndroidJavaObject tIntentObject = new AndroidJavaObject("android.content.Intent");
+		tIntentObject.Call<AndroidJavaObject>("setAction", tIntentClass.GetStatic<string>("ACTION_SEND"));
+		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_TEXT"), i_sShareMessage);
+		tIntentObject.Call<AndroidJavaObject>("setType", "text/plain");
+		new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call("startActivity", tIntentObject);
 	}
 }
