@@ -243,7 +243,8 @@ namespace Game.Tests
 				Assert.Equal(0, Settings.Instance.GetSetting(EIntSetting.RateTimesToSkip));
 				Assert.Equal("market://details?id=com.studio.donutdrift", Settings.Instance.GetSetting(EStringSetting.AndroidRateUrl));
 				Restart();
-				StartWithSettingsFromTheServer(() => false);
+				int iFrames = 0;
+				StartWithSettingsFromTheServer(() => m_iRequests > 1 || ++iFrames > 300);
 				Assert.Equal(1, m_iRequests);
 				Save.SetString(ESaveDataKeyString.XmlDownloaderTime, DateTime.Now.AddSeconds(-3601).ToString());
 				Restart();
