@@ -125,7 +125,6 @@ public class FTUEController : MonoBehaviour {
         currentLabel = Instantiate(caravanLabelPrefab.gameObject);
       
         RectTransform rt = currentLabel.GetComponent<RectTransform>();
-        currentLabel.SetActive(false);
 
         // Set correct caravan-smash message
         UnityShared.Localisation.TranslatedText text = currentLabel.GetComponentInChildren<UnityShared.Localisation.TranslatedText>();
@@ -135,6 +134,7 @@ public class FTUEController : MonoBehaviour {
         foreach( var img in allImages ) {
             img.color = caravanLabelColor;
         }
+        currentLabel.SetActive(false);
 
         rt.SetParent(interactiveFtueTransform, false);
         rt.localPosition = Vector3.zero;
@@ -161,6 +161,7 @@ public class FTUEController : MonoBehaviour {
     }
 
     public void CheckToShowFTUE() {
+        logicRef.Restart();
         bShouldShowFTUE = SaveData.Instance.GetBool(ESaveDataKeyBool.FTUEset);
 
         if (bShouldShowFTUE)

@@ -66,13 +66,19 @@ namespace GoogleMobileAds.Api
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } }
-		public event EventHandler<EventArgs> OnAdClosed { add { } remove { } }
+		public event EventHandler<EventArgs> OnAdClosed;
 
 		public InterstitialAd(string adUnitId) { Debug.Log("InterstitialAd: " + adUnitId); }
 
 		public void LoadAd(AdRequest request)
 		{
 			ServiceCallbacks.Later(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
+		}
+
+		public void Show()
+		{
+			Debug.Log("InterstitialAd.Show");
+			ServiceCallbacks.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
 		}
 	}
 

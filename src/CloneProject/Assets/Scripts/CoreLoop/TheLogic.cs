@@ -185,7 +185,7 @@ public class TheLogic : MonoBehaviour
 	public List<GameObject> donutList;
 	public List<GameObject> caravanList;
 
-	private float[] caravanSpawnController;
+	private float[] caravanSpawnController = new float[0];
 
 	[Header("Car config")]
 	public GameObject[] CarList;
@@ -523,7 +523,7 @@ public class TheLogic : MonoBehaviour
 					}
 					else
 					{
-						allowedCaravans = UnityEngine.Random.Range(0, ftueCont.FtueAcceptableCaravanSpawnPoints.Length - 1);
+						allowedCaravans = UnityEngine.Random.Range(0, ftueCont.FtueAcceptableCaravanSpawnPoints.Length);
 					}
 
 					if (allowedCaravans > -1)
@@ -1112,7 +1112,7 @@ public class TheLogic : MonoBehaviour
 		bSkidding = false;
 
 		//if we weren't skidding because we hit the middle, continue the skid into game over as normal (from hitting the boundary by going too fast)
-		if (bMiddleSpin == false)
+		if (bMiddleSpin == false || bFtueActive)
 		{
 			if (!bFtueActive)
 			{
@@ -1140,7 +1140,7 @@ public class TheLogic : MonoBehaviour
 		currGameOverDelay = 0f;
 
 		desiredSkidTime = spinTimeToRemember;
-		GameOverFunc();
+		if (!bFtueActive) GameOverFunc();
 		yield break;
 	}
 

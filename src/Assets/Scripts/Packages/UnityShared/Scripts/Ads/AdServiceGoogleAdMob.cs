@@ -153,6 +153,7 @@ namespace UnityShared.Ads
 
             // Register for ad events.
             m_tInterstitialAd.OnAdLoaded += HandleOnAdLoaded;
+            m_tInterstitialAd.OnAdLoaded += (sender, args) => ((InterstitialAd)sender).Show();
             m_tInterstitialAd.OnAdFailedToLoad += HandleOnAdFailedToLoad;
             m_tInterstitialAd.OnAdClosed += HandleOnInterstitialClosed;
 
@@ -246,6 +247,7 @@ namespace UnityShared.Ads
                 reward.Type = e.Type;
                 reward.Amount = e.Amount;
                 m_tRewardVideoCallback(reward);
+                m_tRewardVideoCallback = null;
             }
         }
     }
