@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Application and Screen: this program runs as an Android build
+// Stand-in for Unity's UnityEngine.Application and Screen: this program runs as an Android build (a test may say iOS)
 // on a 1080x1920 portrait screen; OpenURL logs the URL it is given.
 using System;
 using System.IO;
@@ -33,7 +33,8 @@ namespace UnityEngine
 
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static string version { get { return "1.0"; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		// set only by tests (iOS, to restore purchases)
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; }
 		public static bool runInBackground { get; set; }

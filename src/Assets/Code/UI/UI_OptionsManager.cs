@@ -145,7 +145,7 @@ public class UI_OptionsManager : UI_BaseManager
         UI_CharacterStoreManager.TCharacterStoreObject tStoreObject = null;
         for (int i = 0; i < tStore.m_tCharacterStoreObjects.Count; ++i)
         {
-            if (tStore.m_tCharacterStoreObjects[i].m_tHorsePropertiesObject.m_sIapName == i_sID)
+            if (string.Compare(tStore.m_tCharacterStoreObjects[i].m_tHorsePropertiesObject.m_sIapName, i_sID, true) == 0)
             {
                 tStoreObject = tStore.m_tCharacterStoreObjects[i];
             }

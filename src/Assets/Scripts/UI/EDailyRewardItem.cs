@@ -1,5 +1,11 @@
-// Daily reward wheel segment; the other values are scene data.
+// Daily reward wheel segment: what it gives (the amounts and texts are the wheel's data).
 public enum EDailyRewardItem
 {
-	Nothing
+	Nothing,
+	Coins10,
+	Coins25,
+	Coins50,
+	Coins100,
+	Car,
+	FreeSpin
 }

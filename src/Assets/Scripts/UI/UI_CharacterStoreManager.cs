@@ -836,7 +836,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
         foreach (UI_CharacterStoreManager.TCharacterStoreObject tCharacterStoreObject in m_tCharacterStoreObjects)
         {
             UI_HorseProperties tHorsePropertiesObject = tCharacterStoreObject.m_tHorsePropertiesObject;
-            if (string.Compare(tHorsePropertiesObject.m_sIapName, i_sIapName) == 0)
+            if (string.Compare(tHorsePropertiesObject.m_sIapName, i_sIapName, true) == 0)
             {
                 return tHorsePropertiesObject;
             }
@@ -957,7 +957,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
         TCharacterStoreObject tCharacterStoreObject = null;
         for (int iHorsePropertiesIndex = 0; iHorsePropertiesIndex < m_tCharacterStoreObjects.Count; ++iHorsePropertiesIndex)
         {
-            if (m_tCharacterStoreObjects[iHorsePropertiesIndex].m_tHorsePropertiesObject.m_sIapName == i_sID)
+            if (string.Compare(m_tCharacterStoreObjects[iHorsePropertiesIndex].m_tHorsePropertiesObject.m_sIapName, i_sID, true) == 0)
             {
                 tCharacterStoreObject = m_tCharacterStoreObjects[iHorsePropertiesIndex];
             }

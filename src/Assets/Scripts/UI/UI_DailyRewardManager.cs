@@ -233,7 +233,7 @@ public class UI_DailyRewardManager : UI_BaseManager
             {
                 m_tSelectedHorseProperties = tHorseProperties;
 
-                if (!tHorseProperties.m_bUnlocked)
+                if (SaveData.Instance.IsLocked(tHorseProperties.m_sPrefabName))
                 {
                     return true;
                 }
@@ -455,6 +455,7 @@ public class UI_DailyRewardManager : UI_BaseManager
                 else if (tDailyReward.m_iReward > 0)
                 {
                     UI_Controller.Instance.AddCoins(m_tBestRectTransform.position, tDailyReward.m_iReward, m_iCoins, true);
+                    SaveData.Instance.IncrementInt(ESaveDataKeyInt.Coins, tDailyReward.m_iReward);
                     m_fCollectTime = UI_Controller.Instance.GetCollectTime(m_iCoins);
                 }
                 else

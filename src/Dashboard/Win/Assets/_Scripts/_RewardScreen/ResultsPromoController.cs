@@ -68,7 +68,7 @@ public class ResultsPromoController : MonoBehaviour {
 		{
 			// Get whether player owns donut doubler IAP and for how long until daily reward is ready
 			bOwnsDonutDoubler = SaveData.Instance.GetBool(ESaveDataKeyBool.OwnsDoubler);
-			float seconds = rewardScreenCont.GetDailyRewardTime();
+			float seconds = rewardScreenCont.GetDailyRewardTime() - (float)System.DateTime.UtcNow.Subtract(System.DateTime.Parse(SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay))).TotalSeconds;
 
             // If player already owns donut doubler, show promo for regular car IAPs
             if (bOwnsDonutDoubler == true)

@@ -55,7 +55,10 @@ public class PopUpChoiceController : MonoBehaviour
 
     private bool CheckPushNotifsAskCriteria ()
     {
-        return false;
+        return (int)Time.realtimeSinceStartup + AnalyticsManager.Get().m_analyticsData.totalGameTime >= requiredPlaytimeSeconds
+            && UI_Controller.Instance.coreLoopsThisSession >= requiredCoreLoopsPlayedThisSession
+            && SaveData.Instance.GetInt(ESaveDataKeyInt.IncentivisedAdsWatched) >= requiredIncentivisedAdsWatchedTotal
+            && UI_Controller.Instance.m_tScoreManager.GetScore() >= requiredMinScore;
     }
 
     private void ShowPushNotificationPopup()
