@@ -99,7 +99,7 @@ namespace Host
 					SceneManager.LoadScene(tWords[1]);
 					break;
 				case "print":
-					Console.WriteLine("[host] " + tWords[1] + " = " + Format(Read(tWords[1])));
+					Console.WriteLine("[host] " + string.Join(" ", tWords, 1, tWords.Length - 1) + " = " + Format(tWords.Length > 2 ? Call(tWords) : Read(tWords[1])));
 					break;
 				case "quit":
 					Quit();
@@ -132,7 +132,8 @@ namespace Host
 			return null;
 		}
 
-		private static void Call(string[] tWords)
+		// returns what the method returns
+		private static object Call(string[] tWords)
 		{
 			int iDot = tWords[1].LastIndexOf('.');
 			string sType = tWords[1].Substring(0, iDot);
@@ -141,18 +142,18 @@ namespace Host
 			if (tTarget == null)
 			{
 				Console.WriteLine("[host] no active " + sType);
-				return;
+				return null;
 			}
 			int iCount = tWords.Length - 2;
 			foreach (MethodInfo tMethod in tTarget.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				ParameterInfo[] tParameters = tMethod.GetParameters();
-				if (tMethod.Name == sMethod && tParameters.Length == iCount)
+				if (tMethod.Name == sMethod && iCount <= tParameters.Length && (iCount == tParameters.Length || tParameters[iCount].IsOptional))
 				{
-					object[] tArguments = new object[iCount];
-					for (int i = 0; i < iCount; i++)
+					object[] tArguments = new object[tParameters.Length];
+					for (int i = 0; i < tParameters.Length; i++)
 					{
-						tArguments[i] = Convert(tWords[i + 2], tParameters[i].ParameterType);
+						tArguments[i] = i < iCount ? Convert(tWords[i + 2], tParameters[i].ParameterType) : tParameters[i].DefaultValue;
 					}
 					try
 					{
@@ -161,15 +162,17 @@ namespace Host
 						{
 							((MonoBehaviour)tTarget).StartCoroutine((System.Collections.IEnumerator)tResult);
 						}
+						return tResult;
 					}
 					catch (TargetInvocationException e)
 					{
 						Debug.LogException(e.InnerException);
 					}
-					return;
+					return null;
 				}
 			}
 			Console.WriteLine("[host] no method " + tWords[1] + " with " + iCount + " arguments");
+			return null;
 		}
 
 		private static object Convert(string sValue, Type tType)

@@ -116,7 +116,7 @@ namespace Host
 			tWheel.m_tAllHorseProperties = new System.Collections.Generic.List<UI_HorseProperties>(tStore.m_tAllHorseProperties);
 			tWheel.m_fSpinStartVelocity = 20f;
 			tWheel.m_fSpinRandom = 5f;
-			tWheel.m_fSpinDecay = 0.05f;
+			tWheel.m_fSpinDecay = 0.005f;
 			tWheel.m_fThreshold = 0.1f;
 			tWheel.m_iCoins = 10;
 			s_tUi.m_tParticles = Ui("Particles", s_tCanvas, typeof(ParticleSystem), typeof(UI_Particles)).GetComponent<UI_Particles>();

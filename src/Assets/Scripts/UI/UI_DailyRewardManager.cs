@@ -375,6 +375,7 @@ public class UI_DailyRewardManager : UI_BaseManager
     {
         if (m_eState != i_eState)
         {
+            m_eState = i_eState;
             switch (i_eState)
             {
                 case EDailyRewardState.Showing:
@@ -428,8 +429,6 @@ public class UI_DailyRewardManager : UI_BaseManager
                     break;
                 }
             }
-
-            m_eState = i_eState;
         }
     }
 
