@@ -89,6 +89,9 @@ namespace Host
 				case "call":
 					Call(tWords);
 					break;
+				case "click":
+					Click(tWords[1]);
+					break;
 				case "pause":
 					EngineLoop.SendToAll("OnApplicationPause", true);
 					break;
@@ -130,6 +133,18 @@ namespace Host
 				}
 			}
 			return null;
+		}
+
+		// a click on the active button of that name, if it is interactable
+		private static void Click(string sName)
+		{
+			UnityEngine.UI.Button tButton = Array.Find(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>(), b => b.name == sName && b.enabled);
+			if (tButton == null || !tButton.interactable)
+			{
+				Console.WriteLine("[host] no active, interactable button " + sName);
+				return;
+			}
+			tButton.onClick.Invoke();
 		}
 
 		// returns what the method returns

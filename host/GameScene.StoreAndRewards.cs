@@ -141,19 +141,19 @@ namespace Host
 			tReward.rewardParent.SetActive(false);
 			tReward.rewardText = Label("Amount", tReward.rewardParent.transform, "X");
 			tReward.rewardVariancePercent = 0.2f;
-			Press("OpenButton", tReward.readyObject.transform, () =>
+			Press("FreeGiftButton", tReward.readyObject.transform, () =>
 			{
 				tPromo.SetJustCollectedReward(true);
 				s_tUi.m_tScreenManager.SwitchScreens(tScreen);
 				tReward.EnterRewardScreen();
 			});
 
-			Press("Button", tPromo.donutDoublerPromoObject.transform, () =>
+			Press("DoublerPromoButton", tPromo.donutDoublerPromoObject.transform, () =>
 			{
 				tPromo.SetJustViewedDoubler(true);
 				s_tUi.SwitchScreens(EScreenType.CharacterStore);
 			});
-			Press("Button", tPromo.regularPromoObject.transform, tPromo.RegularPromoClick);
+			Press("CarPromoButton", tPromo.regularPromoObject.transform, tPromo.RegularPromoClick);
 			tPromo.donutDoublerPromoObject.SetActive(false);
 			tPromo.regularPromoObject.SetActive(false);
 			tPromo.CarsToPromote.AddRange(s_tUi.m_tCharacterStoreManager.m_tAllHorseProperties.FindAll(c => c.m_bInAppPurchase && !c.m_bDonutDoubler));
@@ -171,7 +171,7 @@ namespace Host
 			tGeneric.CoinDoublerBoughtBodyString = "Every donut now counts twice, and the ads are gone.";
 			tGeneric.OtherIAPBoughtHeaderString = "Thank you!";
 			tGeneric.OtherIAPBoughtBodyString = "Your new car is ready, and the ads are gone.";
-			Press("OkButton", tGeneric.PopUpScreen.transform, tGeneric.DismissPopup);
+			Press("PopUpOkButton", tGeneric.PopUpScreen.transform, tGeneric.DismissPopup);
 			UI_ActivateBaseScreen tTapToStart = Find("TapToStart");
 			tTapToStart.m_tSetActiveEvent.AddListener(tGeneric.CheckToShowIAPWarningPopup);
 			Press("NoAdsButton", tTapToStart.transform, tGeneric.CheckToShowRemoveAdsPopup).gameObject.AddComponent<UI_NoAdButton>();
