@@ -140,7 +140,6 @@ namespace Host
 			tReward.rewardParent = Ui("Reward", tGift.transform);
 			tReward.rewardParent.SetActive(false);
 			tReward.rewardText = Label("Amount", tReward.rewardParent.transform, "X");
-			tReward.rewardVariancePercent = 0.2f;
 			Press("FreeGiftButton", tReward.readyObject.transform, () =>
 			{
 				tPromo.SetJustCollectedReward(true);
