@@ -35,6 +35,7 @@ public class UI_ExtraChanceManager:UI_BaseManager
 			UI_Controller.Instance.ResetBestScore();
 			logic.ExtraChance();
 			m_bExtraChanceGiven = true;
+			SaveData.Instance.IncrementInt(ESaveDataKeyInt.IncentivisedAdsWatched, 1);
 			UI_Controller.Instance.StartGame();
 			Debug.Log ("ad finished");
 
