@@ -153,8 +153,10 @@ namespace Host
 				s_tUi.SwitchScreens(EScreenType.CharacterStore);
 			});
 			Press("CarPromoButton", tPromo.regularPromoObject.transform, tPromo.RegularPromoClick);
-			tPromo.donutDoublerPromoObject.SetActive(false);
-			tPromo.regularPromoObject.SetActive(false);
+			foreach (GameObject tHidden in new GameObject[] { tReward.readyObject, tReward.waitObject, tPromo.donutDoublerPromoObject, tPromo.regularPromoObject })
+			{
+				tHidden.SetActive(false);
+			}
 			tPromo.CarsToPromote.AddRange(s_tUi.m_tCharacterStoreManager.m_tAllHorseProperties.FindAll(c => c.m_bInAppPurchase && !c.m_bDonutDoubler));
 		}
 
