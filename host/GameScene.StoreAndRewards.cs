@@ -11,18 +11,18 @@ namespace Host
 		static partial void AddStoreAndRewards()
 		{
 			UI_CharacterStoreManager tStore = s_tUi.m_tCharacterStoreManager;
-			AddCars(tStore);
-			AddPurchases(tStore);
+			AddStoreCars(tStore);
+			AddStoreProducts(tStore);
 			AddGatchaButton();
 			AddDailyWheel(tStore);
 			AddFreeGift();
-			AddPopUps();
+			AddIapPopUps();
 			s_tUi.m_tCanvasScreens = s_tCanvas.GetComponentsInChildren<UI_ActivateBaseScreen>(true);
 		}
 
 		// the cars after the first two: one more for coins, one for cash (both in the gatcha), the donut doubler for cash only;
 		// the store's carousel settings, its buttons (select and play, buy for coins or for cash, back) and the way in from the results
-		private static void AddCars(UI_CharacterStoreManager tStore)
+		private static void AddStoreCars(UI_CharacterStoreManager tStore)
 		{
 			UI_HorseProperties tCamper = Car("Car_Camper", "The Camper", 300, false);
 			tCamper.m_iRarity = 2;
@@ -44,7 +44,7 @@ namespace Host
 			});
 			Button tCash = Press("CashButton", tStore.m_tBuyButton.transform, tStore.BuyCharacterForCash);
 			tStore.m_tBuyButtonText.transform.SetParent(tCash.transform, false);
-			FindObjectOfType<GatchaManager>().backButton.GetComponent<Button>().onClick.AddListener(s_tLogic.DestroyShopCar);
+			Object.FindObjectOfType<GatchaManager>().backButton.GetComponent<Button>().onClick.AddListener(s_tLogic.DestroyShopCar);
 			Press("StoreButton", Find("ResultsButtons").transform, () => s_tUi.SwitchScreens(EScreenType.CharacterStore));
 		}
 
@@ -62,9 +62,9 @@ namespace Host
 		}
 
 		// the in-app products are the cash cars; restoring them is the options screen's (its manager stands here)
-		private static void AddPurchases(UI_CharacterStoreManager tStore)
+		private static void AddStoreProducts(UI_CharacterStoreManager tStore)
 		{
-			FindObjectOfType<StoreManager>().m_tIapProducts = tStore.m_tAllHorseProperties.FindAll(c => c.m_bInAppPurchase).ConvertAll(c => new StoreManager.TIapProduct { m_eProductType = c.m_eProductType, m_sIapName = c.m_sIapName }).ToArray();
+			Object.FindObjectOfType<StoreManager>().m_tIapProducts = tStore.m_tAllHorseProperties.FindAll(c => c.m_bInAppPurchase).ConvertAll(c => new StoreManager.TIapProduct { m_eProductType = c.m_eProductType, m_sIapName = c.m_sIapName }).ToArray();
 			new GameObject("OptionsManager", typeof(UI_OptionsManager));
 		}
 
@@ -83,7 +83,7 @@ namespace Host
 		{
 			UI_DailyRewardManager tWheel = new GameObject("DailyRewardManager", typeof(UI_DailyRewardManager)).GetComponent<UI_DailyRewardManager>();
 			UI_ActivateBaseScreen tTapToStart = Find("TapToStart");
-			tTapToStart.m_tManagers = new UI_BaseManager[] { tWheel };
+			tTapToStart.m_tManagers = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(tTapToStart.m_tManagers, tWheel));
 			tWheel.m_tDailyRewardScreen = Ui("DailyRewardPanel", tTapToStart.transform);
 			tWheel.m_tDailyRewardObjects = new GameObject[] { Press("DailyRewardButton", tWheel.m_tDailyRewardScreen.transform, tWheel.TriggerScreen).gameObject };
 			tWheel.m_tTimerObjects = new GameObject[] { Ui("DailyRewardTimer", tWheel.m_tDailyRewardScreen.transform) };
@@ -105,9 +105,9 @@ namespace Host
 			}
 			tWheel.m_tDailyRewards = new UI_DailyRewardManager.TDailyReward[]
 			{
-				Reward(EDailyRewardItem.Coins10, 10), Reward(EDailyRewardItem.Coins25, 25), Reward(EDailyRewardItem.Coins50, 50), Reward(EDailyRewardItem.Coins100, 100),
+				WheelReward(EDailyRewardItem.Coins10, 10), WheelReward(EDailyRewardItem.Coins25, 25), WheelReward(EDailyRewardItem.Coins50, 50), WheelReward(EDailyRewardItem.Coins100, 100),
 				new UI_DailyRewardManager.TDailyReward { m_eItem = EDailyRewardItem.Car, m_sRewardText = "You won {0}!", m_sBackupText = "{0} is yours already: {1} coins!", m_sButtonText = "Claim", m_iReward = 50, m_bGatcha = true },
-				new UI_DailyRewardManager.TDailyReward { m_eItem = EDailyRewardItem.FreeSpin, m_sRewardText = "Free spin!", m_sBackupText = "", m_sButtonText = "Spin again", m_bFreeSpin = true }
+				new UI_DailyRewardManager.TDailyReward { m_eItem = EDailyRewardItem.FreeSpin, m_sRewardText = "Free spin!", m_sButtonText = "Spin again", m_bFreeSpin = true }
 			};
 			tWheel.m_tSpinObjects = new GameObject[] { Press("SpinButton", tScreen.transform, tWheel.Spin).gameObject };
 			tWheel.m_tClaimObjects = new GameObject[] { Press("ClaimButton", tScreen.transform, tWheel.Claim).gameObject };
@@ -123,9 +123,9 @@ namespace Host
 			s_tUi.m_iNumParticles = 20;
 		}
 
-		private static UI_DailyRewardManager.TDailyReward Reward(EDailyRewardItem eItem, int iCoins)
+		private static UI_DailyRewardManager.TDailyReward WheelReward(EDailyRewardItem eItem, int iCoins)
 		{
-			return new UI_DailyRewardManager.TDailyReward { m_eItem = eItem, m_sRewardText = "{0} coins!", m_sBackupText = "", m_sButtonText = "Collect", m_iReward = iCoins };
+			return new UI_DailyRewardManager.TDailyReward { m_eItem = eItem, m_sRewardText = "{0} coins!", m_sButtonText = "Collect", m_iReward = iCoins };
 		}
 
 		// the free gift: the ready sign on the results opens its screen, where the caravan drops in, is smashed and gives coins
@@ -161,7 +161,7 @@ namespace Host
 		}
 
 		// the info popups: the in-app warning on the first tap-to-start, the remove-ads info from its button; the push ask's answers
-		private static void AddPopUps()
+		private static void AddIapPopUps()
 		{
 			PopUpGenericController tGeneric = s_tUi.m_tCharacterStoreManager.popUpCont;
 			tGeneric.IAPWarningHeaderString = "In-app purchases";
@@ -182,11 +182,6 @@ namespace Host
 			{
 				tAnswer.AddComponent<Button>().onClick.AddListener(tChoice.DismissPopup);
 			}
-		}
-
-		private static T FindObjectOfType<T>() where T : Object
-		{
-			return Object.FindObjectOfType<T>();
 		}
 	}
 }
