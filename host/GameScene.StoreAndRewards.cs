@@ -61,11 +61,10 @@ namespace Host
 			return tCar;
 		}
 
-		// the in-app products are the cash cars; restoring them is the options screen's (its manager stands here)
+		// the in-app products are the cash cars; restoring them is the options screen's
 		private static void AddStoreProducts(UI_CharacterStoreManager tStore)
 		{
 			Object.FindObjectOfType<StoreManager>().m_tIapProducts = tStore.m_tAllHorseProperties.FindAll(c => c.m_bInAppPurchase).ConvertAll(c => new StoreManager.TIapProduct { m_eProductType = c.m_eProductType, m_sIapName = c.m_sIapName }).ToArray();
-			new GameObject("OptionsManager", typeof(UI_OptionsManager));
 		}
 
 		// the results' gatcha button: its price, pressed when the bar is full
