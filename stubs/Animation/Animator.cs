@@ -20,12 +20,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 	}
 
-	public struct AnimatorStateInfo
-	{
-		public int shortNameHash { get; internal set; }
-		public float normalizedTime { get; internal set; }
-	}
-
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
@@ -50,15 +44,6 @@ namespace UnityEngine
 		public void SetInteger(int id, int value) { m_tParameters[id] = value; }
 		public void SetFloat(int id, float value) { m_tParameters[id] = value; }
 		public void SetTrigger(int id) { m_tParameters[id] = true; }
-		public bool GetBool(int id) { return Parameter<bool>(id); }
-		public int GetInteger(int id) { return Parameter<int>(id); }
-		public float GetFloat(int id) { return Parameter<float>(id); }
-
-		private T Parameter<T>(int id)
-		{
-			object tValue;
-			return m_tParameters.TryGetValue(id, out tValue) && tValue is T ? (T)tValue : default(T);
-		}
 
 		// normalizedTime negative infinity: go on from the current time in the same state, else from the start
 		public void Play(int stateNameHash, int layer, float normalizedTime)
@@ -78,17 +63,6 @@ namespace UnityEngine
 
 		public void SetTime(double time) { m_fTime = (float)time; }
 		public void Update(float deltaTime) { m_fTime += deltaTime * speed; }
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			AnimationClip tClip = CurrentClip();
-			float fLength = ClipLength();
-			return new AnimatorStateInfo
-			{
-				shortNameHash = m_bPlayed || tClip == null ? m_iStateHash : StringToHash(tClip.name),
-				normalizedTime = fLength > 0f ? m_fTime / fLength : 0f
-			};
-		}
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{

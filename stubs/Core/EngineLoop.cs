@@ -39,7 +39,6 @@ namespace UnityEngine
 		}
 
 		internal static int SceneIndex(string sName) { return s_tSceneOrder.IndexOf(sName); }
-		internal static string SceneName(int iIndex) { return s_tSceneOrder[iIndex]; }
 
 		// destroys every object and forgets all state but the registered scenes
 		public static void Reset()
@@ -464,26 +463,6 @@ namespace UnityEngine
 			return tCoroutine;
 		}
 
-		internal static void StartInvoke(MonoBehaviour tOwner, string sMethod, float fTime, float fRepeat)
-		{
-			Coroutine tCoroutine = StartCoroutine(tOwner, InvokeRoutine(tOwner, sMethod, fTime, fRepeat));
-			tCoroutine.m_sInvokedMethod = sMethod;
-		}
-
-		private static IEnumerator InvokeRoutine(MonoBehaviour tOwner, string sMethod, float fTime, float fRepeat)
-		{
-			yield return new WaitForSeconds(fTime);
-			do
-			{
-				CallMethod(tOwner, sMethod, null);
-				if (fRepeat > 0f)
-				{
-					yield return new WaitForSeconds(fRepeat);
-				}
-			}
-			while (fRepeat > 0f);
-		}
-
 		internal static void StopCoroutines(MonoBehaviour tOwner, Predicate<Coroutine> tWhich)
 		{
 			if (tOwner == null && ReferenceEquals(tOwner, null))
@@ -497,11 +476,6 @@ namespace UnityEngine
 					tCoroutine.m_bDone = true;
 				}
 			}
-		}
-
-		internal static bool HasCoroutine(MonoBehaviour tOwner, Predicate<Coroutine> tWhich)
-		{
-			return s_tCoroutines.Exists(c => !c.m_bDone && c.m_tOwner == (object)tOwner && tWhich(c));
 		}
 
 		private static void Advance(Coroutine tCoroutine)

@@ -5,11 +5,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None,
-		Escape,
-		Space,
-		Return,
-		Backspace
+		Escape
 	}
 
 	public enum TouchPhase
@@ -17,13 +13,11 @@ namespace UnityEngine
 		Began,
 		Moved,
 		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;

@@ -115,11 +115,7 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
 
 		private static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
 		{
@@ -264,8 +260,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -386,18 +380,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component tComponent in m_tComponents)
-			{
-				if (!tComponent.m_bDestroyed && tComponent.GetType().Name == type)
-				{
-					return tComponent;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> tFound = new List<T>();
@@ -454,10 +436,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool bReceived = false;
@@ -504,27 +482,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] tFound = FindGameObjectsWithTag(tag);
-			return tFound.Length > 0 ? tFound[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> tFound = new List<GameObject>();
-			foreach (GameObject tObject in EngineLoop.LiveObjects())
-			{
-				if (tObject.tag == tag && tObject.activeInHierarchy)
-				{
-					tFound.Add(tObject);
-				}
-			}
-			return tFound.ToArray();
-		}
 	}
 
 	public enum SendMessageOptions
@@ -546,28 +503,13 @@ namespace UnityEngine
 			set { if (m_tGameObject != null) m_tGameObject.name = value; else base.name = value; }
 		}
 
-		public string tag
-		{
-			get { return m_tGameObject.tag; }
-			set { m_tGameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag) { return m_tGameObject.tag == tag; }
-
 		public T GetComponent<T>() { return m_tGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_tGameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_tGameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_tGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_tGameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_tGameObject.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return m_tGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_tGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_tGameObject.GetComponentInParent<T>(); }
 
-		public void SendMessage(string methodName) { m_tGameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_tGameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_tGameObject.SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_tGameObject.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

@@ -74,12 +74,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);

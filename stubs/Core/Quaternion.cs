@@ -95,9 +95,6 @@ namespace UnityEngine
 			return v + tT * q.w + Vector3.Cross(tQ, tT);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }

@@ -5,8 +5,7 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
 	{
-		Single,
-		Additive
+		Single
 	}
 
 	public struct Scene
@@ -21,7 +20,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public string name { get { return m_sName; } }
-		public int buildIndex { get { return m_iBuildIndex; } }
 	}
 
 	public static class SceneManager
@@ -33,7 +31,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() { return m_tActiveScene; }
 
 		public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName); }
-		public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(EngineLoop.SceneName(sceneBuildIndex)); }
 
 		internal static void RaiseSceneLoaded(Scene tScene)
 		{

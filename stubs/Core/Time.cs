@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - m_fLevelLoadTime; } }
 		public static int frameCount { get; internal set; }
 
 		internal static float m_fLevelLoadTime;

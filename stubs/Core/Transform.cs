@@ -131,8 +131,6 @@ namespace UnityEngine
 			get { return m_tParent != null ? Vector3.Scale(m_tParent.lossyScale, localScale) : localScale; }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -160,9 +158,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 
 		public void Rotate(Vector3 eulers, Space relativeTo)
@@ -179,21 +174,6 @@ namespace UnityEngine
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self)
-			{
-				localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			}
-			else
-			{
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-			}
-		}
 
 		public Transform Find(string n)
 		{

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { m_tCalls.Add(call); }
 		public void RemoveListener(UnityAction call) { m_tCalls.Remove(call); }
-		public void RemoveAllListeners() { m_tCalls.Clear(); }
 
 		public void Invoke()
 		{
@@ -28,8 +27,6 @@ namespace UnityEngine.Events
 		[SerializeField] private List<UnityAction<T0>> m_tCalls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { m_tCalls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_tCalls.Remove(call); }
-		public void RemoveAllListeners() { m_tCalls.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{

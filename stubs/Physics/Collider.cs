@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Collider, BoxCollider and SphereCollider: world bounds for the
+// Stand-in for Unity's UnityEngine.Collider and BoxCollider: world bounds for the
 // trigger step of PhysicsWorld.
 namespace UnityEngine
 {
@@ -26,21 +26,5 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 
 		public override Bounds bounds { get { return PhysicsWorld.Box(transform, center, size); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 vScale = transform.lossyScale;
-				float fScale = Mathf.Max(Mathf.Abs(vScale.x), Mathf.Max(Mathf.Abs(vScale.y), Mathf.Abs(vScale.z)));
-				return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * radius * fScale));
-			}
-		}
 	}
 }

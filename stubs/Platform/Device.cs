@@ -1,4 +1,4 @@
-// Stand-in for Unity's Handheld, SystemInfo and UnityEngine.iOS.Device: the device is this machine,
+// Stand-in for Unity's Handheld and SystemInfo: the device is this machine,
 // a handheld by type; its identifier is made from the machine's id, the same in every run on it.
 using System;
 using System.IO;
@@ -10,10 +10,7 @@ namespace UnityEngine
 {
 	public enum DeviceType
 	{
-		Unknown,
-		Handheld,
-		Console,
-		Desktop
+		Handheld
 	}
 
 	public static class Handheld
@@ -33,13 +30,5 @@ namespace UnityEngine
 			string sId = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
 			return SHA1.HashData(Encoding.UTF8.GetBytes(sId));
 		}
-	}
-}
-
-namespace UnityEngine.iOS
-{
-	public static class Device
-	{
-		public static string vendorIdentifier { get { return new Guid(SystemInfo.MachineHash().AsSpan(0, 16)).ToString().ToUpperInvariant(); } }
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
-		public TextAsset(string text) { bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] tBytes) { bytes = tBytes; }
 	}
 

@@ -15,12 +15,6 @@ namespace UnityEngine
 				get { return m_tSystem.m_fDuration; }
 				set { m_tSystem.m_fDuration = value; }
 			}
-
-			public bool loop
-			{
-				get { return m_tSystem.m_bLoop; }
-				set { m_tSystem.m_bLoop = value; }
-			}
 		}
 
 		[SerializeField]
@@ -41,12 +35,6 @@ namespace UnityEngine
 				m_bPlaying = true;
 				m_fStartTime = Time.time;
 			}
-		}
-
-		public void Stop()
-		{
-			m_bPlaying = false;
-			particleCount = 0;
 		}
 
 		public void Emit(int count) { particleCount += count; }

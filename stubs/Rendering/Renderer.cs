@@ -87,7 +87,6 @@ namespace UnityEngine
 		}
 
 		public void SetColor(string name, Color value) { m_tColors[name] = value; }
-		public Color GetColor(string name) { Color tColor; return m_tColors.TryGetValue(name, out tColor) ? tColor : Color.black; }
 	}
 
 	public class Sprite : Object

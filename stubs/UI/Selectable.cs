@@ -15,10 +15,8 @@ namespace UnityEngine.UI
 	{
 		public enum Transition
 		{
-			None,
 			ColorTint,
-			SpriteSwap,
-			Animation
+			SpriteSwap
 		}
 
 		public Transition transition = Transition.ColorTint;
