@@ -15,7 +15,6 @@ namespace UnityEngine
 		private static readonly List<KeyValuePair<Object, float>> s_tDestroyQueue = new List<KeyValuePair<Object, float>>();
 		private static readonly List<Component> s_tPendingAwake = new List<Component>();
 		private static readonly Dictionary<string, Action> s_tScenes = new Dictionary<string, Action>();
-		private static readonly List<string> s_tSceneOrder = new List<string>();
 		private static readonly Dictionary<string, MethodInfo[]> s_tMethodCache = new Dictionary<string, MethodInfo[]>();
 		private static readonly HashSet<Component> s_tAwoken = new HashSet<Component>();
 		private static readonly HashSet<Component> s_tLive = new HashSet<Component>();
@@ -31,14 +30,8 @@ namespace UnityEngine
 
 		public static void RegisterScene(string sName, Action tBuilder)
 		{
-			if (!s_tScenes.ContainsKey(sName))
-			{
-				s_tSceneOrder.Add(sName);
-			}
 			s_tScenes[sName] = tBuilder;
 		}
-
-		internal static int SceneIndex(string sName) { return s_tSceneOrder.IndexOf(sName); }
 
 		// destroys every object and forgets all state but the registered scenes
 		public static void Reset()
@@ -349,8 +342,7 @@ namespace UnityEngine
 					DestroyNow(tObject);
 				}
 			}
-			Time.m_fLevelLoadTime = Time.time;
-			SceneManagement.Scene tScene = new SceneManagement.Scene(sName, SceneIndex(sName));
+			SceneManagement.Scene tScene = new SceneManagement.Scene(sName);
 			SceneManagement.SceneManager.m_tActiveScene = tScene;
 			s_bLoading = true;
 			try

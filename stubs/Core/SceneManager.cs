@@ -11,12 +11,10 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		private readonly string m_sName;
-		private readonly int m_iBuildIndex;
 
-		internal Scene(string sName, int iBuildIndex)
+		internal Scene(string sName)
 		{
 			m_sName = sName;
-			m_iBuildIndex = iBuildIndex;
 		}
 
 		public string name { get { return m_sName; } }

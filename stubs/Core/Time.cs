@@ -21,8 +21,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; internal set; }
 
-		internal static float m_fLevelLoadTime;
-
 		internal static void Advance()
 		{
 			frameCount++;
@@ -36,7 +34,6 @@ namespace UnityEngine
 			time = 0f;
 			unscaledTime = 0f;
 			frameCount = 0;
-			m_fLevelLoadTime = 0f;
 		}
 	}
 }
