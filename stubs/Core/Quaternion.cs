@@ -51,7 +51,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap(fX * Mathf.Rad2Deg), Wrap(fY * Mathf.Rad2Deg), Wrap(fZ * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		private static float Wrap(float fAngle)

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public float this[int index]
 		{
 			get { return index == 0 ? x : y; }
-			set { if (index == 0) x = value; else y = value; }
 		}
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public float this[int index]
 		{
 			get { return index == 0 ? x : (index == 1 ? y : z); }
-			set { if (index == 0) x = value; else if (index == 1) y = value; else z = value; }
 		}
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }

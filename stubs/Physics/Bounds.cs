@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Vector3 size
 		{
 			get { return extents * 2f; }
-			set { extents = value * 0.5f; }
 		}
 
 		public Vector3 min { get { return center - extents; } }

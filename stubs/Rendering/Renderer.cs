@@ -30,7 +30,6 @@ namespace UnityEngine
 				}
 				return m_tMaterial;
 			}
-			set { sharedMaterial = value; }
 		}
 	}
 
