@@ -55,6 +55,7 @@ namespace UnityEngine
 			s_bLoading = false;
 			ExceptionsLogged = 0;
 			Time.Reset();
+			Random.Reset();
 			Input.Reset();
 			SceneManagement.SceneManager.m_tActiveScene = default(SceneManagement.Scene);
 		}

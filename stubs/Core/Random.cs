@@ -7,6 +7,9 @@ namespace UnityEngine
 	{
 		private static System.Random s_tGenerator = new System.Random(0);
 
+		// the generator as the program starts
+		internal static void Reset() { s_tGenerator = new System.Random(0); }
+
 		public static float value { get { return (float)s_tGenerator.NextDouble(); } }
 
 		// the maximum is inclusive for floats
