@@ -114,10 +114,10 @@ namespace UnityEngine
 			return tFound.ToArray();
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, position, rotation); }
 
-		private static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		private static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (IsNull(original))
 			{
@@ -137,10 +137,6 @@ namespace UnityEngine
 			GameObject tClone = CloneHierarchy(tSource, tMap);
 			tClone.name = tSource.name + "(Clone)";
 			Transform tTransform = tClone.transform;
-			if (parent != null)
-			{
-				tTransform.SetParent(parent, worldPositionStays && position == null);
-			}
 			if (position != null)
 			{
 				tTransform.position = position.Value;
@@ -436,14 +432,14 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			bool bReceived = false;
 			foreach (Component tComponent in m_tComponents.ToArray())
 			{
 				if (tComponent is MonoBehaviour && !tComponent.m_bDestroyed)
 				{
-					bReceived |= EngineLoop.CallMessage(tComponent, methodName, value == null ? null : new object[] { value });
+					bReceived |= EngineLoop.CallMessage(tComponent, methodName, null);
 				}
 			}
 			if (!bReceived && options == SendMessageOptions.RequireReceiver)
@@ -509,7 +505,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_tGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_tGameObject.GetComponentInParent<T>(); }
 
-		public void SendMessage(string methodName, SendMessageOptions options) { m_tGameObject.SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_tGameObject.SendMessage(methodName, options); }
 	}
 
 	public class Behaviour : Component
