@@ -8,22 +8,6 @@ namespace Game.Tests
 	// The Game scene's core run (J02, J03, J04, J06, J09, J10, J22) and the rules it rests on.
 	public class GameTests : HostTest
 	{
-		private static TheLogic Logic { get { return TheLogic.Instance; } }
-		private static UI_Controller Ui { get { return UI_Controller.Instance; } }
-
-		// the game scene, the tutorial seen, the tap-to-start button pressed: the run waits for its first tap
-		private void StartRun()
-		{
-			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
-		}
-
-		// a copy of the prefab put where the car is, as driving into it would
-		private void DriveInto(GameObject tPrefab)
-		{
-			Object.Instantiate(tPrefab, Logic.TheCar.transform.position, Quaternion.identity);
-			Run("frames 1");
-		}
-
 		// the results screen's animation events, as its clip fires them
 		private void Results()
 		{

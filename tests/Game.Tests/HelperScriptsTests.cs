@@ -10,7 +10,6 @@ namespace Game.Tests
 	// The helper scripts where the Game and Runner scenes use them (J33), and their rules.
 	public class HelperScriptsTests : HostTest
 	{
-		private static TheLogic Logic { get { return TheLogic.Instance; } }
 		private static Transform Canvas { get { return UI_Controller.Instance.m_tCanvas.transform; } }
 
 		private static T Find<T>() where T : Component { return (T)GameHost.Find(typeof(T).Name); }

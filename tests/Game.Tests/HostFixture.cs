@@ -28,6 +28,22 @@ namespace Game.Tests
 			}
 		}
 
+		protected static TheLogic Logic { get { return TheLogic.Instance; } }
+		protected static UI_Controller Ui { get { return UI_Controller.Instance; } }
+
+		// the game scene, the tutorial seen, the tap-to-start button pressed: the run waits for its first tap
+		protected void StartRun()
+		{
+			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
+		}
+
+		// a copy of the prefab put where the car is, as driving into it would
+		protected void DriveInto(UnityEngine.GameObject tPrefab)
+		{
+			UnityEngine.Object.Instantiate(tPrefab, Logic.TheCar.transform.position, UnityEngine.Quaternion.identity);
+			Run("frames 1");
+		}
+
 		// quits, then starts the program again on the same saved data
 		protected void Restart()
 		{

@@ -22,8 +22,6 @@ namespace Game.Tests
 		private string m_sUrl;
 		private int m_iRequests;
 
-		private static TheLogic Logic { get { return TheLogic.Instance; } }
-		private static UI_Controller Ui { get { return UI_Controller.Instance; } }
 		private static UI_MissionManager Missions { get { return Ui.m_tMissionManager; } }
 		private static PopUpRateUsController RateUs { get { return Ui.m_tCoinCounterManager.popUpRateUsCont; } }
 		private static SaveData Save { get { return SaveData.Instance; } }
@@ -33,15 +31,10 @@ namespace Game.Tests
 			return (int)GameHost.Read("UI_MissionManager.MissionCache[" + (int)eKey + "]");
 		}
 
-		private void StartRun()
+		private void StartTappedRun()
 		{
-			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5", "tap");
-		}
-
-		private void DriveInto(GameObject tPrefab)
-		{
-			UnityEngine.Object.Instantiate(tPrefab, Logic.TheCar.transform.position, Quaternion.identity);
-			Run("frames 1");
+			StartRun();
+			Run("tap");
 		}
 
 		// the run spins out; the extra-chance offer, if made, is declined; the results' animation events fire
@@ -89,12 +82,12 @@ namespace Game.Tests
 		[Fact]
 		public void AMissionIsMadeAtGameOverCountedCompletedInTheRunItsCoinsBankedAndKeptOverARestart()
 		{
-			StartRun();
+			StartTappedRun();
 			Assert.Equal(1, Progress(ESaveDataKeyMission.Unlocks));
 			EndRun();
 			Assert.Equal("0" + c_sDonutsText, Missions.m_tProgressText.text);
 			m_tHost.Start();
-			StartRun();
+			StartTappedRun();
 			Run("press", "seconds 1");
 			Assert.Equal("0" + c_sDonutsText, Missions.missionProgressTextInGame.text);
 			for (int i = 0; i < 5; i++)
@@ -140,7 +133,7 @@ namespace Game.Tests
 		[Fact]
 		public void ProgressSetAndCountedAddUpInWhatGameOverSaves()
 		{
-			StartRun();
+			StartTappedRun();
 			Ui.SetMission(ESaveDataKeyMission.TotalDonutsHit, 20);
 			DriveInto(Logic.DonutPrefab);
 			EndRun();

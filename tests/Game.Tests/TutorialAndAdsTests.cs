@@ -11,8 +11,6 @@ namespace Game.Tests
 	// The tutorial (J05), the extra chance (J07), play again through the interstitial gate (J08) and ad routing (J26).
 	public class TutorialAndAdsTests : HostTest
 	{
-		private static TheLogic Logic { get { return TheLogic.Instance; } }
-		private static UI_Controller Ui { get { return UI_Controller.Instance; } }
 		private static FTUEController Ftue { get { return UnityEngine.Object.FindObjectOfType<FTUEController>(); } }
 		private static string Header { get { return Ftue.headerTextObject.GetComponent<Text>().text; } }
 
@@ -212,8 +210,7 @@ namespace Game.Tests
 
 		private void DriveIntoACaravan()
 		{
-			UnityEngine.Object.Instantiate(Logic.caravanPrefab, Logic.TheCar.transform.position, Quaternion.identity);
-			Run("frames 1");
+			DriveInto(Logic.caravanPrefab);
 			Assert.Equal(1, Logic.Score);
 		}
 
