@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
@@ -30,6 +31,7 @@ namespace Host
 
 			SaveData tSaveData = new GameObject("SaveData").AddComponent<SaveData>();
 			tSaveData.m_tSaveDataInfoMission = new[] { new SaveData.TSaveDataInfoMission { m_eKey = ESaveDataKeyMission.Rated, m_sKey = "Rated" } };
+			tSaveData.m_tSaveDataInfoInt = new[] { new SaveData.TSaveDataInfoInt { m_eKey = ESaveDataKeyInt.Coins, m_sKey = "Coins" } };
 			tSaveData.m_tSaveDataInfoBool = new[]
 			{
 				new SaveData.TSaveDataInfoBool { m_eKey = ESaveDataKeyBool.Music, m_sKey = "Music", m_bDefault = true },
@@ -40,9 +42,9 @@ namespace Host
 			tAudio.SfxMixer = new AudioMixer();
 			tAudio.m_tAudioSources = Array.ConvertAll(new[] { "amb_misc", "vox_comm_start", "vox_comm_finish", "vox_comm_race" },
 				s => new AudioHandler.LocalAudioSource { m_sKey = s, m_tAudioClips = new[] { new AudioClip { length = 2f } } });
-			new GameObject("GameController").AddComponent<GameController>();
+			GameController tGameController = new GameObject("GameController").AddComponent<GameController>();
 
-			// the UI the player calls: no screens, the in-game coin counter only
+			// the UI the player calls: no screens; the in-game coin counter, the score, and buttons
 			GameObject tCanvas = new GameObject("Canvas", typeof(RectTransform));
 			tCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
 			UI_ScreenManager tScreens = tCanvas.AddComponent<UI_ScreenManager>();
@@ -52,11 +54,19 @@ namespace Host
 			tCoinCounter.m_tHomingCoin = Prefab("HomingCoin", typeof(RectTransform), typeof(Image)).AddComponent<UI_HomingCoin>();
 			tCoinCounter.m_tCoinTarget = tCoinCounter.resultsScreenTarget = Ui("CoinTarget", tCanvas.transform).GetComponent<RectTransform>();
 			tCoinCounter.inGameCurrentSoftCurrencyText = Ui("Coins", tCanvas.transform).AddComponent<Text>();
+			tCoinCounter.inGameTotalSoftCurrencyText = Ui("TotalCoins", tCanvas.transform).AddComponent<Text>();
 			tCoinCounter.m_fTime = 0.5f;
 			UI_Controller tUI = new GameObject("UI_Controller").AddComponent<UI_Controller>();
 			tUI.m_tScreenManager = tScreens;
 			tUI.m_tCanvas = tCanvas.AddComponent<Canvas>();
 			tUI.m_tCoinCounterManager = tCoinCounter;
+			tUI.m_tScoreManager = tCanvas.AddComponent<UI_ScoreManager>();
+			tUI.m_tScoreManager.m_tScoreText = Ui("Score", tCanvas.transform).AddComponent<Text>();
+			new GameObject("TheLogic_Hi"); // UI_ScoreManager.Start looks it up by name (the donut game's logic: none here)
+			// restart: the scores and the coin counter back to 0, then the round and the world back to their start
+			Button tRestart = Press("RestartButton", tCanvas.transform, tGameController.ResetScores);
+			tRestart.onClick.AddListener(() => tCoinCounter.SetInGameSoftCurrencyText(0));
+			tRestart.onClick.AddListener(tUI.RestartGame);
 
 			// the network: the game's controllers (the NetworkManagerController wakes first, as the singleton)
 			GameObject tNetwork = new GameObject("NetworkController");
@@ -82,10 +92,15 @@ namespace Host
 			tGame.m_bWaitForPlayersReady = tGame.m_bWaitForPlayerStart = true;
 			tGame.m_iMaxPlayers = 4;
 			tManager.m_tTeams = new List<string> { "Red", "Blue" };
-			tManager.m_tTypes = new List<string> { "Horse" };
+			tManager.m_tTypes = new List<string> { "RedHorse", "BlueHorse" };
 			NetworkSyncPlayer tRedHorse = Horse("RedHorse", Color.red);
 			tManager.m_tNetworkPlayerPrefabs.Add(new NetworkManagerController.TNetworkPlayerPrefab { m_tNetworkSyncPlayer = tRedHorse, m_iTeam = 0, m_iType = 0 });
-			tManager.m_tNetworkPlayerPrefabs.Add(new NetworkManagerController.TNetworkPlayerPrefab { m_tNetworkSyncPlayer = Horse("BlueHorse", new Color(0f, 0f, 1f, 1f)), m_iTeam = 1, m_iType = 0 });
+			tManager.m_tNetworkPlayerPrefabs.Add(new NetworkManagerController.TNetworkPlayerPrefab { m_tNetworkSyncPlayer = Horse("BlueHorse", new Color(0f, 0f, 1f, 1f)), m_iTeam = 1, m_iType = 1 });
+			// a button per horse (the character screen's choice): the horse's name is its type, the team left to the server
+			foreach (string sHorse in tManager.m_tTypes)
+			{
+				Press(sHorse + "Button", tCanvas.transform, () => tGameController.AddPlayer(sHorse));
+			}
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnRedA", 1f, 0));
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnBlueA", 1f, 1));
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnRedB", 0f, 0));
@@ -166,6 +181,10 @@ namespace Host
 				Theme(EThemeType.Racing, ECloudPositionPivot.Top, -1f, 1f, new Color(0.2f, 0.6f, 0.2f, 1f)),
 				Theme(EThemeType.Winter, ECloudPositionPivot.Middle, 0.5f, 1.5f, new Color(0.9f, 0.95f, 1f, 1f))
 			};
+			// the cloud prefab saved with the start theme's (Racing's) placement, and a button to the next theme
+			ThemeController.TTheme tStartTheme = tThemes.m_tThemes[0];
+			tCloud.GetComponent<CloudObject>().ResetCloud(tStartTheme.m_eCloudPositionPivot, tStartTheme.m_fCloudYPositionOffset, tStartTheme.m_vCloudScale);
+			Press("ThemeButton", tCanvas.transform, tThemes.ChangeTheme);
 			AddSceneHelpers();
 		}
 
@@ -174,6 +193,13 @@ namespace Host
 			GameObject tObject = new GameObject(sName, tComponents);
 			tObject.transform.SetParent(s_tPrefabs, false);
 			return tObject;
+		}
+
+		private static Button Press(string sName, Transform tParent, UnityAction tClick)
+		{
+			Button tButton = Ui(sName, tParent).AddComponent<Button>();
+			tButton.onClick.AddListener(tClick);
+			return tButton;
 		}
 
 		private static GameObject Child(string sName, Transform tParent, Vector3 vLocalPosition)
@@ -230,6 +256,10 @@ namespace Host
 			tPlayer.m_tHorseRenderer = Art(tPlayer.m_tHorseAnimator.gameObject, 0.9f, 0.7f);
 			tPlayer.m_tHorseRenderer.color = tColor;
 			tPlayer.m_tHorseShadowRenderer = Art(Child("Shadow", tHorse.transform, new Vector3(-0.45f, 0.05f, 0f)), 0.9f, 0.1f);
+			// the horse model's animation events, and the dust they emit at its hooves
+			tPlayer.m_tHorseAnimator.gameObject.AddComponent<AnimEventHandler>();
+			tPlayer.m_tPlayerParticles = new[] { new Player.TPlayerParticle { m_tParticleSystemPrefab = Prefab(sName + "Dust").AddComponent<ParticleSystem>(),
+				m_tParent = tPlayer.m_tHorseAnimator.transform, m_ePosition = Player.EPivot.Bottom, m_iNumParticles = 5, m_iId = 0 } };
 			tPlayer.m_tPlayerMaterials = Array.ConvertAll((Player.EMaterialState[])Enum.GetValues(typeof(Player.EMaterialState)),
 				e => new Player.TPlayerMaterials { m_eMaterialState = e, m_tMaterial = new Material { name = sName + " " + e } });
 			tPlayer.m_tJumpLengthAnimCurve = tPlayer.m_tMoveLengthAnimCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);

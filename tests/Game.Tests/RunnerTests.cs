@@ -24,13 +24,13 @@ namespace Game.Tests
 
 		private static ENetworkGameState Round() { return (ENetworkGameState)GameHost.Read("NetworkGameController.m_eNetworkGameState"); }
 
-		// loads the scene, lets the test change its settings, declares the local player and starts the network
-		private NetworkGameController Load(string sStart, Action<NetworkGameController> tSetUp = null, string sTeam = "Red")
+		// loads the scene, lets the test change its settings, picks the local horse by its button and starts the network
+		private NetworkGameController Load(string sStart, Action<NetworkGameController> tSetUp = null, string sHorse = "RedHorse")
 		{
 			Run("load Runner", "frames 2");
 			NetworkGameController tGame = Find<NetworkGameController>();
 			tSetUp?.Invoke(tGame);
-			Run("call LocalPlayerController.AddLocalPlayer " + sTeam + " Horse", "call NetworkDiscoveryController." + sStart, "frames 2");
+			Run("click " + sHorse + "Button", "call NetworkDiscoveryController." + sStart, "frames 2");
 			return tGame;
 		}
 
@@ -53,7 +53,10 @@ namespace Game.Tests
 			Player tPlayer = Find<Player>();
 			Assert.Equal(2f, tPlayer.transform.position.x);
 			Assert.Equal(1, Field(tPlayer, "m_iScore"));
+			Assert.Equal("1", Find<UI_ScoreManager>().m_tScoreText.text);
 			Assert.Equal(1, Find<UI_CoinCounterManager>().inGameCurrentSoftCurrency);
+			Run("call AnimEventHandler.PlayParticle 0");
+			Assert.Equal(5, tPlayer.m_tPlayerParticles[0].ParticleSystem.particleCount);
 			Run("tap 900 900", "seconds 0.7");
 			Assert.Equal(4f, tPlayer.transform.position.x);
 			Assert.Equal(1, Field(tPlayer, "m_iScore"));
@@ -61,7 +64,7 @@ namespace Game.Tests
 			Run("seconds 1.5");
 			Assert.True(LocalPlayer().IsPlayerDead());
 			Assert.Equal(ENetworkGameState.End, Round());
-			Run("call UI_Controller.RestartGame", "frames 2");
+			Run("click RestartButton", "frames 2");
 			Assert.Equal(ENetworkGameState.Waiting, Round());
 			Assert.Equal("Start(Clone)", ((LevelObject)((System.Collections.IList)Field(Find<LevelController>(), "m_tLevelObjects"))[0]).name);
 			Assert.Equal(new Vector3(1f, 0f, 0f), tPlayer.transform.position);
@@ -69,6 +72,8 @@ namespace Game.Tests
 			Play();
 			Run("tap 200 900", "seconds 0.5");
 			Assert.Equal(2f, tPlayer.transform.position.x);
+			Assert.Equal("1", Find<UI_ScoreManager>().m_tScoreText.text);
+			Assert.Equal(1, Find<UI_CoinCounterManager>().inGameCurrentSoftCurrency);
 			Run("seconds 7");
 			Assert.Equal(ENetworkGameState.End, Round());
 		}
@@ -83,7 +88,7 @@ namespace Game.Tests
 			Run("call NetworkManager.StartClient", "frames 2");
 			NetworkPlayerController tPlayers = Find<NetworkPlayerController>();
 			Assert.Equal(2, tPlayers.GetNumberOfPlayers());
-			Run("call LocalPlayerController.ReplaceLocalPlayer 0 Blue Horse", "call LocalPlayerController.TellServerToAddPlayers", "frames 2");
+			Run("call LocalPlayerController.ReplaceLocalPlayer 0 Blue BlueHorse", "call LocalPlayerController.TellServerToAddPlayers", "frames 2");
 			Assert.Equal("BlueHorse(Clone)", LocalPlayer().name);
 			Assert.Equal(2, tPlayers.GetNumberOfPlayers(1));
 			Assert.Equal(2, Players().Length);
@@ -100,7 +105,7 @@ namespace Game.Tests
 			Assert.False(tDiscovery.running);
 			Assert.Empty(Players());
 
-			Run("call NetworkDiscovery.StartAsServer", "call NetworkManager.StartHost", "call NetworkDiscoveryController.StartListening", "frames 2");
+			Run("call NetworkDiscoveryController.StartListening", "seconds 4", "call NetworkDiscovery.StartAsServer", "call NetworkManager.StartHost", "frames 2");
 			Assert.True(tDiscovery.IsClient());
 			Assert.Equal("127.0.0.1", Find<NetworkManagerController>().networkAddress);
 			Assert.Equal(2, Players().Length);
@@ -117,6 +122,9 @@ namespace Game.Tests
 			LevelController tLevel = Find<LevelController>();
 			Transform tBush = ((LevelObject)((System.Collections.IList)Field(tLevel, "m_tLevelObjects"))[1]).transform.Find("Bush(Clone)");
 			Assert.Equal(RunnerScene.c_iObstacleLayer, tBush.gameObject.layer);
+			CloudObject tCloud = Find<CloudObject>();
+			Assert.Equal(ECloudPositionPivot.Top, Field(tCloud, "m_ePivot"));
+			Assert.Equal(Vector3.one, tCloud.m_tTexturesTransform.localScale);
 			Play();
 			Run("seconds 12");
 			CameraController tCamera = Find<CameraController>();
@@ -135,12 +143,11 @@ namespace Game.Tests
 			Assert.False(tPool.m_tNetworkPoolObjects[0].ObjectPool[0].IsUsed());
 			Assert.Equal(2, tPool.m_tNetworkPoolObjects[3].ObjectPool.Count);
 
-			ThemeController tThemes = Find<ThemeController>();
-			tThemes.ChangeTheme(EThemeType.Winter);
+			Run("click ThemeButton");
 			ThemeObject tGround = UnityEngine.Object.FindObjectsOfType<ThemeObject>().First(t => t.m_ePieceType == EPieceType.Ground);
 			Assert.Equal("Themes/Winter/Ground", tGround.m_tMyRenderer.sprite.name);
 			Assert.Equal(ECloudPositionPivot.Middle, Field(Find<CloudObject>(), "m_ePivot"));
-			tThemes.ChangeTheme();
+			Run("click ThemeButton");
 			Assert.Equal("Themes/Racing/Ground", tGround.m_tMyRenderer.sprite.name);
 			Assert.Equal(new Color(0.2f, 0.6f, 0.2f, 1f), Find<CrowdPiece>().m_tRenderer.color);
 		}
@@ -207,11 +214,11 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("Red", 1)]
-		[InlineData("Blue", 0)]
-		public void JoiningPlayerBalancesTheTeamsAtAFreeSpawnPoint(string sHostTeam, int iPeerTeam)
+		[InlineData("RedHorse", 1)]
+		[InlineData("BlueHorse", 0)]
+		public void JoiningPlayerBalancesTheTeamsAtAFreeSpawnPoint(string sHostHorse, int iPeerTeam)
 		{
-			Load("StartBroadcasting", null, sHostTeam);
+			Load("StartBroadcasting", null, sHostHorse);
 			Run("call NetworkManager.StartClient", "frames 2");
 			NetworkSyncPlayer tPeer = Players().Single(p => !p.isLocalPlayer);
 			Assert.Equal(iPeerTeam, Field(tPeer, "m_iTeam"));

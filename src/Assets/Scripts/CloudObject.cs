@@ -5,9 +5,9 @@ public class CloudObject : MonoBehaviour
     public Transform m_tTexturesTransform;
     public Transform m_tTransform;
 
-    ECloudPositionPivot m_ePivot;
-    float m_fOffset;
-    Vector2 m_vScale;
+    [SerializeField] ECloudPositionPivot m_ePivot;
+    [SerializeField] float m_fOffset;
+    [SerializeField] Vector2 m_vScale;
 
     void OnDestroy()
     {

@@ -41,6 +41,7 @@ public class GameController : MonoBehaviour
 
 	public void AddPlayer( string i_sPlayer )
 	{
+		LocalPlayerController.Instance.AddLocalPlayer( string.Empty, i_sPlayer );
 	}
 
 	public void ResetScores()

@@ -84,6 +84,7 @@ public class NetworkDiscoveryController : NetworkDiscovery
 			m_tNetworkManagerController.StartClient();
 			
 			SetNetworkConnectionState(ENetworkConnectionState.Connecting);
+			m_fTimer	= 0;
         }
 	}
 
