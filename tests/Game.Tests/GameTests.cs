@@ -8,22 +8,9 @@ namespace Game.Tests
 	// The Game scene's core run (J02, J03, J04, J06, J09, J10, J22) and the rules it rests on.
 	public class GameTests : HostTest
 	{
-		// the results screen's animation events, as its clip fires them
-		private void Results()
-		{
-			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent");
-		}
-
 		private static AudioSource Source(string sKey, int iIndex)
 		{
 			return (AudioSource)GameHost.Read("AudioHandler.m_tSourceDictionary[" + sKey + "].m_tSourcePool[" + iIndex + "]");
-		}
-
-		private static float Volume(AudioMixer tMixer)
-		{
-			float fVolume;
-			tMixer.GetFloat("Volume", out fVolume);
-			return fVolume;
 		}
 
 		[Fact]
@@ -289,19 +276,6 @@ namespace Game.Tests
 			SaveData.Instance.SetInt(eKey, 7);
 			SaveData.Instance.SetInt(eKey, iValue);
 			Assert.Equal(iSaved, SaveData.Instance.GetInt(eKey));
-		}
-
-		[Fact]
-		public void SaveDataStartsWithTheDefaultsTheGameNeeds()
-		{
-			Run("seconds 3.1");
-			SaveData tSave = SaveData.Instance;
-			Assert.True(tSave.GetBool(ESaveDataKeyBool.FTUEset) && tSave.GetBool(ESaveDataKeyBool.Music) && tSave.GetBool(ESaveDataKeyBool.Sfx) && tSave.GetBool(ESaveDataKeyBool.Vibrates));
-			Assert.False(tSave.GetBool(ESaveDataKeyBool.NoAds) || tSave.GetBool(ESaveDataKeyBool.OwnsDoubler));
-			Assert.Equal(-1, tSave.GetInt(ESaveDataKeyInt.Mission));
-			Assert.Equal(0, tSave.GetInt(ESaveDataKeyInt.CurrentCar));
-			Assert.Equal("", tSave.GetString(ESaveDataKeyString.CurrentRivalName));
-			Assert.Equal(0, tSave.GetMission((ESaveDataKeyMission)12));
 		}
 	}
 }

@@ -37,6 +37,48 @@ namespace Game.Tests
 			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
 		}
 
+		// the game scene, a run started and tapped, a caravan smashed, the car let go: it spins out
+		protected void ARun()
+		{
+			StartRun();
+			Run("tap");
+			DriveInto(Logic.caravanPrefab);
+			Run("seconds 4");
+			Xunit.Assert.True(Logic.bGameOver);
+		}
+
+		// the results screen's animation events, as its clip fires them
+		protected void Results()
+		{
+			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent");
+		}
+
+		protected static float Volume(UnityEngine.Audio.AudioMixer tMixer)
+		{
+			float fVolume;
+			tMixer.GetFloat("Volume", out fVolume);
+			return fVolume;
+		}
+
+		// what the game logs while the action runs; m_tLog holds it as it comes
+		protected StringWriter m_tLog;
+
+		protected string Output(Action tAction)
+		{
+			m_tLog = new StringWriter();
+			TextWriter tOut = Console.Out;
+			Console.SetOut(m_tLog);
+			try
+			{
+				tAction();
+			}
+			finally
+			{
+				Console.SetOut(tOut);
+			}
+			return m_tLog.ToString();
+		}
+
 		// a copy of the prefab put where the car is, as driving into it would
 		protected void DriveInto(UnityEngine.GameObject tPrefab)
 		{

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Host;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 using UnityShared.Analytics;
 using Xunit;
@@ -18,7 +17,6 @@ namespace Game.Tests
 	public class MissionsAndOptionsTests : HostTest
 	{
 		private const string c_sDonutsText = " / 5 donuts in one run";
-		private StringWriter m_tLog;
 		private string m_sUrl;
 		private int m_iRequests;
 
@@ -47,36 +45,13 @@ namespace Game.Tests
 				Run("seconds 0.5");
 			}
 
-			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent", "seconds 2");
+			Results();
+			Run("seconds 2");
 		}
 
 		private static void Click(Component tParent, string sName)
 		{
 			tParent.transform.Find(sName).GetComponent<Button>().onClick.Invoke();
-		}
-
-		private static float Volume(AudioMixer tMixer)
-		{
-			float fVolume;
-			tMixer.GetFloat("Volume", out fVolume);
-			return fVolume;
-		}
-
-		// what the game logs while the action runs
-		private string Output(Action tAction)
-		{
-			m_tLog = new StringWriter();
-			TextWriter tOut = Console.Out;
-			Console.SetOut(m_tLog);
-			try
-			{
-				tAction();
-			}
-			finally
-			{
-				Console.SetOut(tOut);
-			}
-			return m_tLog.ToString();
 		}
 
 		[Fact]

@@ -53,31 +53,12 @@ namespace Game.Tests
 
 		private static string Sorted(IEnumerable<string> tKeys) { return string.Join(",", tKeys.OrderBy(s => s, StringComparer.Ordinal)); }
 
-		private static string Logged(Action tAction)
-		{
-			TextWriter tConsole = Console.Out;
-			StringWriter tOut = new StringWriter();
-			Console.SetOut(tOut);
-			tAction();
-			Console.SetOut(tConsole);
-			return tOut.ToString();
-		}
-
-		// the game scene, the tutorial seen, a run started, a caravan smashed, the car let go: it spins out
-		private void ARun()
-		{
-			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5", "tap");
-			UnityEngine.Object.Instantiate(TheLogic.Instance.caravanPrefab, TheLogic.Instance.TheCar.transform.position, Quaternion.identity);
-			Run("frames 1", "seconds 4");
-			Assert.True(TheLogic.Instance.bGameOver);
-		}
-
 		// a run's events (App Open twice on start, Game Start, Game End) and the events of the other jobs
 		[Fact]
 		public void EveryEventIsBuiltAndReachesEachServiceWithItsTrimmedPayload()
 		{
 			AnalyticEvent[] tEvents = { new FTUEFailDriftEvent(4, 1), new MissionRewardEvent("MISSION_DONUTS_HIT", 10, 50), new CarUnlockedEvent("Van", "Cns", 3), new ProgressedToRateUsScreenEvent(5), new GenericEvent("Sharing") };
-			string[] tLines = Logged(() =>
+			string[] tLines = Output(() =>
 			{
 				ARun();
 				foreach (AnalyticEvent tEvent in tEvents)
@@ -138,7 +119,7 @@ namespace Game.Tests
 			Run("frames 1");
 			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
 			Assert.Equal(100.0, Social.m_tAchievements[c_sAchievementKey]);
-			Assert.Contains("Social.ShowAchievementsUI: 1 achievements", Logged(() => Run("call UI_Controller.ShowAchievements")));
+			Assert.Contains("Social.ShowAchievementsUI: 1 achievements", Output(() => Run("call UI_Controller.ShowAchievements")));
 			NextStart();
 			Run("seconds 3.5");
 			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
@@ -185,7 +166,7 @@ namespace Game.Tests
 			Assert.Equal(new long[] { 0, 1 }, tScores);
 			Run("seconds 60");
 			Assert.Equal(new long[] { 0, 1, 1 }, tScores);
-			Assert.Contains("Social.ShowLeaderboardUI: 1 leaderboards", Logged(() => Run("call UI_Controller.ShowLeaderboards")));
+			Assert.Contains("Social.ShowLeaderboardUI: 1 leaderboards", Output(() => Run("call UI_Controller.ShowLeaderboards")));
 			Assert.Equal("Leaderboards", Analytics.m_tEvents.Last().Key);
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);
 		}
@@ -195,7 +176,7 @@ namespace Game.Tests
 		public void TheResultsShowTranslatedTexts()
 		{
 			ARun();
-			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent");
+			Results();
 			Assert.Equal("Next car unlock", ((ProgressBarGatcha)GameHost.Find("ProgressBarGatcha")).gatchaBarSubtitleObject.GetComponent<Text>().text);
 		}
 

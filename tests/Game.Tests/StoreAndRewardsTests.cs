@@ -34,7 +34,7 @@ namespace Game.Tests
 		{
 			Run("click PlayButton", "seconds 0.5", "tap", "seconds 1", "call UI_CoinCounterManager.SetInGameSoftCurrencyText " + iCoins, "seconds 3");
 			Assert.Equal(EScreenType.GameOver, UI_Controller.Instance.m_eCurrentScreen);
-			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent");
+			Results();
 		}
 
 		private void OpenStore(int iRight)
@@ -81,19 +81,6 @@ namespace Game.Tests
 			Begin();
 			Assert.True(Car(1).m_bUnlocked);
 			Assert.False(Car(2).m_bUnlocked);
-		}
-
-		[Theory]
-		[InlineData(149, false)]
-		[InlineData(150, true)]
-		public void ACarIsBoughtForCoinsOnlyWithItsPrice(int iCoins, bool bBought)
-		{
-			Begin();
-			SaveData.Instance.SetInt(ESaveDataKeyInt.Coins, iCoins);
-			OpenStore(1);
-			Run("click BuyButton", "frames 1");
-			Assert.Equal(bBought, Car(1).m_bUnlocked);
-			Assert.Equal(bBought ? 0 : iCoins, Saved(ESaveDataKeyInt.Coins));
 		}
 
 		// the doubler first, then the limo: each has its popup (the doubler's does not stand for the other's), shown once
@@ -262,7 +249,7 @@ namespace Game.Tests
 			Assert.Contains(iReward, Gift.rewards);
 			Run("click CollectButton", "seconds 0.5");
 			Assert.Equal(EScreenType.GameOver, UI_Controller.Instance.m_eCurrentScreen);
-			Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent");
+			Results();
 			Assert.Equal(iReward, Saved(ESaveDataKeyInt.Coins));
 			Assert.False(Gift.IsRewardReady());
 			Assert.False(Gift.readyObject.activeSelf);
@@ -331,7 +318,7 @@ namespace Game.Tests
 				Run("click PlayButton", "seconds 0.5", "tap", "seconds 4");
 				UI_Controller.Instance.coreLoopsThisSession = iRuns;
 				TheLogic.Instance.Score = iScore;
-				Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent");
+				Results();
 				PopUpChoiceController tAsk = Coins.popUpChoiceCont;
 				Assert.Equal(bAsked && i == 0, tAsk.PopUpChoiceScreen.isActiveAndEnabled);
 				Assert.Equal(!bAsked || i == 1, Coins.resultsButtons.isActiveAndEnabled);

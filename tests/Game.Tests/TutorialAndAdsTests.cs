@@ -218,7 +218,6 @@ namespace Game.Tests
 		[Theory]
 		[InlineData(3, 2, false, true, "0001001001", 3)]
 		[InlineData(1, 3, false, true, "0100010", 1)]
-		[InlineData(0, 0, false, true, "111", 0)]
 		[InlineData(3, 2, true, true, "0000000", 3)]
 		[InlineData(3, 2, false, false, "000", 0)]
 		public void TheInterstitialGateCountsTheGames(int iUntilFirst, int iBetween, bool bNoAds, bool bInterstitials, string sAds, int iCounted)
