@@ -67,13 +67,13 @@ namespace Host
 			Object.FindObjectOfType<StoreManager>().m_tIapProducts = tStore.m_tAllHorseProperties.FindAll(c => c.m_bInAppPurchase).ConvertAll(c => new StoreManager.TIapProduct { m_eProductType = c.m_eProductType, m_sIapName = c.m_sIapName }).ToArray();
 		}
 
-		// the results' gatcha button: its price, pressed when the bar is full
+		// the results' gatcha button: its price, pressable when it can be paid. It has no click of its own: the bar is full
+		// whenever it can be paid, and the bar's own count then goes to the gatcha (ProgressBarGatcha.Update)
 		private static void AddGatchaButton()
 		{
 			ProgressBarGatcha tBar = s_tUi.m_tCoinCounterManager.gatchaBarController;
 			GatchaButton tButton = tBar.GatchaButton.gameObject.AddComponent<GatchaButton>();
 			tButton.GatchCostText = Label("Cost", tButton.transform);
-			tBar.GatchaButton.onClick.AddListener(tBar.GoToGatcha);
 		}
 
 		// the daily wheel: its button and timer on the tap-to-start screen (whose item ticks the wheel), the wheel on the

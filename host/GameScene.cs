@@ -53,8 +53,8 @@ namespace Host
 		}
 
 		// the singletons the UI code reaches for. The network game controller (asked by the pause countdown whether a
-		// round plays) is switched off, as its Update asks for a discovery controller this scene has no use for; the
-		// tap-to-start screen starts its round once the game is up (see AddUi)
+		// round plays) is switched off, as its Update asks for a discovery controller this scene has no use for; a run's
+		// start starts its round (UI_Controller.StartGame), and the run's HUD hiding ends it: the round then waits for a start (see AddUi)
 		private static void AddServices()
 		{
 			new GameObject("GameController", typeof(GameController));
@@ -63,6 +63,7 @@ namespace Host
 			tNetworkGame.m_tNetworkPlayerController = tNetwork.GetComponent<NetworkPlayerController>();
 			tNetworkGame.m_tNetworkPlayerController.m_tNetworkGameController = tNetworkGame;
 			tNetworkGame.enabled = false;
+			tNetworkGame.m_bWaitForPlayerStart = true;
 			GameObject tAds = new GameObject("AdManager", typeof(AdServiceUnityAds), typeof(AdManager));
 			tAds.GetComponent<AdManager>().m_tEnabledServices.Add(tAds.GetComponent<AdServiceUnityAds>());
 			new GameObject("StoreManager", typeof(StoreManager));
@@ -182,9 +183,10 @@ namespace Host
 
 			UI_ActivateBaseScreen tTapToStart = Item("TapToStart");
 			Press("PlayButton", tTapToStart.transform, () => tUi.ShowInterstitialAdAndStartTheGame(false));
-			tTapToStart.m_tSetActiveEvent.AddListener(UnityEngine.Object.FindObjectOfType<NetworkGameController>().StartGame);
 			UI_ScoreManager tScore = tUi.m_tScoreManager;
-			UI_ActivateBaseScreen tHud = Item("HUD", tScore);
+			// the run's HUD ticks the score and the coins; on the results the coin counter ticks the coins, so the count stops as it hides
+			UI_ActivateBaseScreen tHud = Item("HUD", tScore, tUi.m_tCoinCounterManager);
+			tHud.m_tSetInactiveEvent.AddListener(UnityEngine.Object.FindObjectOfType<GameController>().RestartGame);
 			s_tLogic.ScoreText = tScore.m_tScoreText = Label("ScoreText", tHud.transform, "0");
 			s_tLogic.tapToStartAnim = Ui("TapToStartAnim", tHud.transform);
 			s_tLogic.BestScoreStar = Ui("BestScoreStar", tHud.transform);
@@ -194,7 +196,7 @@ namespace Host
 			tScore.m_tBestScoreObjects = new GameObject[] { tBest };
 			tScore.m_tBestScoreText = Label("BestScoreText", tBest.transform, "0");
 			UI_CoinCounterManager tCoins = tUi.m_tCoinCounterManager;
-			UI_ActivateBaseScreen tCoinHud = Item("CoinHUD", tCoins);
+			UI_ActivateBaseScreen tCoinHud = Item("CoinHUD");
 			tCoins.m_tCoinTarget = (RectTransform)Ui("CoinTarget", tCoinHud.transform).transform;
 			tCoins.inGameCurrentSoftCurrencyText = Label("InGameCoins", tCoins.m_tCoinTarget, "0");
 			tCoins.inGameTotalSoftCurrencyText = Label("TotalCoins", tCoins.m_tCoinTarget, "0");
@@ -204,7 +206,7 @@ namespace Host
 			UI_ActivateBaseScreen tWatchAd = Item("WatchAd", tUi.m_tExtraChanceManager);
 			Press("ExtraChanceButton", tWatchAd.transform, tUi.m_tExtraChanceManager.DoExtraChance);
 			Press("NoThanksButton", tWatchAd.transform, tUi.ShowGameOver);
-			UI_ActivateBaseScreen tCoinCounter = Item("CoinCounter");
+			UI_ActivateBaseScreen tCoinCounter = Item("CoinCounter", tCoins);
 			tCoins.m_tCounterText = Label("Counter", tCoinCounter.transform, "0");
 
 			tCoins.inGameScreen = Screens("CoreGameScreen", tHud, tCoinHud);

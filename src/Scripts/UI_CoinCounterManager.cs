@@ -123,7 +123,7 @@ public class UI_CoinCounterManager : UI_BaseManager
 
 					bStillToAdd = true;
 					
-					if( i < 1 && coinCounter.gameObject.activeSelf )
+					if( i < 1 )
                     {
                         Debug.Log("Hiding coin counter because of the coincounter loop");
 						

@@ -142,9 +142,12 @@ namespace Game.Tests
 		[Fact]
 		public void PauseShowsThePauseScreenAndStopsTheRunAndResumeCountsDownBeforeItGoesOn()
 		{
+			Run("seconds 3.6", "pause", "resume", "frames 1");
+			GameObject tPauseScreen = Ui.m_tPauseManager.m_tTimerText.transform.parent.gameObject;
+			Assert.Equal(EScreenType.TapToStart, Ui.m_eCurrentScreen);
+			Assert.False(tPauseScreen.activeSelf);
 			StartRun();
 			Run("tap", "press", "seconds 1", "pause", "frames 1");
-			GameObject tPauseScreen = Ui.m_tPauseManager.m_tTimerText.transform.parent.gameObject;
 			Assert.True(Logic.bPaused);
 			Assert.True(tPauseScreen.activeSelf);
 			float fAngle = Logic.RotatingBar.transform.eulerAngles.y;
@@ -160,6 +163,9 @@ namespace Game.Tests
 			Run("seconds 0.5");
 			Assert.NotEqual(fAngle, Logic.RotatingBar.transform.eulerAngles.y);
 			Assert.False(Logic.bGameOver);
+			Run("release", "seconds 4", "pause", "resume", "frames 1");
+			Assert.Equal(EScreenType.GameOver, Ui.m_eCurrentScreen);
+			Assert.False(tPauseScreen.activeSelf);
 		}
 
 		[Fact]
@@ -217,6 +223,14 @@ namespace Game.Tests
 			Assert.False(tCoins.coinCounter.gameObject.activeSelf);
 			Assert.Equal("2/50", tCoins.gatchaBarController.gatchaBarText.text);
 			Assert.Equal(2f / 50f, tCoins.gatchaBarController.ProgressBar.fillAmount, 3);
+			Assert.True(tCoins.resultsButtons.gameObject.activeSelf);
+			Run("click PlayAgainButton", "seconds 0.5", "tap", "press");
+			DriveInto(Logic.DonutPrefab);
+			Run("release", "seconds 3");
+			Results();
+			Run("seconds 1.5");
+			Assert.Equal("0", tCoins.m_tCounterText.text);
+			Assert.Equal(3, SaveData.Instance.GetInt(ESaveDataKeyInt.Coins));
 			Assert.True(tCoins.resultsButtons.gameObject.activeSelf);
 		}
 

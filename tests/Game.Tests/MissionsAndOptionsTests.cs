@@ -17,7 +17,7 @@ namespace Game.Tests
 	// Missions (J16), options (J17), remote settings (J18), rate us (J19), share (J20) and the rules under them.
 	public class MissionsAndOptionsTests : HostTest
 	{
-		private const string c_sDonutsText = " / 5 donuts in one run";
+		private const string c_sDonutsText = " / 5 donuts collected on this mission";
 		private StringWriter m_tLog;
 		private string m_sUrl;
 		private int m_iRequests;
@@ -90,7 +90,12 @@ namespace Game.Tests
 			StartTappedRun();
 			Run("press", "seconds 1");
 			Assert.Equal("0" + c_sDonutsText, Missions.missionProgressTextInGame.text);
-			for (int i = 0; i < 5; i++)
+			DriveInto(Logic.DonutPrefab);
+			DriveInto(Logic.DonutPrefab);
+			EndRun();
+			Run("click PlayAgainButton", "seconds 0.5", "tap", "press", "seconds 1");
+			Assert.Equal("2" + c_sDonutsText, Missions.missionProgressTextInGame.text);
+			for (int i = 0; i < 3; i++)
 			{
 				DriveInto(Logic.DonutPrefab);
 			}
@@ -98,16 +103,16 @@ namespace Game.Tests
 			Assert.Equal("5" + c_sDonutsText, Missions.missionProgressTextInGame.text);
 			Run("seconds 0.6");
 			Assert.True(Missions.bMissionCompleted);
-			Assert.Equal(15, Ui.m_tCoinCounterManager.inGameCurrentSoftCurrency);
+			Assert.Equal(13, Ui.m_tCoinCounterManager.inGameCurrentSoftCurrency);
 			EndRun();
 			Assert.Equal(15, Save.GetInt(ESaveDataKeyInt.Coins));
-			Assert.Equal("0 / 10 donuts in one run", Missions.m_tProgressText.text);
+			Assert.Equal("0 / 10 donuts collected on this mission", Missions.m_tProgressText.text);
 			Restart();
 			Run("seconds 3.1");
 			Assert.Equal(5, Progress(ESaveDataKeyMission.TotalDonutsHit));
 			Assert.Equal(1, Progress(ESaveDataKeyMission.Unlocks));
 			Missions.DoOnEnable();
-			Assert.Equal("0 / 10 donuts in one run", Missions.m_tProgressText.text);
+			Assert.Equal("0 / 10 donuts collected on this mission", Missions.m_tProgressText.text);
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);
 		}
 

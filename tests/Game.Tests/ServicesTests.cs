@@ -104,8 +104,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheSecondStartCountsASecondSessionFromTheSavedStatistics()
 		{
-			Run("seconds 3.5");
+			Run("seconds 3.5", "pause", "resume");
 			Assert.Equal(1, Data().sessionCount);
+			Assert.Equal(0, Data().totalGameTime);
 			NextStart();
 			Run("seconds 3.5");
 			AnalyticsData tData = Data();

@@ -149,7 +149,7 @@ namespace Game.Tests
 			SaveData.Instance.SetInt(ESaveDataKeyInt.Coins, 60);
 			RunToResults();
 			Assert.Equal("50/50", Coins.gatchaBarController.gatchaBarText.text);
-			Run("seconds 1.1");
+			Run("click GatchaButton", "seconds 1.1");
 			Assert.Equal(EScreenType.CharacterStore, UI_Controller.Instance.m_eCurrentScreen);
 			Assert.Equal(10, Saved(ESaveDataKeyInt.Coins));
 			Run("seconds 1.5");
@@ -163,6 +163,9 @@ namespace Game.Tests
 			Assert.Equal(tWon.m_sPrefabName, SaveData.Instance.GetString(ESaveDataKeyString.Player));
 			Assert.Equal(1, Saved(ESaveDataKeyInt.CurrentGatchaIndex));
 			Assert.Equal(100, UnityEngine.Object.FindObjectOfType<GatchaManager>().GetCurrentGatchaPrice());
+			Run("click BackButton", "seconds 2");
+			Assert.Equal(10, Saved(ESaveDataKeyInt.Coins));
+			Assert.Equal(2, Store.CalcNumUnlockedCars(out _));
 		}
 
 		[Theory]
@@ -234,6 +237,7 @@ namespace Game.Tests
 			Assert.Equal(eAfter, Wheel.m_eState);
 			Assert.Equal(iCoins, Saved(ESaveDataKeyInt.Coins));
 			Assert.Equal(iSegment == 2, Car(1).m_bUnlocked);
+			Assert.Equal(iSegment == 2 && !bOwned ? "Car_Hatchback" : "Car_Default", Logic.CurrentCarController.m_sPrefabName);
 		}
 
 		// the wheel and the free gift keep one day; a missing day counts as a day ago (the first day is rewarded)

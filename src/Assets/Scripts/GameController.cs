@@ -37,6 +37,14 @@ public class GameController : MonoBehaviour
 
 	public void ReplacePlayer( string i_sPlayer )
 	{
+		// the store's selection drives the car and calls back here, by then for the car driven
+		UI_CharacterStoreManager tStore = UI_Controller.Instance.m_tCharacterStoreManager;
+		int iCar = tStore.GetCarIndex( i_sPlayer );
+		if( iCar != SaveData.Instance.GetInt( ESaveDataKeyInt.CurrentCar ) )
+		{
+			tStore.m_tCurrentCharacterStoreObject = tStore.m_tCharacterStoreObjects[iCar];
+			tStore.SwitchToCharacter();
+		}
 	}
 
 	public void AddPlayer( string i_sPlayer )

@@ -16,7 +16,6 @@ namespace UnityShared.Analytics
 
 		private static AnalyticsManager s_instance = null;
 		private AnalyticsEventBuilder m_eventBuilder = new AnalyticsEventBuilder();
-		private float m_playTimeCounted;
 
 		public static AnalyticsManager Get()
 		{
@@ -78,12 +77,14 @@ namespace UnityShared.Analytics
 			BackendServices.GetInstance().Analytics_Shutdown();
 		}
 
+		// saves the earlier sessions' play time with this one's; the kept total stays the earlier sessions' only, as its
+		// readers add this session's Time.realtimeSinceStartup to it
 		private void SavePlayTime()
 		{
-			int playedSeconds = (int)(Time.realtimeSinceStartup - m_playTimeCounted);
-			m_playTimeCounted += playedSeconds;
-			m_analyticsData.totalGameTime += playedSeconds;
+			int earlierSeconds = m_analyticsData.totalGameTime;
+			m_analyticsData.totalGameTime += (int)Time.realtimeSinceStartup;
 			AnalyticsData.SaveAnalyticsData(m_analyticsData);
+			m_analyticsData.totalGameTime = earlierSeconds;
 		}
 
 		// Builds the event, tells the build listeners, then sends it (the builder calls DoSend)
