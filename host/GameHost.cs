@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace Host
@@ -33,7 +34,15 @@ namespace Host
 			string sLine;
 			while (!m_bQuit && (sLine = tInput.ReadLine()) != null)
 			{
-				Run(sLine);
+				try
+				{
+					Run(sLine);
+				}
+				catch (Exception e)
+				{
+					// a mistake in a command, or an exception from what it calls: logged as Unity logs a script's, and the next command runs
+					Debug.LogException(e);
+				}
 			}
 		}
 
@@ -135,16 +144,25 @@ namespace Host
 			return null;
 		}
 
-		// a click on the active button of that name, if it is interactable
+		// a click on the active button of that name, if it is interactable; else the event system's pointer events (enter,
+		// then up) to the handlers on the active objects of that name
 		private static void Click(string sName)
 		{
 			UnityEngine.UI.Button tButton = Array.Find(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>(), b => b.name == sName && b.enabled);
-			if (tButton == null || !tButton.interactable)
+			if (tButton != null && tButton.interactable)
+			{
+				tButton.onClick.Invoke();
+				return;
+			}
+			MonoBehaviour[] tHandlers = Array.FindAll(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(), b => b.name == sName && b.enabled && (b is IPointerEnterHandler || b is IPointerUpHandler));
+			if (tHandlers.Length == 0)
 			{
 				Console.WriteLine("[host] no active, interactable button " + sName);
 				return;
 			}
-			tButton.onClick.Invoke();
+			PointerEventData tData = new PointerEventData();
+			Array.ForEach(tHandlers, b => (b as IPointerEnterHandler)?.OnPointerEnter(tData));
+			Array.ForEach(tHandlers, b => (b as IPointerUpHandler)?.OnPointerUp(tData));
 		}
 
 		// returns what the method returns

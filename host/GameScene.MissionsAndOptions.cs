@@ -40,6 +40,7 @@ namespace Host
 			Ui("Off", tOptions.m_tNotifications.m_tButton.transform);
 			tOptions.m_tVersionText = Label("Version", tPanel);
 			Press("RateButton", tPanel, s_tUi.Rate);
+			Press("RestoreButton", tPanel, tOptions.RestorePurchases);
 			Press("PrivacyButton", tPanel, () => tOptions.OpenURL("https://www.studio.example/privacy"));
 			Press("CloseButton", tPanel, () => tScreen.HideScreens(false));
 			Press("OptionsButton", Find("TapToStart").transform, () => tScreen.ShowScreens(false));
@@ -78,7 +79,7 @@ namespace Host
 			Press("OkButton", tRate.PopUp1StarThanksScreen.transform, tRate.Dismiss1StarThanksPopup);
 		}
 
-		// share: the results' share button; the screenshot is taken by its own camera of its own canvas
+		// share: the results' share buttons (image and text, text only); the screenshot is taken by its own camera of its own canvas
 		private static void AddShare()
 		{
 			ShareManager tShare = new GameObject("ShareManager", typeof(ShareManager)).GetComponent<ShareManager>();
@@ -90,6 +91,7 @@ namespace Host
 			tShare.carName = Label("CarName", tShare.shareCanvas.transform);
 			tShare.CarImage = Ui("CarImage", tShare.shareCanvas.transform, typeof(Image)).GetComponent<Image>();
 			Press("ShareButton", Find("ResultsButtons").transform, s_tUi.ShareImageAndText);
+			Press("ShareTextButton", Find("ResultsButtons").transform, s_tUi.ShareText);
 		}
 	}
 }

@@ -223,8 +223,10 @@ namespace Host
 				Screen(EScreenType.DailyReward, Screens("DailyRewardScreen", Item("DailyReward"))),
 				Screen(EScreenType.InteractiveFTUE, Screens("InteractiveFTUEScreen", tHud, tCoinHud, Item("InteractiveFTUE")))
 			};
-			// overlays that code shows and hides one by one (listed in a screen of their own that is never switched to)
+			// overlays that code shows and hides one by one (listed in a screen of their own that is never switched to);
+			// the results' buttons sit in the results panel, so they are seen only with it
 			Screens("Overlays", Item("RivalBar"), Item("MissionBar"), Item("ResultsButtons"), Item("PopUpChoice"), Item("PopUpGeneric"), Item("PopUpRateUs"), Item("PopUp1Star"), Item("PopUp1StarThanks"), Item("PopUp5Star"));
+			Find("ResultsButtons").transform.SetParent(Find("Results").transform, false);
 			Press("PlayAgainButton", Find("ResultsButtons").transform, () => tUi.ShowInterstitialAdAndStartTheGame(false));
 			tUi.m_tCanvasScreens = s_tCanvas.GetComponentsInChildren<UI_ActivateBaseScreen>(true);
 		}
@@ -512,10 +514,10 @@ namespace Host
 			return tItem;
 		}
 
-		// a screen item made before, by its name
+		// a screen item made before, by its name (at any depth under the canvas)
 		private static UI_ActivateBaseScreen Find(string sName)
 		{
-			return s_tCanvas.Find(sName).GetComponent<UI_ActivateBaseScreen>();
+			return Array.Find(s_tCanvas.GetComponentsInChildren<UI_ActivateBaseScreen>(true), s => s.name == sName);
 		}
 
 		// a scene object at a place

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input: mouse button 0 and one touch, and keys, set by the host for each frame.
+// Stand-in for Unity's UnityEngine.Input: mouse button 0 and one touch, and keys, set by the host for each frame;
+// the "Mouse X"/"Mouse Y" axes are the pointer's movement since the last frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,7 +38,11 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_bDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_bUp; }
 		public static bool GetKeyDown(KeyCode key) { return s_tKeysDown.Contains(key); }
-		public static float GetAxis(string axisName) { return 0f; }
+		public static float GetAxis(string axisName)
+		{
+			Vector3 tDelta = s_tPosition - s_tLastPosition;
+			return axisName == "Mouse X" ? tDelta.x : (axisName == "Mouse Y" ? tDelta.y : 0f);
+		}
 
 		public static int touchCount { get { return s_bHeld || s_bUp ? 1 : 0; } }
 

@@ -308,8 +308,9 @@ namespace Game.Tests
 			Run("frames 1");
 			Assert.Equal(RateUs.SelectedStarColour, tPopUp.Find("Star1").GetComponent<Image>().color);
 			Assert.Equal(iStars == 5 ? RateUs.SelectedStarColour : RateUs.UnselectedStarColour, tPopUp.Find("Star5").GetComponent<Image>().color);
-			tStar.OnPointerUp(null);
+			Run("click Star" + iStars);
 			Assert.False(tPopUp.gameObject.activeSelf);
+			Assert.True((iStars == 5 ? RateUs.PopUp5Screen : RateUs.PopUp1StarScreen).gameObject.activeSelf);
 			if (iStars == 5)
 			{
 				Click(RateUs.PopUp5Screen, "RateButton");

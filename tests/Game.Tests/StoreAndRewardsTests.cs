@@ -63,6 +63,10 @@ namespace Game.Tests
 			SaveData.Instance.SetInt(ESaveDataKeyInt.Coins, 200);
 			OpenStore(1);
 			Assert.Equal("The Hatchback", Store.m_tItemName.text);
+			float fAngle = TheLogic.Instance.currentShopCar.transform.localEulerAngles.y;
+			Run("press 540 1200", "frames 1", "press 530 1200", "frames 1");
+			Assert.Equal(fAngle + 25f, TheLogic.Instance.currentShopCar.transform.localEulerAngles.y, 2);
+			Run("release", "frames 1");
 			Run("click BuyButton", "frames 1");
 			Assert.Equal(50, Saved(ESaveDataKeyInt.Coins));
 			Assert.True(Car(1).m_bUnlocked);
@@ -249,13 +253,16 @@ namespace Game.Tests
 			Assert.Equal(bReady, Gift.IsRewardReady());
 		}
 
+		// a smash before the caravan is in, and mistakes in the commands, are logged and the program goes on
 		[Fact]
 		public void TheFreeGiftDropsACaravanWhoseSmashGivesCoinsThatTheResultsBank()
 		{
 			Begin();
 			RunToResults();
 			Assert.True(Gift.readyObject.activeSelf);
-			Run("click FreeGiftButton", "seconds 3.5");
+			Run("click FreeGiftButton", "seconds 0.6");
+			m_tHost.Execute(new System.IO.StringReader("click SmashButton\ncall UI_CoinCounterManager.SetInGameSoftCurrencyText x\nprint UI_CharacterStoreManager.m_tCharacterStoreObjects.9\nseconds 2.9"));
+			Assert.Equal(3, EngineLoop.ExceptionsLogged);
 			Assert.Equal(-200f, ((GameObject)GameHost.Read("RewardScreenController.currentCaravan")).transform.position.y);
 			Run("click SmashButton", "seconds 2.5");
 			int iReward = int.Parse(Gift.rewardText.text);

@@ -190,6 +190,8 @@ namespace Game.Tests
 			{
 				Run("tap", "press", "seconds 1.5");
 				DriveIntoACaravan();
+				Run("click PlayAgainButton");
+				Assert.Equal(1, Logic.Score);
 				float[] tRun = { Logic.Ball.transform.localPosition.x, Logic.RotatingBar.transform.eulerAngles.y, Logic.actualRotateSpeedMultiplier };
 				Assert.Equal(tFirst ?? tRun, tRun);
 				tFirst = tRun;
@@ -197,7 +199,7 @@ namespace Game.Tests
 				Assert.True(Logic.bGameOver);
 				Assert.Equal(EScreenType.GameOver, Ui.m_eCurrentScreen);
 				int iAds = AdsShown();
-				Ui.ShowInterstitialAdAndStartTheGame(false);
+				Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent", "click PlayAgainButton");
 				Assert.Equal(iAds + 1 - i, AdsShown());
 				Assert.Equal(i == 0 ? EScreenType.GameOver : EScreenType.CoreGame, Ui.m_eCurrentScreen);
 				Run("frames 2", "seconds 0.5");
