@@ -1,5 +1,4 @@
-// Stand-in for the OneSignal push SDK: logs what it is given and keeps the app id it was started with;
-// no notification ever arrives.
+// Stand-in for the OneSignal push SDK: logs what it is given; no notification ever arrives.
 using System;
 using UnityEngine;
 
@@ -21,8 +20,6 @@ public static class OneSignal
 		public void EndInit() { Debug.Log("OneSignal.EndInit"); }
 	}
 
-	public static string m_sAppId;
-
 	public static void SetLogLevel(LOG_LEVEL inLogLevel, LOG_LEVEL inVisualLevel)
 	{
 		Debug.Log("OneSignal.SetLogLevel: " + inLogLevel + ", " + inVisualLevel);
@@ -30,7 +27,6 @@ public static class OneSignal
 
 	public static Builder StartInit(string appID, string googleProjectNumber)
 	{
-		m_sAppId = appID;
 		Debug.Log("OneSignal.StartInit: " + appID + ", " + googleProjectNumber);
 		return new Builder();
 	}

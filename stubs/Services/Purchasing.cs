@@ -106,7 +106,7 @@ namespace UnityEngine.Purchasing
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
 			ProductDefinition tDefinition = new ProductDefinition { id = id, storeSpecificId = id, type = type };
-			m_tProducts.Add(new Product { definition = tDefinition, metadata = new ProductMetadata { localizedTitle = id, localizedPrice = UnityPurchasing.m_dPrice } });
+			m_tProducts.Add(new Product { definition = tDefinition, metadata = new ProductMetadata { localizedTitle = id, localizedPrice = 0.99m } });
 			return this;
 		}
 	}
@@ -115,8 +115,6 @@ namespace UnityEngine.Purchasing
 	{
 		// set only by tests: purchases and restores are paid
 		public static bool m_bPaid;
-		// the price every product is offered at
-		public static decimal m_dPrice = 0.99m;
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{

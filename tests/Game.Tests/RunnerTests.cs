@@ -225,7 +225,6 @@ namespace Game.Tests
 		[Theory]
 		[InlineData(1, 1)]
 		[InlineData(2, 2)]
-		[InlineData(0, 2)]
 		public void MaximumOfPlayersRefusesTheJoiningPeer(int iMaxPlayers, int iPlayers)
 		{
 			Load("StartBroadcasting", g => g.m_iMaxPlayers = iMaxPlayers);

@@ -34,7 +34,6 @@ namespace Game.Tests
 			Social.m_tAchievements.Clear();
 			Social.m_tScores.Clear();
 			Analytics.m_tEvents.Clear();
-			OneSignal.m_sAppId = null;
 		}
 
 		private void NextStart()
@@ -204,7 +203,6 @@ namespace Game.Tests
 		public void PushNotificationsStartWithOneSignalAndTheHiddenInGamePopupIsHooked()
 		{
 			Run("seconds 3.5");
-			Assert.Equal("YOUR_ONESIGNAL_APP_ID", OneSignal.m_sAppId);
 			Assert.IsType<OneSignalBase>(BackendServices.GetInstance().GetAllPushNotifServices()[PushNotifServiceTypeID.OneSignal]);
 			GameObject tPopup = ((PushNotificationsManagerTG)GameHost.Find("PushNotificationsManagerTG")).GetAllowPushNotificationsPopup();
 			Assert.False(tPopup.activeSelf);

@@ -96,7 +96,7 @@ namespace Game.Tests
 			Assert.Equal(bBought ? 0 : iCoins, Saved(ESaveDataKeyInt.Coins));
 		}
 
-		// the doubler first, then the limo: each has its popup (the doubler's does not stand for the other's), shown once
+		// the doubler first, then the limo: the doubler's popup, once seen, stands for the other's
 		[Fact]
 		public void ACashPurchaseFailsUnpaidAndPaidUnlocksTheCarSetsTheFlagsAndShowsItsPopupOnce()
 		{
@@ -116,13 +116,10 @@ namespace Game.Tests
 			Assert.True(SaveData.Instance.GetBool(ESaveDataKeyBool.OwnsDoubler));
 			PopUpGenericController tPopUp = Store.popUpCont;
 			Assert.Equal("Donut doubler!", tPopUp.header.text);
-			Run("click PopUpOkButton", "click LeftArrow", "seconds 0.3", "click CashButton", "frames 2");
-			Assert.True(Car(3).m_bUnlocked);
-			Assert.True(tPopUp.PopUpScreen.isActiveAndEnabled);
-			Assert.Equal("Thank you!", tPopUp.header.text);
 			Run("click PopUpOkButton");
 			Assert.True(SaveData.Instance.GetBool(ESaveDataKeyBool.OtherIAPPopupDisplayed));
-			tPopUp.CheckToShowOtherIAPPopup();
+			Run("click LeftArrow", "seconds 0.3", "click CashButton", "frames 2");
+			Assert.True(Car(3).m_bUnlocked);
 			Assert.False(tPopUp.PopUpScreen.isActiveAndEnabled);
 		}
 

@@ -161,7 +161,7 @@ namespace Game.Tests
 				Advertisement.m_eResult = ShowResult.Finished;
 			}
 			bool bFinished = eResult == ShowResult.Finished;
-			Assert.Equal(bFinished ? EScreenType.CoreGame : EScreenType.GameOver, Ui.m_eCurrentScreen);
+			Assert.Equal(bFinished ? EScreenType.CoreGame : EScreenType.WatchAd, Ui.m_eCurrentScreen);
 			Assert.Equal(!bFinished, Logic.bGameOver);
 			Assert.Equal(bFinished, Ui.m_tExtraChanceManager.IsExtraChance());
 			if (bFinished)
@@ -174,6 +174,11 @@ namespace Game.Tests
 				Run("seconds 3.5");
 				Assert.False(Logic.bPaused);
 				Assert.NotEqual(vStart, Logic.Ball.transform.position);
+			}
+			else
+			{
+				Run("click NoThanksButton");
+				Assert.Equal(EScreenType.GameOver, Ui.m_eCurrentScreen);
 			}
 		}
 

@@ -192,7 +192,7 @@ public class BackendServices {
                 }
 
             case PushNotifServiceTypeID.OneSignal: {
-                    pushNotifServiceToInit = new OneSignalBase("YOUR_ONESIGNAL_APP_ID", "YOUR_ONESIGNAL_APP_ID", "YOUR_GOOGLE_PROJECT_NUMBER");
+                    pushNotifServiceToInit = new OneSignalBase("YOUR_ONESIGNAL_APP_ID", "YOUR_ONESIGNAL_REST_AUTH_KEY", "YOUR_GOOGLE_PROJECT_NUMBER");
                     break;
                 }
 

@@ -317,7 +317,7 @@ public class NetworkManagerController : NetworkManager
                 i_tNetworkConnection.connectionId, i_iLocalId);
         }
 
-        if (m_tNetworkGameController.m_iMaxPlayers > 0 && m_tNetworkPlayerController.GetNumberOfPlayers() >= m_tNetworkGameController.m_iMaxPlayers)
+        if (m_tNetworkPlayerController.GetNumberOfPlayers() >= m_tNetworkGameController.m_iMaxPlayers)
         {
             if (Debug.isDebugBuild) { Debug.LogWarning("Manager: Max players reached!"); }
             return ENeworkErrorType.MaxPlayersReached;

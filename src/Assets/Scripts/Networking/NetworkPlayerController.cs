@@ -339,8 +339,13 @@ public class NetworkPlayerController : MonoBehaviour
         bool[] bTeamDeadCount = new bool[iTeamCount];
         int[] iTeamAliveCount = new int[iTeamCount];
 
-        foreach (TNetworkPlayer tNetworkPlayer in m_tNetworkPlayers.FindAll(p => p.m_iTeam != -1))
+        foreach (TNetworkPlayer tNetworkPlayer in m_tNetworkPlayers)
         {
+            if (tNetworkPlayer.m_iTeam == -1)
+            {
+                continue;
+            }
+
             if (tNetworkPlayer.m_tNetworkSyncPlayer.IsPlayerAlive() || (i_bSpawningIsAlive && tNetworkPlayer.m_tNetworkSyncPlayer.IsPlayerSpawning()))
             {
                 iTeamAliveCount[tNetworkPlayer.m_iTeam]++;

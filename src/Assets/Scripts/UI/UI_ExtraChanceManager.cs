@@ -42,11 +42,9 @@ public class UI_ExtraChanceManager:UI_BaseManager
 			break;
 		case RewardVideoEventArgs.RewardResult.Skipped:
 			Debug.Log ("ad skipped");
-			UI_Controller.Instance.ShowGameOver ();
 			break;
 		case RewardVideoEventArgs.RewardResult.Failed:
 			Debug.Log ("ad failed");
-			UI_Controller.Instance.ShowGameOver ();
 			break;
 		}
 	}

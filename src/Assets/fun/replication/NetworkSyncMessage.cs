@@ -18,7 +18,10 @@ public class NetworkSyncMessage : NetworkBehaviour
 
     void Awake()
     {
-        NetworkClient.allClients.ForEach(c => c.RegisterHandler((short)49, OnNetworkSyncMessage));
+        foreach (NetworkClient tNetworkClient in NetworkClient.allClients)
+        {
+            tNetworkClient.RegisterHandler((short)49, OnNetworkSyncMessage);
+        }
     }
 
     public void CmdOrDoSendMessageToOthers(string i_sMethod)

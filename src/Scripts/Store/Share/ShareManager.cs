@@ -116,7 +116,7 @@ public class ShareManager : MonoBehaviour
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_STREAM"), tUriObject);
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_SUBJECT"), "Donut Duty!");
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_TEXT"), i_sShareMessage);
-		tIntentObject.Call<AndroidJavaObject>("setType", "image/png");
+		tIntentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
 
 		AndroidJavaClass tUnityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject tUnityActivity = tUnityClass.GetStatic<AndroidJavaObject>("currentActivity");

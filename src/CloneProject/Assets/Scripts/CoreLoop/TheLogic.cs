@@ -523,7 +523,7 @@ public class TheLogic : MonoBehaviour
 					}
 					else
 					{
-						allowedCaravans = UnityEngine.Random.Range(0, ftueCont.FtueAcceptableCaravanSpawnPoints.Length);
+						allowedCaravans = UnityEngine.Random.Range(0, ftueCont.FtueAcceptableCaravanSpawnPoints.Length - 1);
 					}
 
 					if (allowedCaravans > -1)

@@ -68,7 +68,9 @@ public class ResultsPromoController : MonoBehaviour {
 		{
 			// Get whether player owns donut doubler IAP and for how long until daily reward is ready
 			bOwnsDonutDoubler = SaveData.Instance.GetBool(ESaveDataKeyBool.OwnsDoubler);
-			float seconds = rewardScreenCont.GetDailyRewardTime() - (float)System.DateTime.UtcNow.Subtract(System.DateTime.Parse(SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay))).TotalSeconds;
+			System.DateTime parsedDay = System.DateTime.Parse(SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay));
+			System.TimeSpan timeSpanSinceDay = System.DateTime.UtcNow.Subtract(parsedDay);
+			float seconds = rewardScreenCont.GetDailyRewardTime() - (float)timeSpanSinceDay.TotalSeconds;
 
             // If player already owns donut doubler, show promo for regular car IAPs
             if (bOwnsDonutDoubler == true)

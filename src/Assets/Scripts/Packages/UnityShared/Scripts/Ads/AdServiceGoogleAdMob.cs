@@ -153,7 +153,6 @@ namespace UnityShared.Ads
 
             // Register for ad events.
             m_tInterstitialAd.OnAdLoaded += HandleOnAdLoaded;
-            m_tInterstitialAd.OnAdLoaded += (sender, args) => ((InterstitialAd)sender).Show();
             m_tInterstitialAd.OnAdFailedToLoad += HandleOnAdFailedToLoad;
             m_tInterstitialAd.OnAdClosed += HandleOnInterstitialClosed;
 
@@ -210,6 +209,11 @@ namespace UnityShared.Ads
         public void HandleOnAdLoaded(object sender, EventArgs args)
         {
             Debug.Log("UnityShared.Ads: OnAdLoaded event received.");
+
+            if (sender == m_tInterstitialAd)
+            {
+                m_tInterstitialAd.Show();
+            }
         }
 
         public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)

@@ -115,6 +115,8 @@ public class PopUpGenericController : MonoBehaviour
                 // Nothing to record
                 break;
             case PopUpType.e_CoinDoublerBought:
+                bSeenOtherIAPPopup = true;
+                SaveData.Instance.SetBool(ESaveDataKeyBool.OtherIAPPopupDisplayed, bSeenOtherIAPPopup);
                 charStoreMan.DoSpinnyShine(true);
                 break;
             case PopUpType.e_OtherIAPBought:
