@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem: it knows whether it plays (until its duration
-// ends, unless it loops); nothing is simulated.
+// ends, unless it loops) and how many particles it was made to emit; nothing is simulated.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -26,6 +26,7 @@ namespace UnityEngine
 
 		public MainModule main { get { return new MainModule(this); } }
 		public bool isPlaying { get { return m_bPlaying && (m_bLoop || Time.time < m_fStartTime + m_fDuration); } }
+		public int particleCount { get; private set; }
 
 		public void Play()
 		{
@@ -36,6 +37,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Emit(int count) { }
+		public void Emit(int count) { particleCount += count; }
 	}
 }
