@@ -29,7 +29,7 @@ namespace Game.Tests
 			Canvas.Find("DebugNewMissionButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(((AudioSource)GameHost.Read("AudioHandler.m_tSourceDictionary[TG_ui_Button_Click].m_tSourcePool[0]")).isPlaying);
 
-			Run("call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5", "tap");
+			Run("click PlayButton", "seconds 0.5", "tap");
 			GameObject tDonut = Object.Instantiate(Logic.DonutPrefab, new Vector3(0f, 1f, -14f), Quaternion.identity);
 			Object.Instantiate(Logic.caravanPrefab, Logic.TheCar.transform.position, Quaternion.identity);
 			Run("seconds 0.5");

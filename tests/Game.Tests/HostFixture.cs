@@ -34,7 +34,7 @@ namespace Game.Tests
 		// the game scene, the tutorial seen, the tap-to-start button pressed: the run waits for its first tap
 		protected void StartRun()
 		{
-			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
+			Run("seconds 3.1", "call SaveData.SetBool FTUEset False", "seconds 0.5", "click PlayButton", "seconds 0.5");
 		}
 
 		// the game scene, a run started and tapped, a caravan smashed, the car let go: it spins out

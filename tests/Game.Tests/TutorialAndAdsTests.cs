@@ -34,7 +34,7 @@ namespace Game.Tests
 		{
 			Load();
 			SaveData.Instance.SetBool(ESaveDataKeyBool.FTUEset, !bTutorialSeen);
-			Run("call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
+			Run("seconds 0.5", "click PlayButton", "seconds 0.5");
 		}
 
 		// drift in and out until the drift segment is done, then hold in until the first caravan comes
@@ -93,7 +93,7 @@ namespace Game.Tests
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);
 
 			Restart();
-			Run("seconds 3.1", "call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
+			Run("seconds 3.5", "click PlayButton", "seconds 0.5");
 			Assert.Equal(EScreenType.CoreGame, Ui.m_eCurrentScreen);
 			Assert.False(Logic.bFtueActive);
 			Assert.Equal(FTUEController.FTUEstate.e_Initial, Ftue.currentFTUEstate);
@@ -189,7 +189,7 @@ namespace Game.Tests
 			Load();
 			PlayerPrefs.SetInt("AdvertGamesUntilFirstAd", 1);
 			SaveData.Instance.SetBool(ESaveDataKeyBool.FTUEset, false);
-			Run("call UI_Controller.ShowInterstitialAdAndStartTheGame False", "seconds 0.5");
+			Run("seconds 0.5", "click PlayButton", "seconds 0.5");
 			float[] tFirst = null;
 			for (int i = 0; i < 2; i++)
 			{
