@@ -44,7 +44,7 @@ namespace Game.Tests
 			Run("tap");
 			DriveInto(Logic.caravanPrefab);
 			Run("seconds 4");
-			Xunit.Assert.True(Logic.bGameOver);
+			Assert.True(Logic.bGameOver);
 		}
 
 		// the results screen's animation events, as its clip fires them
