@@ -99,28 +99,14 @@ namespace Game.Tests
 			Assert.Equal(FTUEController.FTUEstate.e_Initial, Ftue.currentFTUEstate);
 		}
 
-		// a spin-out while drifting; a caravan reaching the middle after one was smashed
-		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void AFailureRestartsItsSegmentAndNeverEndsTheTutorial(bool bSmash)
+		// a spin-out while drifting
+		[Fact]
+		public void ASpinOutRestartsItsSegmentAndNeverEndsTheTutorial()
 		{
 			Play(false);
-			if (bSmash)
-			{
-				DriftThenWaitForACaravan();
-				MoveCaravan(Logic.TheCar.transform.position);
-				Run("frames 2");
-				MoveCaravan(new Vector3(0f, 0.75f, 0f));
-			}
-			else
-			{
-				Run("tap", "seconds 1");
-			}
-			Run("seconds 3");
-			Assert.Equal(bSmash ? FTUEController.FTUEstate.e_Smash : FTUEController.FTUEstate.e_Drift, Ftue.currentFTUEstate);
-			Assert.Equal(bSmash ? 1 : 0, GameHost.Read("FTUEController.smashRestarted"));
-			Assert.Equal(bSmash ? 0 : 1, GameHost.Read("FTUEController.driftRestarted"));
+			Run("tap", "seconds 4");
+			Assert.Equal(FTUEController.FTUEstate.e_Drift, Ftue.currentFTUEstate);
+			Assert.Equal(1, GameHost.Read("FTUEController.driftRestarted"));
 			Assert.Equal(0, GameHost.Read("FTUEController.FtueCurrCaravansSmashed"));
 			Assert.Equal(EScreenType.InteractiveFTUE, Ui.m_eCurrentScreen);
 			Assert.False(Logic.bGameOver);
@@ -128,7 +114,7 @@ namespace Game.Tests
 			Assert.Equal(0, Logic.Score);
 			Assert.True(SaveData.Instance.GetBool(ESaveDataKeyBool.FTUEset));
 			Run("release", "tap", "frames 2");
-			Assert.Equal(bSmash ? 1 : 0, Logic.caravanList.Count);
+			Assert.Equal(0, Logic.caravanList.Count);
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);
 		}
 

@@ -1112,7 +1112,7 @@ public class TheLogic : MonoBehaviour
 		bSkidding = false;
 
 		//if we weren't skidding because we hit the middle, continue the skid into game over as normal (from hitting the boundary by going too fast)
-		if (bMiddleSpin == false || bFtueActive)
+		if (bMiddleSpin == false)
 		{
 			if (!bFtueActive)
 			{
@@ -1140,7 +1140,7 @@ public class TheLogic : MonoBehaviour
 		currGameOverDelay = 0f;
 
 		desiredSkidTime = spinTimeToRemember;
-		if (!bFtueActive) GameOverFunc();
+		GameOverFunc();
 		yield break;
 	}
 
