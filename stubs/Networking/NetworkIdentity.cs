@@ -39,6 +39,7 @@ namespace UnityEngine.Networking
 		private static readonly Dictionary<Type, FieldInfo[]> s_tHookedFields = new Dictionary<Type, FieldInfo[]>();
 
 		private object[] m_tSyncValues;
+		private bool m_bInHooks;
 
 		private NetworkIdentity Identity { get { return GetComponent<NetworkIdentity>(); } }
 
@@ -61,6 +62,7 @@ namespace UnityEngine.Networking
 				m_tSyncValues = Array.ConvertAll(tFields, f => f.GetValue(this));
 				return;
 			}
+			m_bInHooks = true;
 			for (int i = 0; i < tFields.Length; i++)
 			{
 				object tValue = tFields[i].GetValue(this);
@@ -69,6 +71,16 @@ namespace UnityEngine.Networking
 					m_tSyncValues[i] = tValue;
 					EngineLoop.CallMessage(this, tFields[i].GetCustomAttribute<SyncVarAttribute>().hook, new object[] { tValue });
 				}
+			}
+			m_bInHooks = false;
+		}
+
+		// called after each assignment of a hooked SyncVar (stubs/Weaver): a server's hooks run at once, as a host's do
+		protected void SyncVarChanged()
+		{
+			if (m_tSyncValues != null && !m_bInHooks && isServer)
+			{
+				CheckSyncVars();
 			}
 		}
 

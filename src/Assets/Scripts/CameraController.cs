@@ -90,7 +90,7 @@ public class CameraController : NetworkBehaviour
     {
         if ( m_vPosition != i_vPosition )
         {
-            OnPositionChanged( i_vPosition );
+            m_vPosition = i_vPosition;
         }
     }
     void OnPositionChanged( Vector3 i_vPosition )
