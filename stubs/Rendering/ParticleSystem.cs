@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem: it knows whether it plays (until its duration
-// ends, unless it loops) and how many particles it was made to emit; nothing is simulated.
+// ends, unless it loops) and logs the particles it is made to emit; nothing is simulated.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -26,7 +26,6 @@ namespace UnityEngine
 
 		public MainModule main { get { return new MainModule(this); } }
 		public bool isPlaying { get { return m_bPlaying && (m_bLoop || Time.time < m_fStartTime + m_fDuration); } }
-		public int particleCount { get; private set; }
 
 		public void Play()
 		{
@@ -37,6 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Emit(int count) { particleCount += count; }
+		public void Emit(int count) { Debug.Log("ParticleSystem.Emit: " + count + " from " + name); }
 	}
 }

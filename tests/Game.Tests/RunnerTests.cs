@@ -55,8 +55,7 @@ namespace Game.Tests
 			Assert.Equal(1, Field(tPlayer, "m_iScore"));
 			Assert.Equal("1", Find<UI_ScoreManager>().m_tScoreText.text);
 			Assert.Equal(1, Find<UI_CoinCounterManager>().inGameCurrentSoftCurrency);
-			Run("call AnimEventHandler.PlayParticle 0");
-			Assert.Equal(5, tPlayer.m_tPlayerParticles[0].ParticleSystem.particleCount);
+			Assert.Contains("ParticleSystem.Emit: 5", Output(() => Run("call AnimEventHandler.PlayParticle 0")));
 			Run("tap 900 900", "seconds 0.7");
 			Assert.Equal(4f, tPlayer.transform.position.x);
 			Assert.Equal(1, Field(tPlayer, "m_iScore"));
