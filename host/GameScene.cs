@@ -559,7 +559,7 @@ namespace Host
 			return tObject;
 		}
 
-		private static Button Press(string sName, Transform tParent, UnityAction tClick)
+		internal static Button Press(string sName, Transform tParent, UnityAction tClick)
 		{
 			Button tButton = Ui(sName, tParent, typeof(Image), typeof(Button)).GetComponent<Button>();
 			tButton.targetGraphic = tButton.GetComponent<Image>();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
@@ -64,7 +63,7 @@ namespace Host
 			tUI.m_tScoreManager.m_tScoreText = Ui("Score", tCanvas.transform).AddComponent<Text>();
 			new GameObject("TheLogic_Hi"); // UI_ScoreManager.Start looks it up by name (the donut game's logic: none here)
 			// restart: the scores and the coin counter back to 0, then the round and the world back to their start
-			Button tRestart = Press("RestartButton", tCanvas.transform, tGameController.ResetScores);
+			Button tRestart = GameScene.Press("RestartButton", tCanvas.transform, tGameController.ResetScores);
 			tRestart.onClick.AddListener(() => tCoinCounter.SetInGameSoftCurrencyText(0));
 			tRestart.onClick.AddListener(tUI.RestartGame);
 
@@ -99,7 +98,7 @@ namespace Host
 			// a button per horse (the character screen's choice): the horse's name is its type, the team left to the server
 			foreach (string sHorse in tManager.m_tTypes)
 			{
-				Press(sHorse + "Button", tCanvas.transform, () => tGameController.AddPlayer(sHorse));
+				GameScene.Press(sHorse + "Button", tCanvas.transform, () => tGameController.AddPlayer(sHorse));
 			}
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnRedA", 1f, 0));
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnBlueA", 1f, 1));
@@ -184,7 +183,7 @@ namespace Host
 			// the cloud prefab saved with the start theme's (Racing's) placement, and a button to the next theme
 			ThemeController.TTheme tStartTheme = tThemes.m_tThemes[0];
 			tCloud.GetComponent<CloudObject>().ResetCloud(tStartTheme.m_eCloudPositionPivot, tStartTheme.m_fCloudYPositionOffset, tStartTheme.m_vCloudScale);
-			Press("ThemeButton", tCanvas.transform, tThemes.ChangeTheme);
+			GameScene.Press("ThemeButton", tCanvas.transform, tThemes.ChangeTheme);
 			AddSceneHelpers();
 		}
 
@@ -193,13 +192,6 @@ namespace Host
 			GameObject tObject = new GameObject(sName, tComponents);
 			tObject.transform.SetParent(s_tPrefabs, false);
 			return tObject;
-		}
-
-		private static Button Press(string sName, Transform tParent, UnityAction tClick)
-		{
-			Button tButton = Ui(sName, tParent).AddComponent<Button>();
-			tButton.onClick.AddListener(tClick);
-			return tButton;
 		}
 
 		private static GameObject Child(string sName, Transform tParent, Vector3 vLocalPosition)
