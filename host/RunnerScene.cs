@@ -30,7 +30,11 @@ namespace Host
 
 			SaveData tSaveData = new GameObject("SaveData").AddComponent<SaveData>();
 			tSaveData.m_tSaveDataInfoMission = new[] { new SaveData.TSaveDataInfoMission { m_eKey = ESaveDataKeyMission.Rated, m_sKey = "Rated" } };
-			tSaveData.m_tSaveDataInfoInt = new[] { new SaveData.TSaveDataInfoInt { m_eKey = ESaveDataKeyInt.Coins, m_sKey = "Coins" } };
+			tSaveData.m_tSaveDataInfoInt = new[]
+			{
+				new SaveData.TSaveDataInfoInt { m_eKey = ESaveDataKeyInt.Coins, m_sKey = "Coins" },
+				new SaveData.TSaveDataInfoInt { m_eKey = ESaveDataKeyInt.Games, m_sKey = "Games" }
+			};
 			tSaveData.m_tSaveDataInfoBool = new[]
 			{
 				new SaveData.TSaveDataInfoBool { m_eKey = ESaveDataKeyBool.Music, m_sKey = "Music", m_bDefault = true },
@@ -100,6 +104,13 @@ namespace Host
 			{
 				GameScene.Press(sHorse + "Button", tCanvas.transform, () => tGameController.AddPlayer(sHorse));
 			}
+			// the menu's buttons: play alone, host a LAN game, join one, leave; then ready, and play (the game's own start)
+			GameScene.Press("SinglePlayerButton", tCanvas.transform, tDiscovery.StartSinglePlayer);
+			GameScene.Press("HostButton", tCanvas.transform, tDiscovery.StartBroadcasting);
+			GameScene.Press("JoinButton", tCanvas.transform, tDiscovery.StartListening);
+			GameScene.Press("LeaveButton", tCanvas.transform, tDiscovery.StopBroadcastingOrListening);
+			GameScene.Press("ReadyButton", tCanvas.transform, tGame.SetReady);
+			GameScene.Press("PlayButton", tCanvas.transform, tUI.StartGame);
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnRedA", 1f, 0));
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnBlueA", 1f, 1));
 			tManager.m_tSpawnPoints.Add(SpawnPoint("SpawnRedB", 0f, 0));

@@ -87,7 +87,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheRunnersShadowFollowsTheHorseCastsOntoTheGroundAndStaysFlat()
 		{
-			Run("load Runner", "frames 2", "call LocalPlayerController.AddLocalPlayer Red Horse", "call NetworkDiscoveryController.StartSinglePlayer", "frames 2");
+			Run("load Runner", "frames 2", "call LocalPlayerController.AddLocalPlayer Red Horse", "click SinglePlayerButton", "frames 2");
 			Player tPlayer = Find<Player>();
 			Transform tShadow = tPlayer.m_tHorseShadowRenderer.transform;
 			Near(new Vector3(0.55f, 0f, 0f), tShadow.position);

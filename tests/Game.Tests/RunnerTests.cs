@@ -30,24 +30,28 @@ namespace Game.Tests
 			Run("load Runner", "frames 2");
 			NetworkGameController tGame = Find<NetworkGameController>();
 			tSetUp?.Invoke(tGame);
-			Run("click " + sHorse + "Button", "call NetworkDiscoveryController." + sStart, "frames 2");
+			Run("click " + sHorse + "Button", "click " + sStart, "frames 2");
 			return tGame;
 		}
 
 		private void Play()
 		{
-			Run("call NetworkGameController.SetReady", "call GameController.StartGame", "frames 2");
+			Run("click ReadyButton", "click PlayButton", "frames 2");
 		}
 
 		[Fact]
 		public void SinglePlayerHostsPlaysFailsEndsAndRestarts()
 		{
-			Load("StartSinglePlayer");
+			Load("SinglePlayerButton");
+			// hosting a LAN game while playing alone is refused by the discovery's state
+			Run("click HostButton", "frames 1");
+			Assert.True(Find<NetworkDiscoveryController>().IsSinglePlayer());
 			Assert.False(Find<NetworkDiscoveryController>().running);
 			Assert.Equal(new Vector3(1f, 0f, 0f), LocalPlayer().transform.position);
 			Assert.Equal(ENetworkGameState.Waiting, Round());
 			Play();
 			Assert.Equal(ENetworkGameState.Playing, Round());
+			Assert.Equal(1, SaveData.Instance.GetInt(ESaveDataKeyInt.Games));
 			Assert.True(LocalPlayer().IsPlayerAlive());
 			Run("tap 200 900", "seconds 0.5");
 			Player tPlayer = Find<Player>();
@@ -80,7 +84,7 @@ namespace Game.Tests
 		[Fact]
 		public void LanPeersHostDiscoverJoinReplaceRelayAndLeave()
 		{
-			Load("StartBroadcasting");
+			Load("HostButton");
 			NetworkDiscoveryController tDiscovery = Find<NetworkDiscoveryController>();
 			Assert.True(tDiscovery.running);
 			Assert.EndsWith(":7777", tDiscovery.broadcastData);
@@ -100,16 +104,16 @@ namespace Game.Tests
 			Assert.Equal(1, Field(tPlayer, "m_iScore"));
 			Find<NetworkSyncMessage>().CmdOrDoSendMessageToOthers("ResetScore");
 			Assert.Equal(0, Field(tPlayer, "m_iScore"));
-			Run("call NetworkDiscoveryController.StopBroadcastingOrListening", "frames 2");
+			Run("click LeaveButton", "frames 2");
 			Assert.False(tDiscovery.running);
 			Assert.Empty(Players());
 
-			Run("call NetworkDiscoveryController.StartListening", "seconds 4", "call NetworkDiscovery.StartAsServer", "call NetworkManager.StartHost", "frames 2");
+			Run("click JoinButton", "seconds 4", "call NetworkDiscovery.StartAsServer", "call NetworkManager.StartHost", "frames 2");
 			Assert.True(tDiscovery.IsClient());
 			Assert.Equal("127.0.0.1", Find<NetworkManagerController>().networkAddress);
 			Assert.Equal(2, Players().Length);
 			Assert.NotNull(LocalPlayer());
-			Run("call NetworkDiscoveryController.StopBroadcastingOrListening", "frames 2");
+			Run("click LeaveButton", "frames 2");
 			Assert.True(tDiscovery.IsNotConnected());
 			Assert.Single(Players());
 		}
@@ -117,7 +121,7 @@ namespace Game.Tests
 		[Fact]
 		public void WorldIsGeneratedAheadOfTheScrollingCameraAndThemesSwitch()
 		{
-			Load("StartSinglePlayer", g => g.m_eEndType = NetworkGameController.EEndType.Manual);
+			Load("SinglePlayerButton", g => g.m_eEndType = NetworkGameController.EEndType.Manual);
 			LevelController tLevel = Find<LevelController>();
 			Transform tBush = ((LevelObject)((System.Collections.IList)Field(tLevel, "m_tLevelObjects"))[1]).transform.Find("Bush(Clone)");
 			Assert.Equal(RunnerScene.c_iObstacleLayer, tBush.gameObject.layer);
@@ -157,7 +161,7 @@ namespace Game.Tests
 		[InlineData(false, false, ENetworkGameState.Playing)]
 		public void RoundStartsByItsWaitSettings(bool bWaitForReady, bool bWaitForStart, ENetworkGameState eExpected)
 		{
-			Load("StartSinglePlayer", g => { g.m_bWaitForPlayersReady = bWaitForReady; g.m_bWaitForPlayerStart = bWaitForStart; });
+			Load("SinglePlayerButton", g => { g.m_bWaitForPlayersReady = bWaitForReady; g.m_bWaitForPlayerStart = bWaitForStart; });
 			Run("frames 2");
 			Assert.Equal(eExpected, Round());
 		}
@@ -165,7 +169,7 @@ namespace Game.Tests
 		[Fact]
 		public void LanRoundWaitsForTheMinimumOfPlayers()
 		{
-			Load("StartBroadcasting", g => { g.m_iMinPlayers = 2; g.m_bWaitForPlayersReady = g.m_bWaitForPlayerStart = false; });
+			Load("HostButton", g => { g.m_iMinPlayers = 2; g.m_bWaitForPlayersReady = g.m_bWaitForPlayerStart = false; });
 			Run("frames 2");
 			Assert.Equal(ENetworkGameState.Connecting, Round());
 			Run("call NetworkManager.StartClient", "frames 3");
@@ -185,8 +189,8 @@ namespace Game.Tests
 		[InlineData(NetworkGameController.EEndType.OneTeamDead, false, true, true)]
 		public void RoundEndsByItsEndRule(NetworkGameController.EEndType eEnd, bool bKillHost, bool bKillPeer, bool bEnds)
 		{
-			Load("StartBroadcasting", g => { g.m_eEndType = eEnd; g.m_bWaitForPlayersReady = false; });
-			Run("call NetworkManager.StartClient", "frames 2", "call GameController.StartGame", "frames 1");
+			Load("HostButton", g => { g.m_eEndType = eEnd; g.m_bWaitForPlayersReady = false; });
+			Run("call NetworkManager.StartClient", "frames 2", "click PlayButton", "frames 1");
 			Assert.Equal(2, Players().Count(p => p.IsPlayerAlive()));
 			foreach (NetworkSyncPlayer tPlayer in Players().Where(p => p.isLocalPlayer ? bKillHost : bKillPeer))
 			{
@@ -205,7 +209,7 @@ namespace Game.Tests
 			NetworkGameController tGame = Find<NetworkGameController>();
 			tGame.m_eEndType = NetworkGameController.EEndType.OneTeamDead;
 			tGame.m_bWaitForPlayersReady = tGame.m_bWaitForPlayerStart = false;
-			Run("call LocalPlayerController.AddLocalPlayer Red Horse", "call NetworkDiscoveryController.StartSinglePlayer", "frames 2");
+			Run("call LocalPlayerController.AddLocalPlayer Red Horse", "click SinglePlayerButton", "frames 2");
 			LocalPlayer().CmdOrDoKill();
 			Run("frames 2");
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);
@@ -217,7 +221,7 @@ namespace Game.Tests
 		[InlineData("BlueHorse", 0)]
 		public void JoiningPlayerBalancesTheTeamsAtAFreeSpawnPoint(string sHostHorse, int iPeerTeam)
 		{
-			Load("StartBroadcasting", null, sHostHorse);
+			Load("HostButton", null, sHostHorse);
 			Run("call NetworkManager.StartClient", "frames 2");
 			NetworkSyncPlayer tPeer = Players().Single(p => !p.isLocalPlayer);
 			Assert.Equal(iPeerTeam, Field(tPeer, "m_iTeam"));
@@ -233,7 +237,7 @@ namespace Game.Tests
 		[InlineData(2, 2)]
 		public void MaximumOfPlayersRefusesTheJoiningPeer(int iMaxPlayers, int iPlayers)
 		{
-			Load("StartBroadcasting", g => g.m_iMaxPlayers = iMaxPlayers);
+			Load("HostButton", g => g.m_iMaxPlayers = iMaxPlayers);
 			Run("call NetworkManager.StartClient", "frames 2");
 			Assert.Equal(iPlayers, Find<NetworkPlayerController>().GetNumberOfPlayers());
 			Assert.Equal(iPlayers, NetworkServer.connections.Count);
@@ -245,7 +249,7 @@ namespace Game.Tests
 		[InlineData(3, NetworkObjectPoolController.EOverflowType.Overwrite)]
 		public void FullPoolOverflowsByItsType(int iPool, NetworkObjectPoolController.EOverflowType eOverflow)
 		{
-			Load("StartSinglePlayer");
+			Load("SinglePlayerButton");
 			NetworkObjectPoolController tPool = Find<NetworkObjectPoolController>();
 			NetworkObjectPoolController.CNetworkPoolObject tEntry = tPool.m_tNetworkPoolObjects[iPool];
 			Assert.Equal(eOverflow, tEntry.m_eOverflowType);
@@ -278,7 +282,7 @@ namespace Game.Tests
 		public void SpawnMessagesCarryEachLocalPlayersTeam()
 		{
 			Run("load Runner", "frames 2", "call LocalPlayerController.AddLocalPlayer Blue Horse", "call LocalPlayerController.AddLocalPlayer Red Horse",
-				"call NetworkDiscoveryController.StartSinglePlayer", "frames 2");
+				"click SinglePlayerButton", "frames 2");
 			NetworkSyncPlayer[] tPlayers = Players().OrderBy(p => Field(p, "m_iLocalId")).ToArray();
 			Assert.Equal(new object[] { 1, 0 }, tPlayers.Select(p => Field(p, "m_iTeam")));
 			Assert.Equal(new[] { "BlueHorse(Clone)", "RedHorse(Clone)" }, tPlayers.Select(p => p.name));
