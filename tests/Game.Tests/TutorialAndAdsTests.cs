@@ -190,7 +190,8 @@ namespace Game.Tests
 				Assert.True(Logic.bGameOver);
 				Assert.Equal(EScreenType.GameOver, Ui.m_eCurrentScreen);
 				int iAds = AdsShown();
-				Run("call GameOverScoreEvent.GoingIn", "call GameOverScoreEvent.TextSetEvent", "call GameOverScoreEvent.ScoreAnimationEvent", "click PlayAgainButton");
+				Results();
+				Run("click PlayAgainButton");
 				Assert.Equal(iAds + 1 - i, AdsShown());
 				Assert.Equal(i == 0 ? EScreenType.GameOver : EScreenType.CoreGame, Ui.m_eCurrentScreen);
 				Run("frames 2", "seconds 0.5");
