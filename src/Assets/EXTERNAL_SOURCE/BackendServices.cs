@@ -127,6 +127,7 @@ public class BackendServices {
 
     /// Sends the AnalyticsEvent to ALL initialised Analytics Service
     public bool Analytics_SendEvent(string i_eventTypeStringID, AnalyticEvent i_eventData) {
+        bool sent = false;
         if (m_analyticServices != null) {
             foreach (KeyValuePair<AnalyticsServiceTypeID, IAnalyticsService> iAnalyticsPair in m_analyticServices) {
                 if (iAnalyticsPair.Value != null) {
@@ -140,6 +141,7 @@ public class BackendServices {
                     }
 
                     if (success) {
+                        sent = true;
                         Debug.Log("BackendServices - Analytics:" + iAnalyticsPair.Value.GetAnalyticsServiceName() + " - Success in Sending Event: '" + i_eventTypeStringID + "'");
                     }
                     else {
@@ -149,7 +151,7 @@ public class BackendServices {
             }
         }
 
-        return true;
+        return sent;
     }
 
     /// Called when the Unity Application Quits - all IAnalyticsService interfaces will receive the call
