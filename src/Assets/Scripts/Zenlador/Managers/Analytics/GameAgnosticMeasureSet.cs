@@ -85,7 +85,7 @@ namespace UnityShared.Analytics
       m_attribution = null;                               // 22. string
       m_localCurrency = null;                             // 23. string  
       m_geoIPCountry = null;                              // 24. string  
-      m_timeZone = -1;                                    // 25. int                                  
+      m_timeZone = -1;                                    // 25. float                                
       m_notifications = -1;                               // 26. int                                  
       m_lifetimeSpend = -1;                               // 27. float    
       m_platformOfOrigin = null;                          // 28. string                              
@@ -132,7 +132,7 @@ namespace UnityShared.Analytics
     public string m_attribution { get; set; }
     public string m_localCurrency { get; set; }
     public string m_geoIPCountry { get; set; }
-    public int m_timeZone { get; set; }
+    public float m_timeZone { get; set; }
     public int m_notifications { get; set; }
     public float m_lifetimeSpend { get; set; }
     public string m_platformOfOrigin { get; set; }
@@ -325,7 +325,7 @@ namespace UnityShared.Analytics
             DateTime dt = System.DateTime.Now;
             TimeZone tz = System.TimeZone.CurrentTimeZone;
             TimeSpan utcOffset = tz.GetUtcOffset(dt);
-            m_timeZone = utcOffset.Hours;
+            m_timeZone = (float)utcOffset.TotalHours;
           }
           break;
 
@@ -419,6 +419,7 @@ namespace UnityShared.Analytics
 
     public TestDummyGAMeasureSet() : base("TestDummy_GameAgnostic_MeasureSet")
     {
+      m_gameAgMSRef = new GameAgnosticMeasureSet();
     }
     public TestDummyGAMeasureSet(GameAgnosticMeasureSet i_gameAgMSRef) : base("TestDummy_GameAgnostic_MeasureSet")
     {
@@ -439,6 +440,7 @@ namespace UnityShared.Analytics
       m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.TotalDaysSinceReactivation);
       m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.SessionCountSinceReactivation);
       m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.SessionCount);
+      m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.SpendCount);
       m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.TotalGameTime);
       m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.Attribution);
       m_gameAgMSRef.UpdateData(GameAgnosticMeasureSet.MeasureIdCode.GeoIP);

@@ -103,6 +103,7 @@ namespace UnityShared.Analytics
 
     public TestDummyUniMeasureSet() : base("TestDummy_Universal_MeasureSet")
     {
+      m_uniMSRef = new UniversalMeasureSet();
     }
     public TestDummyUniMeasureSet(UniversalMeasureSet i_uniMSRef) : base("TestDummy_Universal_MeasureSet")
     {
