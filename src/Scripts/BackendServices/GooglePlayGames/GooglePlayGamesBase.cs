@@ -189,6 +189,10 @@ public class GooglePlayGamesBase : IAchievementsService, ILeaderboardsService
 		}
 
 		string serviceKeyForAchievement = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
+		if( serviceKeyForAchievement == null )
+		{
+			return;
+		}
 
 		Social.ReportProgress(serviceKeyForAchievement, i_achievementData.GetProgressPerc_RangeZeroToHundred(), (bool success) => {
 			// handle success or failure
@@ -209,17 +213,19 @@ public class GooglePlayGamesBase : IAchievementsService, ILeaderboardsService
 		 && i_achievementData.GetProgressState() == AchievementProgressTypeID.Unlocked )
 		{
 			string serviceKeyForAchievement = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
-
-			Social.ReportProgress(serviceKeyForAchievement, 100.0f, (bool success) => {
-				if(success)
-				{
-					Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-				}
-				else
-				{
-					Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-				}
-			});
+			if( serviceKeyForAchievement != null )
+			{
+				Social.ReportProgress(serviceKeyForAchievement, 100.0f, (bool success) => {
+					if(success)
+					{
+						Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+					}
+					else
+					{
+						Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+					}
+				});
+			}
 		}
 	}
 

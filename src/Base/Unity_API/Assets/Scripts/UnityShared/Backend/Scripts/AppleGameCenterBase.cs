@@ -214,43 +214,49 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
 
             string appleGameCenterKey = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
             
-            Social.ReportProgress(appleGameCenterKey,
-                                  i_achievementData.GetProgressPerc_RangeZeroToHundred(),
-                                  (bool success) =>
+            if (appleGameCenterKey != null)
             {
-                if (success)
+                Social.ReportProgress(appleGameCenterKey,
+                                      i_achievementData.GetProgressPerc_RangeZeroToHundred(),
+                                      (bool success) =>
                 {
-                    Debug.Log("Success in performing ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                }
-                else
-                {
-                    Debug.Log("Failed to ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                }
-            });
+                    if (success)
+                    {
+                        Debug.Log("Success in performing ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                    }
+                    else
+                    {
+                        Debug.Log("Failed to ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                    }
+                });
+            }
         }
     }
 
     public void AchievementService_ReportAchievementUnlocked(UnityShared.AchievementsSystem.Achievements.GenericAchievement i_achievementData)
     {
-        Debug.Log("About to ReportAchievementUnlocked achievementTitle:'" + i_achievementData.GetTitleStr() + "' progressPerc (out of 100):'" + i_achievementData.GetProgressPerc_RangeZeroToHundred() + "'");
+        Debug.Log("About to ReportAchievementUnlocked achievementTitle:'" + i_achievementData?.GetTitleStr() + "' progressPerc (out of 100):'" + i_achievementData?.GetProgressPerc_RangeZeroToHundred() + "'");
 
         if (i_achievementData != null && i_achievementData.GetProgressState() == UnityShared.AchievementsSystem.Achievements.AchievementProgressTypeID.Unlocked)
         {
             string appleGameCenterKey = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
             
-            Social.ReportProgress(appleGameCenterKey,
-                                  100,
-                                  (bool success) =>
+            if (appleGameCenterKey != null)
             {
-                if (success)
+                Social.ReportProgress(appleGameCenterKey,
+                                      100,
+                                      (bool success) =>
                 {
-                    Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                }
-                else
-                {
-                    Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                }
-            });
+                    if (success)
+                    {
+                        Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                    }
+                    else
+                    {
+                        Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                    }
+                });
+            }
         }
     }
 
