@@ -48,7 +48,7 @@ using UnityShared.Analytics;
             {
                 coreLoopPlaytimeBucket = "Between 2 minutes and 5 minutes";
             }
-            else if (EventData.m_sCoreLoopPlaytime < 10 * 60) //10 minutes
+            else if (EventData.m_sCoreLoopPlaytime <= 10 * 60) //10 minutes
             {
                 coreLoopPlaytimeBucket = "Between 5 minutes and 10 minutes";
             }

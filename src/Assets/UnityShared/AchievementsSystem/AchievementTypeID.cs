@@ -89,7 +89,7 @@ namespace UnityShared.AchievementsSystem
         {
             if (lhs == null)
             {
-                return false;
+                return true;
             }
             return !(lhs.m_inGameAchievementTypeID == rhs);
         }
@@ -98,7 +98,7 @@ namespace UnityShared.AchievementsSystem
         {
             if (rhs == null)
             {
-                return false;
+                return true;
             }
             return !(lhs == rhs.m_inGameAchievementTypeID);
         }

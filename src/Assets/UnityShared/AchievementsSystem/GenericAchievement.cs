@@ -154,6 +154,10 @@ namespace UnityShared.AchievementsSystem.Achievements
 
         protected void IncrementStepProgress()
         {
+            if (IsUnlocked())
+            {
+                return;
+            }
             m_numStepsCompleted++;
             if (m_numStepsCompleted > 0)
             {
