@@ -163,9 +163,9 @@ namespace Game.Tests
 		{
 			ARun();
 			List<long> tScores = Social.m_tScores["leaderboard_general_score"];
-			Assert.Equal(new long[] { 0, 1 }, tScores);
+			Assert.Equal(new long[] { 0, 0, 1 }, tScores); // at sign-in, at the run's start, at game over
 			Run("seconds 60");
-			Assert.Equal(new long[] { 0, 1, 1 }, tScores);
+			Assert.Equal(new long[] { 0, 0, 1, 1 }, tScores);
 			Assert.Contains("Social.ShowLeaderboardUI: 1 leaderboards", Output(() => Run("call UI_Controller.ShowLeaderboards")));
 			Assert.Equal("Leaderboards", Analytics.m_tEvents.Last().Key);
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);

@@ -63,10 +63,10 @@ namespace UnityShared.LeaderboardsSystem
 
 					m_leaderboardPushUpdateTimer.StartTimer_WithTickDelay(60, -1, -1); // call update every minute (less than 10,000 updates per day)
 
+					m_initialised = true;
+
 					// finally push update to Online State 
 					this.PushUpdateToOnlineLeaderboards();
-
-					m_initialised = true;
 
 					Debug.Log("Initialised AbsLeaderboardsManager.");
 				}
