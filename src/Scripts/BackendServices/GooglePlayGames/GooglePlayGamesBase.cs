@@ -213,19 +213,21 @@ public class GooglePlayGamesBase : IAchievementsService, ILeaderboardsService
 		 && i_achievementData.GetProgressState() == AchievementProgressTypeID.Unlocked )
 		{
 			string serviceKeyForAchievement = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
-			if( serviceKeyForAchievement != null )
+			if( serviceKeyForAchievement == null )
 			{
-				Social.ReportProgress(serviceKeyForAchievement, 100.0f, (bool success) => {
-					if(success)
-					{
-						Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-					}
-					else
-					{
-						Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-					}
-				});
+				return;
 			}
+
+			Social.ReportProgress(serviceKeyForAchievement, 100.0f, (bool success) => {
+				if(success)
+				{
+					Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+				}
+				else
+				{
+					Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+				}
+			});
 		}
 	}
 

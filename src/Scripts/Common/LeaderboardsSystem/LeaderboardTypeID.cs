@@ -69,13 +69,13 @@ namespace UnityShared.LeaderboardsSystem
 
 		public static bool operator != (LeaderboardTypeID lhs, ulong rhs)
 		{
-			if(lhs == null) { return false; }
+			if(lhs == null) { return true; }
 			return !(lhs.m_inGameLeaderboardID == rhs); 
 		}
 
 		public static bool operator != (ulong lhs, LeaderboardTypeID rhs) 
 		{
-			if(rhs == null) { return false; }
+			if(rhs == null) { return true; }
 			return !(lhs == rhs.m_inGameLeaderboardID);
 		}
 		// ---- end comparitors

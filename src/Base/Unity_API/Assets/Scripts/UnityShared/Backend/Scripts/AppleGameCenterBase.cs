@@ -213,23 +213,24 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
             Debug.Log("About to ReportAchievementProgress achievementTitle:'" + i_achievementData.GetTitleStr() + "' progressPerc (out of 100):'" + i_achievementData.GetProgressPerc_RangeZeroToHundred() + "'");
 
             string appleGameCenterKey = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
-            
-            if (appleGameCenterKey != null)
+            if (appleGameCenterKey == null)
             {
-                Social.ReportProgress(appleGameCenterKey,
-                                      i_achievementData.GetProgressPerc_RangeZeroToHundred(),
-                                      (bool success) =>
-                {
-                    if (success)
-                    {
-                        Debug.Log("Success in performing ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                    }
-                    else
-                    {
-                        Debug.Log("Failed to ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                    }
-                });
+                return;
             }
+            
+            Social.ReportProgress(appleGameCenterKey,
+                                  i_achievementData.GetProgressPerc_RangeZeroToHundred(),
+                                  (bool success) =>
+            {
+                if (success)
+                {
+                    Debug.Log("Success in performing ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                }
+                else
+                {
+                    Debug.Log("Failed to ReportAchievementProgress for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                }
+            });
         }
     }
 
@@ -240,23 +241,24 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
         if (i_achievementData != null && i_achievementData.GetProgressState() == UnityShared.AchievementsSystem.Achievements.AchievementProgressTypeID.Unlocked)
         {
             string appleGameCenterKey = AchievementService_GetServiceSpecificKeyForAchievementType(i_achievementData.GetAchievementTypeID());
-            
-            if (appleGameCenterKey != null)
+            if (appleGameCenterKey == null)
             {
-                Social.ReportProgress(appleGameCenterKey,
-                                      100,
-                                      (bool success) =>
-                {
-                    if (success)
-                    {
-                        Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                    }
-                    else
-                    {
-                        Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
-                    }
-                });
+                return;
             }
+            
+            Social.ReportProgress(appleGameCenterKey,
+                                  100,
+                                  (bool success) =>
+            {
+                if (success)
+                {
+                    Debug.Log("Success in performing ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                }
+                else
+                {
+                    Debug.Log("Failed to ReportAchievementUnlocked for Achievement: '" + i_achievementData.GetTitleStr() + "'");
+                }
+            });
         }
     }
 
