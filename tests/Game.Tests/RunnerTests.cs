@@ -279,6 +279,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LevelWaitsWhileItsNextPiecesPoolIsSpentOut()
+		{
+			Load("SinglePlayerButton", g => g.m_eEndType = NetworkGameController.EEndType.Manual);
+			NetworkObjectPoolController tPool = Find<NetworkObjectPoolController>();
+			while (tPool.m_tNetworkPoolObjects[2].ObjectPool.Any(o => !o.IsUsed()))
+			{
+				tPool.Spawn(tPool.m_tNetworkPoolObjects[2].m_sObjectName).Spawn(Vector3.zero);
+			}
+			Play();
+			Run("seconds 8");
+			Assert.Equal(0, EngineLoop.ExceptionsLogged);
+		}
+
+		[Fact]
+		public void StartingCloudsKeepTheirMinimumDistanceFromEachOther()
+		{
+			Load("SinglePlayerButton", g =>
+			{
+				LevelController tClouds = UnityEngine.Object.FindObjectsOfType<LevelController>().Single(l => l.name == "Clouds");
+				tClouds.m_iStartingObjects = 4;
+				tClouds.m_fStartingMinDistance = 2f;
+				Find<NetworkObjectPoolController>().m_tNetworkPoolObjects[3].m_eOverflowType = NetworkObjectPoolController.EOverflowType.Expand;
+			});
+			LevelObject[] tObjects = ((System.Collections.Generic.List<LevelObject>)Field(UnityEngine.Object.FindObjectsOfType<LevelController>().Single(l => l.name == "Clouds"), "m_tLevelObjects")).ToArray();
+			Assert.Equal(4, tObjects.Length);
+			foreach (LevelObject tObject in tObjects)
+			{
+				Assert.All(tObjects.Where(o => o != tObject), o => Assert.True(Vector3.Distance(o.MyTransform.position, tObject.MyTransform.position) > 2f));
+			}
+		}
+
+		[Fact]
 		public void SpawnMessagesCarryEachLocalPlayersTeam()
 		{
 			Run("load Runner", "frames 2", "call LocalPlayerController.AddLocalPlayer Blue Horse", "call LocalPlayerController.AddLocalPlayer Red Horse",

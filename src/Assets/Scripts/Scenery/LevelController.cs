@@ -148,18 +148,19 @@ public class LevelController : NetworkBehaviour
 
 					if (m_tLevelObjects.Count > 0)
 					{
+						// The candidate's distance is to its nearest object
+						float fDist = float.MaxValue;
 						foreach (LevelObject t in m_tLevelObjects)
-						{
-							float fDist = Vector3.Distance(t.MyTransform.position, v);
-							if (fDist > fCurDist)
-							{
-								vPosition = v;
-								fCurDist = fDist;
-							}
+							fDist = Mathf.Min(fDist, Vector3.Distance(t.MyTransform.position, v));
 
-							if (fDist > m_fStartingMinDistance)
-								bPlaceFocus = true;
+						if (fDist > fCurDist)
+						{
+							vPosition = v;
+							fCurDist = fDist;
 						}
+
+						if (fDist > m_fStartingMinDistance)
+							bPlaceFocus = true;
 					}
 					else
 					{
@@ -403,6 +404,8 @@ public class LevelController : NetworkBehaviour
 			v += i_tLevelObject.m_tNextTransform.localPosition;
 
 			LevelObject t = FindLevelObjectToSpawn(v, true, i_bStart);
+			if (t == null)
+				return null;
 			v -= t.m_tStartTransform.localPosition;
 			v = RandomAndSnapPosition(v);
 			t.MyTransform.position = v;
