@@ -241,7 +241,7 @@ namespace Host
 				tValue = tField != null ? tField.GetValue(tValue) : tProperty?.GetValue(tValue);
 				if (tIndexed.Length > 1 && tValue != null)
 				{
-					tValue = tValue is System.Collections.IDictionary ? ((System.Collections.IDictionary)tValue)[tIndexed[1]] : ((System.Collections.IList)tValue)[int.Parse(tIndexed[1], CultureInfo.InvariantCulture)];
+					tValue = tValue is System.Collections.IDictionary ? ((System.Collections.IDictionary)tValue)[Convert(tIndexed[1], tValue.GetType().GetGenericArguments()[0])] : ((System.Collections.IList)tValue)[int.Parse(tIndexed[1], CultureInfo.InvariantCulture)];
 				}
 			}
 			return tValue;

@@ -47,6 +47,8 @@ namespace UnityEngine.Networking
 		public bool isClient { get { return Identity?.m_bClient == true; } }
 		public bool isLocalPlayer { get { return Identity?.IsLocalPlayer() == true; } }
 		public bool localPlayerAuthority { get { return Identity?.localPlayerAuthority == true; } }
+		// on the server, the connection of the client that owns the object (a player's)
+		public NetworkConnection connectionToClient { get { return Identity?.m_tOwner; } }
 
 		public virtual void OnStartServer() { }
 		public virtual void OnStartClient() { }

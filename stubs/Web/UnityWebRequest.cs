@@ -34,6 +34,7 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return m_tDownload != null && m_tDownload.m_bDone && m_tDownload.m_iDoneFrame < Time.frameCount; } }
 		public bool isError { get { return error != null; } }
 		public string error { get { return isDone ? m_tDownload.m_sError : null; } }
+		public long responseCode { get { return m_tDownload == null ? 0 : m_tDownload.m_iResponseCode; } }
 		public float downloadProgress { get { return m_tDownload == null ? 0f : m_tDownload.m_fProgress; } }
 
 		internal byte[] Data() { return isDone ? m_tDownload.m_tData : null; }

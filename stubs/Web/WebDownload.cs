@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal float m_fProgress;
 		internal byte[] m_tData;
 		internal string m_sError;
+		internal long m_iResponseCode;
 
 		internal WebDownload(string sUrl)
 		{
@@ -39,6 +40,7 @@ namespace UnityEngine
 				else
 				{
 					HttpResponseMessage tResponse = await s_tClient.GetAsync(tUri, HttpCompletionOption.ResponseHeadersRead, m_tCancel.Token);
+					m_iResponseCode = (long)tResponse.StatusCode;
 					if (!tResponse.IsSuccessStatusCode)
 					{
 						m_sError = (int)tResponse.StatusCode + " " + tResponse.ReasonPhrase;

@@ -11,7 +11,7 @@ public class NetworkUIManager : MonoBehaviour
 
 	public void SetStatus(string i_sStatus)
 	{
-		StatusText = i_sStatus;
+		StatusText = m_bStatus ? i_sStatus : null;
 	}
 
 	public void SetPing(int i_iPing)

@@ -72,6 +72,9 @@ public class NetworkPoolObject : NetworkBehaviour
 
             RpcUnspawn();
 
+            if (!isClient) // A dedicated server runs no ClientRpc
+                Hide();
+
             m_iId = -1;
         }
     }
@@ -90,6 +93,9 @@ public class NetworkPoolObject : NetworkBehaviour
             m_eSpawnState = ESpawnState.Spawned;
 
             RpcSpawnAndSetPosition(i_vPosition);
+
+            if (!isClient) // A dedicated server runs no ClientRpc
+                Show();
         }
     }
 

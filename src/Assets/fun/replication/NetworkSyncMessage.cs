@@ -41,7 +41,7 @@ public class NetworkSyncMessage : NetworkBehaviour
     [Command]
     void CmdSendMessageToOthers(string i_sMethod, int i_iConnectionId)
     {
-        SendMessageToOthers(i_sMethod, i_iConnectionId);
+        SendMessageToOthers(i_sMethod, connectionToClient.connectionId);
     }
 
     [Server]
@@ -57,7 +57,7 @@ public class NetworkSyncMessage : NetworkBehaviour
 
         foreach (NetworkConnection networkConnection in NetworkServer.connections)
         {
-            if (networkConnection.connectionId != i_iConnectionId) // To prevent send back
+            if (networkConnection != null && networkConnection.connectionId != i_iConnectionId) // To prevent send back
             {
                 NetworkServer.SendToClient(networkConnection.connectionId, (short)49, tStringMessage);
             }
@@ -79,7 +79,8 @@ public class NetworkSyncMessage : NetworkBehaviour
 
         foreach (NetworkConnection networkConnection in NetworkServer.connections)
         {
-            NetworkServer.SendToClient(networkConnection.connectionId, (short)49, tStringMessage);
+            if (networkConnection != null)
+                NetworkServer.SendToClient(networkConnection.connectionId, (short)49, tStringMessage);
         }
     }
 

@@ -36,7 +36,8 @@ public class SectionObject : MonoBehaviour
 
 			foreach (SectionPiece tSectionPiece in m_tSectionPieces)
 			{
-				DestroyImmediate(tSectionPiece.gameObject);
+				if (!tNewSectionPieces.Contains(tSectionPiece))
+					DestroyImmediate(tSectionPiece.gameObject);
 			}
 			m_tSectionPieces = tNewSectionPieces.ToArray();
 
@@ -49,6 +50,7 @@ public class SectionObject : MonoBehaviour
 		GameObject tLevelPiecePrefab = SectionController.Instance.GetPrefab(i_tSectionPiece.m_eSectionType);
 		if(tLevelPiecePrefab == null)
 		{
+			i_tNewSectionPieces.Add(i_tSectionPiece); // kept as it is
 			return;
 		}
 		GameObject tInstancedLevelPiece = Instantiate(tLevelPiecePrefab);

@@ -335,6 +335,8 @@ public class Player : NetworkBehaviour {
 					UI_Controller.Instance.AddGameCoins(tTransform.position, 1, 1, false);
 				}
 
+				// Hidden here at once: the trigger stays until the server's hide arrives
+				i_tGameObject.SetActive(false);
 				CmdOrDoCollectCoin(tCoinObject.gameObject, tCoinPiece.CoinIndex);
 			}
 		}

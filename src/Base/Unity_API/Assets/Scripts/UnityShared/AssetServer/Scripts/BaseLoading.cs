@@ -104,9 +104,9 @@ namespace UnityShared.AssetServer
                     }
                     break;
                 case initStep.downloadManifest:
-                    if (m_currentDownload == null || (m_currentDownload != null && m_currentDownload.isError))
+                    if (m_currentDownload == null || (m_currentDownload != null && (m_currentDownload.isError || m_currentDownload.responseCode >= 400)))
                     {
-                        if (m_currentDownload != null && m_currentDownload.isError)
+                        if (m_currentDownload != null && (m_currentDownload.isError || m_currentDownload.responseCode >= 400))
                         {
                             m_currentDownload.Dispose();
                             m_failCount++;
