@@ -119,6 +119,7 @@ namespace Game.Tests
 			Run("frames 1");
 			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
 			Assert.Equal(100.0, Social.m_tAchievements[c_sAchievementKey]);
+			Assert.DoesNotContain("Social.ReportProgress", Output(() => Run("pause")));
 			Assert.Contains("Social.ShowAchievementsUI: 1 achievements", Output(() => Run("call UI_Controller.ShowAchievements")));
 			NextStart();
 			Run("seconds 3.5");

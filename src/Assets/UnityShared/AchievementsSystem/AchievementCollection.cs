@@ -125,7 +125,7 @@ namespace UnityShared.AchievementsSystem
             foreach (KeyValuePair<AchievementTypeID, GenericAchievement> curEntry in m_availableAchievements)
             {
                 GenericAchievement curAchievement = curEntry.Value;
-                if (curAchievement != null && curAchievement.AreConditionsSatisfied())
+                if (curAchievement != null && !curAchievement.IsUnlocked() && curAchievement.AreConditionsSatisfied())
                 {
                     curAchievement.Unlock();
 
