@@ -32,7 +32,8 @@ namespace UnityEngine
 		}
 
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string version { get { return "1.0"; } }
+		// set only by tests (an update)
+		public static string version { get; set; } = "1.0";
 		// set only by tests (iOS, to restore purchases)
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }

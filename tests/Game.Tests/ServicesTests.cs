@@ -102,6 +102,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnUpdateFromMinorVersionNineToTenCountsTheSessionsSinceUpdateAnew()
+		{
+			Application.version = "1.9";
+			try
+			{
+				Run("seconds 3.5");
+				Application.version = "1.10";
+				NextStart();
+				Run("seconds 3.5");
+				Assert.Equal(1, Data().sessionsSinceUpdate);
+			}
+			finally
+			{
+				Application.version = "1.0";
+			}
+		}
+
+		[Fact]
 		public void UnreadableStatisticsStartAFreshRecord()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath + "/Analytics");

@@ -93,7 +93,7 @@ namespace UnityShared.Analytics
 			if (float.TryParse(Application.version, out appVersion))
 			{
 				// current app version is higher than last we played
-				if (appVersion > lastGameVersion)
+				if (CompareVersionStrings(Application.version, lastGameVersionAsStr) > 0)
 				{
 					sessionsSinceUpdate = 0;
 					lastGameVersion = appVersion;
