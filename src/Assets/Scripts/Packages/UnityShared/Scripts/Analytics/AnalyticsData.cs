@@ -81,7 +81,7 @@ namespace UnityShared.Analytics
 				lastDayPlayed = currentTime;
 			}
 
-			timeSinceLastSession = sinceLastDay.TotalSeconds;
+			timeSinceLastSession = lastSessionTime != 0.0 ? timeSessionStart - lastSessionTime : 0.0;
 			
 			if (firstVersion == null)
 			{
