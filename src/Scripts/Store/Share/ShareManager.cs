@@ -76,6 +76,7 @@ public class ShareManager : MonoBehaviour
 		
 		string sPathToImg = string.Format("{0}{1}", Application.persistentDataPath, m_sSharePath);
 		byte[] tBytes = tScreenShot.EncodeToPNG();
+		Destroy(tScreenShot);
 
 		File.WriteAllBytes(sPathToImg, tBytes);
 		File.WriteAllBytes(sPathToImg, tBytes);
@@ -116,7 +117,7 @@ public class ShareManager : MonoBehaviour
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_STREAM"), tUriObject);
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_SUBJECT"), "Donut Duty!");
 		tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_TEXT"), i_sShareMessage);
-		tIntentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+		tIntentObject.Call<AndroidJavaObject>("setType", "image/png");
 
 		AndroidJavaClass tUnityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject tUnityActivity = tUnityClass.GetStatic<AndroidJavaObject>("currentActivity");
