@@ -80,6 +80,8 @@ namespace GoogleMobileAds.Api
 			Debug.Log("InterstitialAd.Show");
 			ServiceCallbacks.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
 		}
+
+		public void Destroy() { Debug.Log("InterstitialAd.Destroy"); }
 	}
 
 	public class RewardBasedVideoAd

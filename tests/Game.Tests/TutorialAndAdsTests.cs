@@ -249,6 +249,7 @@ namespace Game.Tests
 			tAds.SetBannerPosition(EBannerPosition.Bottom);
 			Assert.True(tAds.ShowAd(EAdType.Banner, EAdService.GoogleAdMob));
 			Assert.NotNull(GameHost.Read("AdServiceGoogleAdMob.m_tBannerView"));
+			Assert.Contains("BannerView.Destroy", Output(() => tAds.ShowAd(EAdType.Banner, EAdService.GoogleAdMob)));
 			tAds.HideBannerAd(EAdService.GoogleAdMob);
 			Assert.Null(GameHost.Read("AdServiceGoogleAdMob.m_tBannerView"));
 

@@ -78,13 +78,21 @@ namespace UnityShared.Ads
         /// </summary>
         public override void LoadRewardVideo()
         {
+#if UNITY_ANDROID
             string adUnitId = m_AndroidRewardAdID;
+#elif UNITY_IPHONE
+            string adUnitId = m_iOSRewardAdID;
+#else
+            string adUnitId = "unexpected_platform";
+#endif
             Debug.Log(string.Format("UnityShared.Ads: Loading reward video Ad '{0}'.", adUnitId));
 
             m_tRewardVideoAd = RewardBasedVideoAd.Instance;
             AdRequest request = new AdRequest.Builder().Build();
             m_tRewardVideoAd.LoadAd(request, adUnitId);
+            m_tRewardVideoAd.OnAdLoaded -= HandleOnAdLoaded;
             m_tRewardVideoAd.OnAdLoaded += HandleOnAdLoaded;
+            m_tRewardVideoAd.OnAdFailedToLoad -= HandleOnAdFailedToLoad;
             m_tRewardVideoAd.OnAdFailedToLoad += HandleOnAdFailedToLoad;
         }
 
@@ -107,6 +115,7 @@ namespace UnityShared.Ads
         #endif
                 Debug.Log(string.Format("UnityShared.Ads: Showing banner Ad '{0}'.", adUnitId));
 
+                ShowBanner(false);
                 m_tBannerView = new BannerView(adUnitId, m_tAdSize, m_tAdPosition);
 
                 AdRequest request = new AdRequest.Builder().Build();
@@ -145,6 +154,10 @@ namespace UnityShared.Ads
             Debug.Log(string.Format("UnityShared.Ads: Showing interstitial Ad '{0}'.", adUnitId));
 
             // create new interstitial and ad request
+            if (m_tInterstitialAd != null)
+            {
+                m_tInterstitialAd.Destroy();
+            }
             m_tInterstitialAd = new InterstitialAd(adUnitId);
             AdRequest request = new AdRequest.Builder().Build();
 
@@ -191,7 +204,9 @@ namespace UnityShared.Ads
 
                 m_tRewardVideoAd.Show();
 
+                m_tRewardVideoAd.OnAdClosed -= HandleOnRewardVideoClosed;
                 m_tRewardVideoAd.OnAdClosed += HandleOnRewardVideoClosed;
+                m_tRewardVideoAd.OnAdRewarded -= HandleOnRewardVideoRewarded;
                 m_tRewardVideoAd.OnAdRewarded += HandleOnRewardVideoRewarded;
 
                 return true;
@@ -236,7 +251,9 @@ namespace UnityShared.Ads
             if (m_tRewardVideoCallback != null)
             {
                 var reward = new RewardVideoEventArgs();
+                reward.Result = RewardVideoEventArgs.RewardResult.Skipped;
                 m_tRewardVideoCallback(reward);
+                m_tRewardVideoCallback = null;
             }
         }
 
