@@ -345,7 +345,7 @@ namespace Game.Tests
 			Assert.Contains("startActivity(android.content.Intent)", sLog);
 			sLog = Output(Ui.ShareImageAndText);
 			Assert.Contains(sText, sLog);
-			Assert.Contains("setType(image/jpeg)", sLog);
+			Assert.Contains("setType(image/png)", sLog);
 			Assert.Contains("new java.io.File(" + Application.persistentDataPath + ShareManager.m_sSharePath + ")", sLog);
 			Assert.True(File.Exists(Application.persistentDataPath + ShareManager.m_sSharePath));
 			Assert.False(ShareManager.Instance.shareCanvas.activeSelf);
