@@ -102,6 +102,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnUpdateFromMinorVersionNineToTenCountsTheSessionsSinceUpdateAnew()
+		{
+			Application.version = "1.9";
+			try
+			{
+				Run("seconds 3.5");
+				Application.version = "1.10";
+				NextStart();
+				Run("seconds 3.5");
+				Assert.Equal(1, Data().sessionsSinceUpdate);
+			}
+			finally
+			{
+				Application.version = "1.0";
+			}
+		}
+
+		[Fact]
 		public void UnreadableStatisticsStartAFreshRecord()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath + "/Analytics");
@@ -119,6 +137,7 @@ namespace Game.Tests
 			Run("frames 1");
 			Assert.True(Achievement("m_localAchievementsCol").IsUnlocked());
 			Assert.Equal(100.0, Social.m_tAchievements[c_sAchievementKey]);
+			Assert.DoesNotContain("Social.ReportProgress", Output(() => Run("pause")));
 			Assert.Contains("Social.ShowAchievementsUI: 1 achievements", Output(() => Run("call UI_Controller.ShowAchievements")));
 			NextStart();
 			Run("seconds 3.5");
