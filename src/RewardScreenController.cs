@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -114,7 +115,7 @@ public class RewardScreenController : MonoBehaviour
                 string sDay = SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay);
                 if (!string.IsNullOrEmpty(sDay))
                 {
-                    System.DateTime parsedDay = System.DateTime.Parse(sDay);
+                    System.DateTime parsedDay = System.DateTime.Parse(sDay, CultureInfo.InvariantCulture);
                     float fDailyRewardTime = GetDailyRewardTime();
                     System.DateTime offsetDateTime = parsedDay.AddSeconds(fDailyRewardTime);
                     System.DateTime currentDateTime = System.DateTime.UtcNow;
@@ -201,7 +202,7 @@ public class RewardScreenController : MonoBehaviour
 
     public void TriggerButton()
     {
-        if (!bSequenceComplete)
+        if (!bSequenceComplete && currentCaravan != null)
         {
             ExplodeCaravan();
             triggerButton.interactable = false;
@@ -253,7 +254,7 @@ public class RewardScreenController : MonoBehaviour
         UI_Controller.Instance.SwitchScreens(EScreenType.GameOver);
 
         //Set the day saved in playerprefs to now
-        SetDay(System.DateTime.UtcNow.ToString());
+        SetDay(System.DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
         SetRewardState(ERewardState.Hidden);
 
         bJustSpawned = false;
@@ -329,7 +330,7 @@ public class RewardScreenController : MonoBehaviour
                 float fDailyRewardTime = GetDailyRewardTime();
                 currentDateTime = currentDateTime.AddSeconds(-fDailyRewardTime);
             }
-            sDay = currentDateTime.ToString();
+            sDay = currentDateTime.ToString(CultureInfo.InvariantCulture);
             SetDay(sDay);
         }
 
@@ -337,7 +338,7 @@ public class RewardScreenController : MonoBehaviour
 
         if (!string.IsNullOrEmpty(sDay))
         {
-            System.DateTime parsedDay = System.DateTime.Parse(sDay);
+            System.DateTime parsedDay = System.DateTime.Parse(sDay, CultureInfo.InvariantCulture);
             System.DateTime currentDateTime = System.DateTime.UtcNow;
 
             System.TimeSpan timeSpanBetweenNowAndReward = currentDateTime.Subtract(parsedDay);
@@ -349,7 +350,7 @@ public class RewardScreenController : MonoBehaviour
 
             if (bResetIfMoreThanADay && timeSpanBetweenNowAndReward.TotalSeconds > fDailyRewardSecondTime)
             {
-                SetDay(currentDateTime.ToString());
+                SetDay(currentDateTime.ToString(CultureInfo.InvariantCulture));
             }
             else if (timeSpanBetweenNowAndReward.TotalSeconds >= fDailyRewardTime)
             {

@@ -72,17 +72,17 @@ public class UI_ButtonSpriteMover : MonoBehaviour
         {
             case EButtonState.Highlight:
             {
-                vOffset = m_vHighlightOffset;
+                vOffset = m_bHighlightOffset ? m_vHighlightOffset : Vector2.zero;
                 break;
             }
             case EButtonState.Disabled:
             {
-                vOffset = m_vDisabledOffset;
+                vOffset = m_bDisabledOffset ? m_vDisabledOffset : Vector2.zero;
                 break;
             }
             case EButtonState.Pressed:
             {
-                vOffset = m_vPressedOffset;
+                vOffset = m_bPressedOffset ? m_vPressedOffset : Vector2.zero;
                 break;
             }
             default:

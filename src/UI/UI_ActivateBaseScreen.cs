@@ -155,8 +155,8 @@ public class UI_ActivateBaseScreen : MonoBehaviour
     {
         if (m_tAnimator == null || i_bInstant)
         {
-            ButtonEnableAnimEvent();
             SetActiveAnimEvent();
+            ButtonEnableAnimEvent();
         }
     }
 

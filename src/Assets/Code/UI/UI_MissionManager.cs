@@ -179,7 +179,7 @@ public class UI_MissionManager : UI_BaseManager
     {
         if (i_tMissions.Count > 0)
         {
-            int iIndex = i_tMissions.Count - 1;
+            int iIndex = Random.Range(0, i_tMissions.Count);
             TMission tMission = i_tMissions[iIndex];
 
             // pick mission data
@@ -383,7 +383,7 @@ public class UI_MissionManager : UI_BaseManager
             }
             else
             {
-                m_tCompleteText.text = UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sProgressText);
+                m_tCompleteText.text = UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sCompleteText);
             }
             MissionCache[(int)i_tMission.m_eKey] = 0;
             SaveData.Instance.SetInt(ESaveDataKeyInt.Mission, -1);

@@ -32,8 +32,9 @@ public class UI_OptionsManager : UI_BaseManager
     
     public override void DoOnEnable()
     {
-        m_tNotifications.m_tButton.transform.GetChild(0).gameObject.SetActive(true);
-        m_tNotifications.m_tButton.transform.GetChild(1).gameObject.SetActive(false);
+        bool bNotifications = SaveData.Instance.GetBool(ESaveDataKeyBool.Notifications);
+        m_tNotifications.m_tButton.transform.GetChild(0).gameObject.SetActive(bNotifications);
+        m_tNotifications.m_tButton.transform.GetChild(1).gameObject.SetActive(!bNotifications);
 
         SetOptionState(ESaveDataKeyBool.Music, m_tMusic);
 		SetOptionState(ESaveDataKeyBool.Sfx, m_tSfx);
@@ -90,6 +91,8 @@ public class UI_OptionsManager : UI_BaseManager
     {
         bool bValue = SaveData.Instance.GetBool(ESaveDataKeyBool.Notifications);
         SaveData.Instance.SetBool(ESaveDataKeyBool.Notifications, !bValue);
+        m_tNotifications.m_tButton.transform.GetChild(0).gameObject.SetActive(!bValue);
+        m_tNotifications.m_tButton.transform.GetChild(1).gameObject.SetActive(bValue);
     }
 
     public void ToggleMusic()

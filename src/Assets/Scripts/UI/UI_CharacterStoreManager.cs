@@ -400,6 +400,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
 
             Vector3 tContentAnchoredPosition = m_tContentPanel.anchoredPosition;
             tContentAnchoredPosition.y = tOffsetViewportPosition.y + 0.0f - fVerticalPosition;
+            m_tContentPanel.anchoredPosition = tContentAnchoredPosition;
 
             m_fOffsetPosition = tOffsetViewportPosition.x;
         }
@@ -583,7 +584,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
     {
         if (isDragging)
         {
-            if (UnityEngine.Input.GetTouch(0).phase == UnityEngine.TouchPhase.Moved)
+            if (UnityEngine.Input.touchCount == 0 || UnityEngine.Input.GetTouch(0).phase == UnityEngine.TouchPhase.Moved)
             {
                 theSpeed = -UnityEngine.Input.GetAxis("Mouse X");
             }
@@ -741,6 +742,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
                     {
                         string coin = tHorseProperties.m_iStoreBonus.ToString();
                         desc = desc.Replace("{0}", coin);
+                        m_tItemDescription.text = desc;
                     }
 
                     tRectTransform.localScale = m_vStartingScale;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -79,7 +80,7 @@ public class UI_DailyRewardManager : UI_BaseManager
                 String sDay = SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay, String.Empty);
                 if (!String.IsNullOrEmpty(sDay))
                 {
-                    DateTime tOldTime = DateTime.Parse(sDay);
+                    DateTime tOldTime = DateTime.Parse(sDay, CultureInfo.InvariantCulture);
 
                     float fTimeInSeconds = GetDailyRewardTime();
                     DateTime tNewTime = tOldTime.AddSeconds(fTimeInSeconds);
@@ -196,7 +197,7 @@ public class UI_DailyRewardManager : UI_BaseManager
         {
             if (m_fTimer > m_fCollectTime)
             {
-                SetDay(DateTime.UtcNow.ToString());
+                SetDay(DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
                 SetState(EDailyRewardState.Hidden);
             }
 
@@ -337,14 +338,14 @@ public class UI_DailyRewardManager : UI_BaseManager
                 tTime = tTime.AddSeconds(-fDif);
             }
 
-            sDay = tTime.ToString();
+            sDay = tTime.ToString(CultureInfo.InvariantCulture);
             SetDay(sDay);
         }
 
         bool bShouldDisplay = false;
         if (!String.IsNullOrEmpty(sDay))
         {
-            DateTime tOldTime = DateTime.Parse(sDay);
+            DateTime tOldTime = DateTime.Parse(sDay, CultureInfo.InvariantCulture);
 
             DateTime tNow = DateTime.UtcNow;
             TimeSpan tDiff = tNow.Subtract(tOldTime);
@@ -355,7 +356,7 @@ public class UI_DailyRewardManager : UI_BaseManager
 
             if (bResetIfMoreThanADay && tDiff.TotalSeconds > fMoreThanADayInSeconds)
             {
-                SetDay(tNow.ToString());
+                SetDay(tNow.ToString(CultureInfo.InvariantCulture));
             }
             else if (tDiff.TotalSeconds >= fTimeInSeconds)
             {

@@ -88,6 +88,7 @@ public class PopUpRateUsController : MonoBehaviour
             {
                 AnalyticsManager.Get().SendEvent(new GenericEvent("CRM Flow triggered second time"));
             }
+            ++iAttempts;
 
             return true;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -68,7 +69,7 @@ public class ResultsPromoController : MonoBehaviour {
 		{
 			// Get whether player owns donut doubler IAP and for how long until daily reward is ready
 			bOwnsDonutDoubler = SaveData.Instance.GetBool(ESaveDataKeyBool.OwnsDoubler);
-			System.DateTime parsedDay = System.DateTime.Parse(SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay));
+			System.DateTime parsedDay = System.DateTime.Parse(SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay), CultureInfo.InvariantCulture);
 			System.TimeSpan timeSpanSinceDay = System.DateTime.UtcNow.Subtract(parsedDay);
 			float seconds = rewardScreenCont.GetDailyRewardTime() - (float)timeSpanSinceDay.TotalSeconds;
 
@@ -76,7 +77,7 @@ public class ResultsPromoController : MonoBehaviour {
             if (bOwnsDonutDoubler == true)
 			{
                 // If a car was found to promote, present that
-                if (GetCarToPromote() && seconds > alwaysShowRewardTimeSeconds)
+                if (seconds > alwaysShowRewardTimeSeconds && GetCarToPromote())
 				{
 					rewardScreenCont.SetRewardState(RewardScreenController.ERewardState.Hidden);
 					donutDoublerPromoObject.SetActive(false);
@@ -111,7 +112,7 @@ public class ResultsPromoController : MonoBehaviour {
                 else
 				{
                     // If a car was found to promote, present that
-                    if (GetCarToPromote() && seconds > alwaysShowRewardTimeSeconds)
+                    if (seconds > alwaysShowRewardTimeSeconds && GetCarToPromote())
 					{
 						rewardScreenCont.SetRewardState(RewardScreenController.ERewardState.Hidden);
 						donutDoublerPromoObject.SetActive(false);
