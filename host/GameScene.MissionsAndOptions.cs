@@ -10,7 +10,7 @@ namespace Host
 	{
 		static partial void AddMissionsAndOptions()
 		{
-			// first in the table, so picked once the run's missions are done; the in-run bar sets its texts when shown
+			// drawn with the run's missions from those with a target left; the in-run bar sets its texts when shown
 			s_tUi.m_tMissionManager.m_tMissions.InsertRange(0, new[]
 			{
 				Mission(ESaveDataKeyMission.Unlocks, "MISSION_UNLOCKS", false, 2), Mission(ESaveDataKeyMission.Shared, "MISSION_SHARED", false, 1),

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -54,10 +55,15 @@ namespace Game.Tests
 			tParent.transform.Find(sName).GetComponent<Button>().onClick.Invoke();
 		}
 
+		// the other missions' targets collected: the donuts mission is the one drawn
 		[Fact]
 		public void AMissionIsMadeAtGameOverCountedCompletedInTheRunItsCoinsBankedAndKeptOverARestart()
 		{
 			StartTappedRun();
+			foreach (UI_MissionManager.TMission tMission in Missions.m_tMissions.FindAll(m => m.m_eKey != ESaveDataKeyMission.DonutsHit))
+			{
+				Array.ForEach(tMission.m_tMissionData, d => Save.Unlock(d.UnlockString));
+			}
 			Assert.Equal(1, Progress(ESaveDataKeyMission.Unlocks));
 			EndRun();
 			Assert.Equal("0" + c_sDonutsText, Missions.m_tProgressText.text);
@@ -91,8 +97,8 @@ namespace Game.Tests
 			Assert.Equal(0, EngineLoop.ExceptionsLogged);
 		}
 
-		// the saved mission is the hash of its key and data; a collected target is not picked again, the smallest left is,
-		// from the last mission of the table that has one
+		// the saved mission is the hash of its key and data; a collected target is not picked again, the smallest left of the
+		// mission drawn is (the draws here fall on the last mission of the table that has one)
 		[Theory]
 		[InlineData(0, ESaveDataKeyMission.DonutsHit, 5)]
 		[InlineData(1, ESaveDataKeyMission.DonutsHit, 10)]
@@ -107,6 +113,20 @@ namespace Game.Tests
 			}
 			Missions.CreateNewMission();
 			Assert.Equal(Animator.StringToHash(eKey + "-" + iTarget + "-" + iTarget * 2 + "-0-0"), Save.GetInt(ESaveDataKeyInt.Mission));
+		}
+
+		// each mission with a target left is drawn in turn
+		[Fact]
+		public void NewMissionsAreDrawnFromEveryMissionWithATargetLeft()
+		{
+			Run("seconds 3.1");
+			HashSet<int> tDrawn = new HashSet<int>();
+			for (int i = 0; i < 20; i++)
+			{
+				Missions.CreateNewMission();
+				tDrawn.Add(Save.GetInt(ESaveDataKeyInt.Mission));
+			}
+			Assert.Equal(Missions.m_tMissions.Count, tDrawn.Count);
 		}
 
 		// progress set and progress counted go to one store, which game over saves
@@ -128,6 +148,7 @@ namespace Game.Tests
 			Transform tPanel = tOptions.m_tMusic.m_tButton.transform.parent;
 			Click(Ui.transform.Find("TapToStart"), "OptionsButton");
 			Assert.True(tPanel.gameObject.activeSelf);
+			Assert.True(Ui.GetComponent<GraphicRaycaster>().enabled);
 			Assert.Equal("MusicOn", tOptions.m_tMusic.m_tImage.sprite.name);
 			foreach (string sOption in new[] { "Music", "Sfx", "Vibrations", "Notifications" })
 			{
@@ -136,6 +157,7 @@ namespace Game.Tests
 			Assert.False(Save.GetBool(ESaveDataKeyBool.Music) || Save.GetBool(ESaveDataKeyBool.Sfx) || Save.GetBool(ESaveDataKeyBool.Vibrates) || Save.GetBool(ESaveDataKeyBool.Notifications));
 			Assert.Equal("SfxOff", tOptions.m_tSfx.m_tImage.sprite.name);
 			Assert.Equal(tOptions.m_tDisabledDefault, tOptions.m_tVibrations.m_tButton.image.sprite);
+			Assert.True(tOptions.m_tNotifications.m_tButton.transform.Find("Off").gameObject.activeSelf);
 			Assert.Equal(-144f, Volume(AudioHandler.Instance.MusicMixer));
 			Assert.Equal(-144f, Volume(AudioHandler.Instance.SfxMixer));
 			Click(tPanel, "PrivacyButton");
@@ -149,6 +171,7 @@ namespace Game.Tests
 			tOptions = (UI_OptionsManager)GameHost.Find("UI_OptionsManager");
 			Click(Ui.transform.Find("TapToStart"), "OptionsButton");
 			Assert.Equal("MusicOff", tOptions.m_tMusic.m_tImage.sprite.name);
+			Assert.True(tOptions.m_tNotifications.m_tButton.transform.Find("Off").gameObject.activeSelf);
 			Click(tOptions.m_tMusic.m_tButton.transform.parent, "MusicButton");
 			Click(tOptions.m_tMusic.m_tButton.transform.parent, "NotificationsButton");
 			Assert.True(Save.GetBool(ESaveDataKeyBool.Music) && Save.GetBool(ESaveDataKeyBool.Notifications));

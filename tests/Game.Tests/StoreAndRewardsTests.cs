@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Host;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -15,11 +16,13 @@ namespace Game.Tests
 		private static RewardScreenController Gift { get { return Coins.resultsPromoCont.rewardScreenCont; } }
 		private static UI_HorseProperties Car(int i) { return Store.m_tCharacterStoreObjects[i].m_tHorsePropertiesObject; }
 		private static int Saved(ESaveDataKeyInt eKey) { return SaveData.Instance.GetInt(eKey); }
+		private readonly CultureInfo m_tCulture = CultureInfo.CurrentCulture;
 
 		void IDisposable.Dispose()
 		{
 			UnityPurchasing.m_bPaid = false;
 			Application.platform = RuntimePlatform.Android;
+			CultureInfo.CurrentCulture = m_tCulture;
 			Dispose();
 		}
 
@@ -61,8 +64,11 @@ namespace Game.Tests
 		{
 			Begin();
 			SaveData.Instance.SetInt(ESaveDataKeyInt.Coins, 200);
+			Car(1).m_sDescription = "{0} more donuts";
+			Car(1).m_iStoreBonus = 3;
 			OpenStore(1);
 			Assert.Equal("The Hatchback", Store.m_tItemName.text);
+			Assert.Equal("3 more donuts", Store.m_tItemDescription.text);
 			float fAngle = TheLogic.Instance.currentShopCar.transform.localEulerAngles.y;
 			Run("press 540 1200", "frames 1", "press 530 1200", "frames 1");
 			Assert.Equal(fAngle + 25f, TheLogic.Instance.currentShopCar.transform.localEulerAngles.y, 2);
@@ -241,7 +247,23 @@ namespace Game.Tests
 			Assert.Equal(bReady, Gift.IsRewardReady());
 		}
 
-		// a smash before the caravan is in, and mistakes in the commands, are logged and the program goes on
+		// the day the wheel's claim saves is read the same by the wheel and the free gift after the device's culture changes
+		[Fact]
+		public void TheDailyRewardsReadTheirSavedDayAfterTheCultureChanges()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Begin();
+			SpinTo(3);
+			Run("click ClaimButton", "seconds 1.1");
+			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+			Restart();
+			Begin();
+			Assert.Equal(UI_DailyRewardManager.EDailyRewardState.Timer, Wheel.m_eState);
+			Assert.StartsWith("23:59:", Wheel.m_tTimerText.text);
+			Assert.False(Gift.IsRewardReady());
+		}
+
+		// a smash before the caravan is in does nothing; mistakes in the commands are logged and the program goes on
 		[Fact]
 		public void TheFreeGiftDropsACaravanWhoseSmashGivesCoinsThatTheResultsBank()
 		{
@@ -250,7 +272,7 @@ namespace Game.Tests
 			Assert.True(Gift.readyObject.activeSelf);
 			Run("click FreeGiftButton", "seconds 0.6");
 			m_tHost.Execute(new System.IO.StringReader("click SmashButton\ncall UI_CoinCounterManager.SetInGameSoftCurrencyText x\nprint UI_CharacterStoreManager.m_tCharacterStoreObjects.9\nseconds 2.9"));
-			Assert.Equal(3, EngineLoop.ExceptionsLogged);
+			Assert.Equal(2, EngineLoop.ExceptionsLogged);
 			Assert.Equal(-200f, ((GameObject)GameHost.Read("RewardScreenController.currentCaravan")).transform.position.y);
 			Run("click SmashButton", "seconds 2.5");
 			int iReward = int.Parse(Gift.rewardText.text);
