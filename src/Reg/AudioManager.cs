@@ -45,10 +45,12 @@ using System.Collections;
             [Range(0, 1)] public float m_fReverbZoneMix = 1;
 
             AudioSource[] m_tSourcePool;
+            Coroutine[] m_tFadeOuts;
             int m_iIndex;
 
             public void Init(GameObject i_tParentObject) {
                 m_tSourcePool = new AudioSource[m_iSourcePoolSize];
+                m_tFadeOuts = new Coroutine[m_iSourcePoolSize];
                 for (int i = 0; i < m_tSourcePool.Length; i++) {
                     m_tSourcePool[i] = i_tParentObject.AddComponent<AudioSource>();
                     m_tSourcePool[i].clip = m_tAudioClips[0];
@@ -141,6 +143,9 @@ using System.Collections;
                     Debug.LogError(string.Format("Tried to play clip that is not set in audio source for {0}", m_sKey));
                     return;
                 }
+                if (m_tFadeOuts[i_iIndex] != null) {
+                    Instance.StopCoroutine(m_tFadeOuts[i_iIndex]);
+                }
                 m_tSourcePool[i_iIndex].volume = UnityEngine.Random.Range(m_fVolumeMin, m_fVolumeMax);
                 m_tSourcePool[i_iIndex].pitch = UnityEngine.Random.Range(m_fPitchMin, m_fPitchMax);
                 if (i_fDelay > Mathf.Epsilon) {
@@ -158,7 +163,10 @@ using System.Collections;
                     if (m_tSourcePool[i].isPlaying) {
                         if(m_fFadeOutTime > Mathf.Epsilon)
                         {
-                            Instance.StartFadeOutCoroutine(m_tSourcePool[i], m_fFadeOutTime);
+                            if (m_tFadeOuts[i] != null) {
+                                Instance.StopCoroutine(m_tFadeOuts[i]);
+                            }
+                            m_tFadeOuts[i] = Instance.StartFadeOutCoroutine(m_tSourcePool[i], m_fFadeOutTime);
                         }
                         else
                         {
@@ -354,9 +362,9 @@ using System.Collections;
             StartCoroutine( audioSource.PlayWithFadeIn(fDuration) );
         }
 
-        public void StartFadeOutCoroutine(AudioSource audioSource, float fDuration)
+        public Coroutine StartFadeOutCoroutine(AudioSource audioSource, float fDuration)
         {
-            StartCoroutine( audioSource.StopWithFadeOut(fDuration) );
+            return StartCoroutine( audioSource.StopWithFadeOut(fDuration) );
         }
 
         float LinearToDecibel(float linear) {

@@ -14,6 +14,8 @@ namespace UnityEngine
 			IEnumerator tRoutine = EngineLoop.CallMethod(this, methodName, value == null ? null : new object[] { value }) as IEnumerator;
 			return tRoutine != null ? StartCoroutine(tRoutine) : null;
 		}
+
+		public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
 	}
 
 	public class YieldInstruction

@@ -248,6 +248,17 @@ namespace Game.Tests
 			Assert.Equal(-144f, Volume(AudioHandler.Instance.SfxMixer));
 		}
 
+		// the music fading out as the run starts is played again at game over, before its fade ends
+		[Fact]
+		public void TheMusicPlayedAgainWhileItFadesOutKeepsPlaying()
+		{
+			Run("seconds 3.1");
+			AudioHandler.Instance.m_tAudioSources[0].m_fFadeOutTime = 6f;
+			ARun();
+			Run("seconds 7");
+			Assert.True(Source("Music", 0).isPlaying);
+		}
+
 		// the area's edge is a circle of (DriveableArea scale + 2) / 2 = 11 about the centre
 		[Theory]
 		[InlineData(10.9f, 0f, false)]
