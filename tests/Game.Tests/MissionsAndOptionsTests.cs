@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -223,6 +224,26 @@ namespace Game.Tests
 				Restart();
 				StartWithSettingsFromTheServer(DownloadTimeKept);
 				Assert.Equal(2, m_iRequests);
+			}
+		}
+
+		// the downloaded settings write a point, whatever the device's culture
+		[Fact]
+		public void AFloatSettingIsReadWithItsPointOnADeviceThatWritesACommaForDecimals()
+		{
+			CultureInfo tCulture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (Serve(200, "<DailyRewardTime>42.5</DailyRewardTime>"))
+				{
+					StartWithSettingsFromTheServer(DownloadTimeKept);
+					Assert.Equal(42.5f, Settings.Instance.GetSetting(EFloatSetting.DailyRewardTime));
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = tCulture;
 			}
 		}
 

@@ -314,7 +314,7 @@ public class Settings : MonoBehaviour
 	private void ParseFloat(string i_sKey, string i_sValue)
 	{
 		float fFloat = 0;
-		if(float.TryParse (i_sValue, out fFloat))
+		if(float.TryParse (i_sValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fFloat))
 		{
 			PlayerPrefs.SetFloat(i_sKey, fFloat);
 		}
