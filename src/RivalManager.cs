@@ -133,8 +133,8 @@ public class RivalManager : MonoBehaviour
 
         lastRivalName = currentRivalName;
 
-        //Select a random fake rival name
-        while (!bFoundValidRival)
+        //Select a random fake rival name (with no other name, the last rival's stays)
+        while (!bFoundValidRival && System.Array.Exists(fakeRivalNames, sName => sName != lastRivalName))
         {
             randomNewNumber = UnityEngine.Random.Range(0, fakeRivalNames.Length);
             if (fakeRivalNames[randomNewNumber] != lastRivalName)

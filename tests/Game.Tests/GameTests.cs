@@ -190,6 +190,29 @@ namespace Game.Tests
 			Assert.Equal("New rival", tRival.resultsRivalHeader.text);
 		}
 
+		// with one name in the list, the beaten rival's, the new rival takes that name
+		[Fact]
+		public void ABeatenRivalWhoseNameIsTheOnlyOneIsReplacedByANewRivalOfThatName()
+		{
+			StartRun();
+			Run("tap", "seconds 3");
+			Results();
+			string sRival = SaveData.Instance.GetString(ESaveDataKeyString.CurrentRivalName);
+			m_tHost.Start();
+			StartRun();
+			RivalManager tRival = Object.FindObjectOfType<RivalManager>();
+			tRival.fakeRivalNames = new string[] { sRival };
+			Run("tap", "press");
+			for (int i = 0; i < 4; i++)
+			{
+				DriveInto(Logic.caravanPrefab);
+			}
+			Run("release", "seconds 3");
+			Results();
+			Assert.Equal(sRival, SaveData.Instance.GetString(ESaveDataKeyString.CurrentRivalName));
+			Assert.Equal("New rival", tRival.resultsRivalHeader.text);
+		}
+
 		[Fact]
 		public void TheResultsEventsShowTheScoresBankTheCoinsFillTheGatchaBarAndShowTheButtons()
 		{
