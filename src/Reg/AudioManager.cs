@@ -296,7 +296,7 @@ using System.Collections;
 
             string[] tokens = i_sMessage.Split(new[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
 
-            Play(tokens[0], float.Parse(tokens[1]));
+            Play(tokens[0], tokens.Length > 1 ? float.Parse(tokens[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
         }
 
         public void PlayNoDelay(string i_sKey) {

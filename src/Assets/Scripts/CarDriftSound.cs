@@ -41,7 +41,7 @@ public class CarDriftSound : MonoBehaviour
         fVolumeDrift = driftAudio.GetVolume(0);
         driftAudio.Mute();
         engineAudio = AudioStuff.Play("TG_Car_Engine", 0.0f);
-        m_fStartPitchEngine = driftAudio.GetPitch(0);
+        m_fStartPitchEngine = engineAudio.GetPitch(0);
         m_fPitchEngine = m_fStartPitchEngine;
         engineAudio.Mute();
     }
