@@ -348,7 +348,7 @@ public class SaveData : MonoBehaviour {
 			return PlayerPrefs.GetString(sKey);
 		}
 		
-		return null;
+		return i_sDefault;
 	}
 	
 	public float GetFloat(ESaveDataKeyFloat i_eKey)
