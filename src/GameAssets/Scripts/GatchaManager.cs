@@ -121,6 +121,8 @@ public class GatchaManager : MonoBehaviour
 		int iInputsToDon = iInputsToOrigin + iIndexDon;
 		
 		NumberOfInputsToItem = iInputsToDon;
+
+		m_fTickTime = FAnimOverallTime / (float)NumberOfInputsToItem;
 	}
 
 	private void CalculateInputsToGetToGatchaItem()
@@ -167,7 +169,7 @@ public class GatchaManager : MonoBehaviour
 
 		int iInputsToOrigin = iIndexCurrentCat == 0 ? 0 : StoreManager.m_tAllHorseProperties.Count - iIndexCurrentCat;
 		int iInputsToGatcha1 = iInputsToOrigin + iIndexBest;
-		int iRandomLaps      = MinLaps + (int)( UnityEngine.Random.value * MaxLaps );
+		int iRandomLaps      = MinLaps + (int)( UnityEngine.Random.value * ( MaxLaps - MinLaps + 1 ) );
 
 		int iFinalInputs = iInputsToGatcha1 + iRandomLaps * StoreManager.m_tAllHorseProperties.Count;
 
@@ -215,6 +217,8 @@ public class GatchaManager : MonoBehaviour
 		StoreManager.DoingGatcha = true;
 		
 		m_tPlayButton.SetActive( false );
+
+		FCurveTime = 0.0f;
 	}
 	
 	private void EndGoingToCoinDoubler()
