@@ -46,9 +46,10 @@ namespace UnityShared.IO
 			if( i_itemToSerialise != null )
 			{
 				BinaryFormatter bf = new BinaryFormatter ();
-				FileStream file = File.Create (i_fullPath);
-				bf.Serialize(file, i_itemToSerialise);
-				file.Close ();
+				using (FileStream file = File.Create (i_fullPath))
+				{
+					bf.Serialize(file, i_itemToSerialise);
+				}
 			}
 		}
 
@@ -62,9 +63,10 @@ namespace UnityShared.IO
 				try
 				{
 					BinaryFormatter bf = new BinaryFormatter ();
-					FileStream file = File.Open (i_fullPath, FileMode.Open);
-					returnData = (T)bf.Deserialize (file);
-					file.Close ();
+					using (FileStream file = File.Open (i_fullPath, FileMode.Open))
+					{
+						returnData = (T)bf.Deserialize (file);
+					}
 					o_successFlag = true;
 				}
 				catch (System.Exception ex)
