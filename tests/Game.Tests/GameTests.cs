@@ -190,6 +190,29 @@ namespace Game.Tests
 			Assert.Equal("New rival", tRival.resultsRivalHeader.text);
 		}
 
+		// with one name in the list, the beaten rival's, the new rival takes that name
+		[Fact]
+		public void ABeatenRivalWhoseNameIsTheOnlyOneIsReplacedByANewRivalOfThatName()
+		{
+			StartRun();
+			Run("tap", "seconds 3");
+			Results();
+			string sRival = SaveData.Instance.GetString(ESaveDataKeyString.CurrentRivalName);
+			m_tHost.Start();
+			StartRun();
+			RivalManager tRival = Object.FindObjectOfType<RivalManager>();
+			tRival.fakeRivalNames = new string[] { sRival };
+			Run("tap", "press");
+			for (int i = 0; i < 4; i++)
+			{
+				DriveInto(Logic.caravanPrefab);
+			}
+			Run("release", "seconds 3");
+			Results();
+			Assert.Equal(sRival, SaveData.Instance.GetString(ESaveDataKeyString.CurrentRivalName));
+			Assert.Equal("New rival", tRival.resultsRivalHeader.text);
+		}
+
 		[Fact]
 		public void TheResultsEventsShowTheScoresBankTheCoinsFillTheGatchaBarAndShowTheButtons()
 		{
@@ -246,6 +269,17 @@ namespace Game.Tests
 			Run("seconds 3.1");
 			Assert.Equal(-144f, Volume(AudioHandler.Instance.MusicMixer));
 			Assert.Equal(-144f, Volume(AudioHandler.Instance.SfxMixer));
+		}
+
+		// the music fading out as the run starts is played again at game over, before its fade ends
+		[Fact]
+		public void TheMusicPlayedAgainWhileItFadesOutKeepsPlaying()
+		{
+			Run("seconds 3.1");
+			AudioHandler.Instance.m_tAudioSources[0].m_fFadeOutTime = 6f;
+			ARun();
+			Run("seconds 7");
+			Assert.True(Source("Music", 0).isPlaying);
 		}
 
 		// the area's edge is a circle of (DriveableArea scale + 2) / 2 = 11 about the centre
