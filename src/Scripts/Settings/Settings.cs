@@ -186,12 +186,12 @@ public class Settings : MonoBehaviour
 		{
 			System.DateTime tDate = DateTime.Now;
 			tDate = tDate.AddSeconds(-m_fRetryTime);
-			sDateString = tDate.ToString();
+			sDateString = tDate.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			SetTime(sDateString);
 		}
 		if (!string.IsNullOrEmpty (sDateString))
 		{
-			System.DateTime tOldTime = System.DateTime.Parse(sDateString);
+			System.DateTime tOldTime = System.DateTime.Parse(sDateString, System.Globalization.CultureInfo.InvariantCulture);
 			double dbTimeSinceUpdate = System.DateTime.Now.Subtract (tOldTime).TotalSeconds;
 			if(dbTimeSinceUpdate >= m_fRetryTime)
 			{
@@ -232,7 +232,7 @@ public class Settings : MonoBehaviour
 			Debug.Log (string.Format ("Xml downloader returned with error: {0}.", i_tWww.error));
 			return;
 		}
-		SetTime (DateTime.Now.ToString ());
+		SetTime (DateTime.Now.ToString (System.Globalization.CultureInfo.InvariantCulture));
 		ParseDownload (i_tWww.text);
 	}
 
