@@ -33,9 +33,7 @@ public class CoinPiece : MonoBehaviour
         }
 
         float fRandom = Random.value * fCurrentProbability;
-        bool bShouldSpawn = ShouldSpawn( fRandom );
-
-        return bShouldSpawn;
+        return ShouldSpawn( fRandom );
     }
 
     bool ShouldSpawn( float i_fRandom )

@@ -692,9 +692,7 @@ public class Player : NetworkBehaviour {
 
 		m_fAnimTimer = 0;
 
-		bool bFail = CheckWillFail(i_fDuration);
-
-		return bFail;
+		return CheckWillFail(i_fDuration);
 	}
 
 	[Client]

@@ -534,8 +534,7 @@ public class LevelController : NetworkBehaviour
 		NetworkPoolObject t = NetworkObjectPoolController.Instance.Spawn(i_tLevelObject.gameObject);
 		if (t != null)
 		{
-			LevelObject t2 = t.GetComponent<LevelObject>();
-			return t2;
+			return t.GetComponent<LevelObject>();
 		}
 
 		return null;
