@@ -55,7 +55,7 @@ public class LocalPlayerController : MonoBehaviour
                     tLocalPlayer.m_bAdded = true;
                 }
                 else
-                    i_tNetworkConection.Send(48, tPlayerSpawnMessage);
+                    i_tNetworkConection.Send((short)(MsgType.Highest + 1), tPlayerSpawnMessage);
 
                 tLocalPlayer.m_bDirty = false;
 
