@@ -336,7 +336,7 @@ public class NetworkPlayerController : MonoBehaviour
     {
         int iTeamCount = m_tNetworkManagerController.m_tTeams.Count;
 
-        bool[] bTeamDeadCount = new bool[iTeamCount];
+        bool[] bTeamHasPlayers = new bool[iTeamCount];
         int[] iTeamAliveCount = new int[iTeamCount];
 
         foreach (TNetworkPlayer tNetworkPlayer in m_tNetworkPlayers)
@@ -351,12 +351,12 @@ public class NetworkPlayerController : MonoBehaviour
                 iTeamAliveCount[tNetworkPlayer.m_iTeam]++;
             }
 
-            bTeamDeadCount[tNetworkPlayer.m_iTeam] = true;
+            bTeamHasPlayers[tNetworkPlayer.m_iTeam] = true;
         }
 
         for (int i = 0; i < iTeamCount; i++)
         {
-            if (bTeamDeadCount[i] && iTeamAliveCount[i] == 0)
+            if (bTeamHasPlayers[i] && iTeamAliveCount[i] == 0)
             {
                 return true;
             }
