@@ -1,5 +1,4 @@
 using UnityEngine;
-using MilaVel.AudioSystem;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
