@@ -325,8 +325,8 @@ public class TheLogic : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		OutBoundsSquared = (float)(((DriveableArea.transform.localScale.x + 2) / 2f) * ((DriveableArea.transform.localScale.x + 2) / 2f));
-		OutBoundsDangerZoneSquared = (float)(((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f) * ((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f));
+		OutBoundsSquared = ((DriveableArea.transform.localScale.x + 2) / 2f) * ((DriveableArea.transform.localScale.x + 2) / 2f);
+		OutBoundsDangerZoneSquared = ((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f) * ((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f);
 
 		//cache the starting values of displayed or varying objects so they can be reset to those values at game over
 		BarStartRotation = RotatingBar.transform.rotation;
