@@ -672,10 +672,10 @@ public class TheLogic : MonoBehaviour
 				{
 					if (bCollideCaravans)
 					{
-						CaravanController fire = collided.GetComponent<CaravanController>();
-						if (fire != null && !fire.bHit)
+						CaravanController controller = collided.GetComponent<CaravanController>();
+						if (controller != null && !controller.bHit)
 						{
-							fire.bHit = true;
+							controller.bHit = true;
 							Score++;
 
 							rivalMan.CheckBeatenRival(Score);
