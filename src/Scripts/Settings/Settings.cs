@@ -368,8 +368,7 @@ public class Settings : MonoBehaviour
 	{
 		int iLastIndexof = m_sUrlDownloadString.LastIndexOf ("/");
 		string sEnd = m_sUrlDownloadString.Substring (iLastIndexof);
-		string sPath = string.Format ("{0}/Scripts/Settings/{1}", Application.dataPath, sEnd);
-		return sPath;
+		return string.Format ("{0}/Scripts/Settings/{1}", Application.dataPath, sEnd);
 	}
 	#endregion
 }
