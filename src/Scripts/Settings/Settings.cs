@@ -270,17 +270,17 @@ public class Settings : MonoBehaviour
 	}
 	private void ParseDownload(TBaseSetting i_tBaseSetting, XmlDocument i_tDocument, ParseXmlDownloadMethod i_tMethod, string i_sType)
 	{
-		XmlNodeList tStringNodes = i_tDocument.GetElementsByTagName(i_tBaseSetting.m_sSettingName);
-		if(tStringNodes.Count != 1)
+		XmlNodeList tNodes = i_tDocument.GetElementsByTagName(i_tBaseSetting.m_sSettingName);
+		if(tNodes.Count != 1)
 		{
 			Debug.LogError (string.Format("{0} node for {1} has none or multiple nodes!", i_sType, i_tBaseSetting.m_sSettingName));
 			PlayerPrefs.DeleteKey(i_tBaseSetting.m_sSettingName);
 			return;
 		}
 		
-		XmlNode tStringSetting = tStringNodes.Item (0);
-		string sString = tStringSetting.InnerText;
-		string sName = tStringSetting.Name;
+		XmlNode tNode = tNodes.Item (0);
+		string sString = tNode.InnerText;
+		string sName = tNode.Name;
 		
 		if (string.IsNullOrEmpty (sName))
 		{
