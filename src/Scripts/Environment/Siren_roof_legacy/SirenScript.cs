@@ -5,7 +5,7 @@ public class SirenScript : MonoBehaviour {
     public Light RedLight;
     public Light BlueLight;
     private bool SwapLight;
-    private float j = 1;
+    private float SwapTimer = 1;
 
     // Use this for initialization
     void Start ()
@@ -27,13 +27,13 @@ public class SirenScript : MonoBehaviour {
             BlueLight.gameObject.SetActive(true);
             RedLight.gameObject.SetActive(false);
         }
-        j = 1;
+        SwapTimer = 1;
     }
     // Update is called once per frame
     void Update () {
 
-        j += j * Time.deltaTime;
-        if (j >= 2)
+        SwapTimer += SwapTimer * Time.deltaTime;
+        if (SwapTimer >= 2)
         {
             SwapTheLight();
         }
