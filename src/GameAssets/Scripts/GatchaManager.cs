@@ -129,7 +129,7 @@ public class GatchaManager : MonoBehaviour
 		int iIndexCurrentCat = StoreManager.m_tCharacterStoreObjects.IndexOf( StoreManager.m_tCurrentCharacterStoreObject );
 
 		// Pick a weighted random locked item along the list.
-		int iIndexGatcha1 = 0;
+		int iIndexGatcha = 0;
 		int iIndexBest       = -1;
 		float fBest          = -1.0f;
 		{
@@ -158,19 +158,19 @@ public class GatchaManager : MonoBehaviour
 				if( fWeighted > fBest )
 				{
 					fBest = fWeighted;
-					iIndexBest = iIndexGatcha1;
+					iIndexBest = iIndexGatcha;
 				}
 
-				++iIndexGatcha1;
+				++iIndexGatcha;
 			}
 		}
 
 
 		int iInputsToOrigin = iIndexCurrentCat == 0 ? 0 : StoreManager.m_tAllHorseProperties.Count - iIndexCurrentCat;
-		int iInputsToGatcha1 = iInputsToOrigin + iIndexBest;
+		int iInputsToGatcha = iInputsToOrigin + iIndexBest;
 		int iRandomLaps      = MinLaps + (int)( UnityEngine.Random.value * ( MaxLaps - MinLaps + 1 ) );
 
-		int iFinalInputs = iInputsToGatcha1 + iRandomLaps * StoreManager.m_tAllHorseProperties.Count;
+		int iFinalInputs = iInputsToGatcha + iRandomLaps * StoreManager.m_tAllHorseProperties.Count;
 
 		NumberOfInputsToItem = iFinalInputs;
 
