@@ -370,7 +370,7 @@ public class TheLogic : MonoBehaviour
 		//when the logic is begun, the UI will start displaying tap to start
 		UI_Controller.Instance.SwitchScreens(EScreenType.TapToStart);
 
-		UI_Controller.Instance.m_tActionRestartGameAfterAd = delegate (EventArgs EvenyArg)
+		UI_Controller.Instance.m_tActionRestartGameAfterAd = delegate (EventArgs tArgs)
 		{
 			ftueCont.CheckToShowFTUE();
 		};
