@@ -325,8 +325,8 @@ public class TheLogic : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		OutBoundsSquared = (float)(((DriveableArea.transform.localScale.x + 2) / 2f) * ((DriveableArea.transform.localScale.x + 2) / 2f));
-		OutBoundsDangerZoneSquared = (float)(((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f) * ((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f));
+		OutBoundsSquared = ((DriveableArea.transform.localScale.x + 2) / 2f) * ((DriveableArea.transform.localScale.x + 2) / 2f);
+		OutBoundsDangerZoneSquared = ((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f) * ((DriveableArea.transform.localScale.x - VibrationWarningDistanceOffset) / 2f);
 
 		//cache the starting values of displayed or varying objects so they can be reset to those values at game over
 		BarStartRotation = RotatingBar.transform.rotation;
@@ -370,7 +370,7 @@ public class TheLogic : MonoBehaviour
 		//when the logic is begun, the UI will start displaying tap to start
 		UI_Controller.Instance.SwitchScreens(EScreenType.TapToStart);
 
-		UI_Controller.Instance.m_tActionRestartGameAfterAd = delegate (EventArgs EvenyArg)
+		UI_Controller.Instance.m_tActionRestartGameAfterAd = delegate (EventArgs tArgs)
 		{
 			ftueCont.CheckToShowFTUE();
 		};
@@ -672,10 +672,10 @@ public class TheLogic : MonoBehaviour
 				{
 					if (bCollideCaravans)
 					{
-						CaravanController fire = collided.GetComponent<CaravanController>();
-						if (fire != null && !fire.bHit)
+						CaravanController controller = collided.GetComponent<CaravanController>();
+						if (controller != null && !controller.bHit)
 						{
-							fire.bHit = true;
+							controller.bHit = true;
 							Score++;
 
 							rivalMan.CheckBeatenRival(Score);
