@@ -450,7 +450,7 @@ namespace Host
 			tStore.m_tItemName = Label("Name", tPanel);
 			tStore.m_tItemDescription = Label("Description", tPanel);
 			tStore.progressText = Label("Progress", tPanel);
-			tStore.progressTextLinguam = "STORE_CARS_OWNED";
+			tStore.progressTextLocalisation = "STORE_CARS_OWNED";
 			tStore.spinnyShine = Ui("SpinnyShine", tPanel);
 			tStore.m_tCamera = s_tUiCamera;
 			tStore.m_tCanvas = s_tCanvas.GetComponent<Canvas>();

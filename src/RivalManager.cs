@@ -78,14 +78,14 @@ public class RivalManager : MonoBehaviour
         {
             if (logicRef.bDoneFirstTouch)
             {
-                coreLoopRivalHeader.text = Linguam.Get().GetTranslation(rivalBeatenString);
+                coreLoopRivalHeader.text = LocalisationManager.Get().GetTranslation(rivalBeatenString);
                 bBarShowing = true;
                 bShownCoreLoopRivalUi = true;
                 coreLoopRival.ShowScreen(false);
             }
             else if (bRivalAssigned)
             {
-                coreLoopRivalHeader.text = Linguam.Get().GetTranslation(currentRivalString);
+                coreLoopRivalHeader.text = LocalisationManager.Get().GetTranslation(currentRivalString);
 
                 coreLoopRival.ShowScreen(false);
             }
@@ -118,7 +118,7 @@ public class RivalManager : MonoBehaviour
         }
         else if (bRivalAssigned)
         {
-            resultsRivalHeader.text = Linguam.Get().GetTranslation(currentRivalString);
+            resultsRivalHeader.text = LocalisationManager.Get().GetTranslation(currentRivalString);
             resultsRival.SetActive(true);
         }
 
@@ -155,7 +155,7 @@ public class RivalManager : MonoBehaviour
         bRivalAssigned = true;
         bRivalBeaten = false;
 
-        resultsRivalHeader.text = Linguam.Get().GetTranslation(newRivalString);
+        resultsRivalHeader.text = LocalisationManager.Get().GetTranslation(newRivalString);
         resultsRival.SetActive(true);
     }
 

@@ -269,7 +269,7 @@ public class FTUEController : MonoBehaviour {
 
             case FTUEstate.e_Drift:
 
-            string driftTextInstructions  = UnityShared.Localisation.Linguam.Get().GetTranslation(driftAllInOneString);
+            string driftTextInstructions  = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(driftAllInOneString);
 
             string titleDrift = string.Format(driftTextInstructions, FtueRequiredDriftTime);
             headerTextObject.GetComponent<Text>().text = titleDrift;
@@ -286,7 +286,7 @@ public class FTUEController : MonoBehaviour {
             break;
 
             case FTUEstate.e_Intermission:
-            string intermissionText = UnityShared.Localisation.Linguam.Get().GetTranslation(intermissionString);
+            string intermissionText = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(intermissionString);
             headerTextObject.GetComponent<Text>().text = intermissionText;
             break;
 
@@ -297,10 +297,10 @@ public class FTUEController : MonoBehaviour {
 
             if (remainingSmashes > 1)
             {
-                smashTextInstructions = UnityShared.Localisation.Linguam.Get().GetTranslation(smashAllInOneString);
+                smashTextInstructions = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(smashAllInOneString);
             } else
             {
-                smashTextInstructions = UnityShared.Localisation.Linguam.Get().GetTranslation(smashSingularString); 
+                smashTextInstructions = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(smashSingularString); 
             }
  
             string titleSmash = string.Format(smashTextInstructions, remainingSmashes);
@@ -308,7 +308,7 @@ public class FTUEController : MonoBehaviour {
             break;
 
             case FTUEstate.e_Finished:
-            string ftueCompleteText = UnityShared.Localisation.Linguam.Get().GetTranslation(ftueCompleteString);
+            string ftueCompleteText = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(ftueCompleteString);
             headerTextObject.GetComponent<Text>().text = ftueCompleteText;
             break;
         }
@@ -324,11 +324,11 @@ public class FTUEController : MonoBehaviour {
 
         if (fullSeconds > 1)
         {
-            driftTextInstructions = UnityShared.Localisation.Linguam.Get().GetTranslation(driftAllInOneString);
+            driftTextInstructions = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(driftAllInOneString);
         }
         else
         {
-            driftTextInstructions = UnityShared.Localisation.Linguam.Get().GetTranslation(driftSingularString);
+            driftTextInstructions = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(driftSingularString);
         }
 
         string title = string.Format(driftTextInstructions, fullSeconds);

@@ -714,7 +714,7 @@ public class UI_Controller : MonoBehaviour
 	private string GetShareText()
 	{
 		int score = m_tScoreManager.GetScore();
-		string fact = Linguam.Get().GetTranslation( ShareString );
+		string fact = LocalisationManager.Get().GetTranslation( ShareString );
 		string url = Settings.Instance.GetSetting( EStringSetting.AndroidShareUrl );
 		if( url != null )
 		{

@@ -359,13 +359,13 @@ public class UI_MissionManager : UI_BaseManager
             if (i_tMission.m_bShowProgress)
             {
                 m_tProgressText.text = string.Format("{0} / {1} {2}", 
-                    iCurrent, iTarget, UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sProgressText));
+                    iCurrent, iTarget, UnityShared.Localisation.LocalisationManager.Get().GetTranslation(i_tMission.m_sProgressText));
                 missionProgressTextInGame.text = string.Format("{0} / {1} {2}", 
-                    iCurrent, iTarget, UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sProgressText));
+                    iCurrent, iTarget, UnityShared.Localisation.LocalisationManager.Get().GetTranslation(i_tMission.m_sProgressText));
             }
             else
             {
-                m_tProgressText.text = UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sProgressText);
+                m_tProgressText.text = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(i_tMission.m_sProgressText);
             }
             m_tMissionComplete.SetActive(false);
             m_tMissionProgress.SetActive(true);
@@ -377,13 +377,13 @@ public class UI_MissionManager : UI_BaseManager
             if (i_tMission.m_bShowProgress)
             {
                 m_tProgressText.text = string.Format("{0} / {1} {2}", 
-                    iTarget, iTarget, UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sCompleteText));
+                    iTarget, iTarget, UnityShared.Localisation.LocalisationManager.Get().GetTranslation(i_tMission.m_sCompleteText));
                 missionProgressTextInGame.text = string.Format("{0} / {1} {2}", 
-                    iCurrent, iTarget, UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sProgressText));
+                    iCurrent, iTarget, UnityShared.Localisation.LocalisationManager.Get().GetTranslation(i_tMission.m_sProgressText));
             }
             else
             {
-                m_tCompleteText.text = UnityShared.Localisation.Linguam.Get().GetTranslation(i_tMission.m_sCompleteText);
+                m_tCompleteText.text = UnityShared.Localisation.LocalisationManager.Get().GetTranslation(i_tMission.m_sCompleteText);
             }
             MissionCache[(int)i_tMission.m_eKey] = 0;
             SaveData.Instance.SetInt(ESaveDataKeyInt.Mission, -1);

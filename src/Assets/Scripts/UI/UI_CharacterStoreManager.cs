@@ -112,8 +112,8 @@ public class UI_CharacterStoreManager : UI_BaseManager
     public float lerpSpeed = .4f;
     private float movementDamping = 1.25f;
 
-    // Linguam
-    public string progressTextLinguam;
+    // Localisation
+    public string progressTextLocalisation;
     public Text progressText;
 
     public PopUpGenericController popUpCont;
@@ -167,7 +167,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
         int maxCars = m_tAllHorseProperties.Count;
         if (progressText)
         {
-            progressText.text = ownedCars.ToString() + "/" + maxCars.ToString() + " " + Linguam.Get().GetTranslation(progressTextLinguam);
+            progressText.text = ownedCars.ToString() + "/" + maxCars.ToString() + " " + LocalisationManager.Get().GetTranslation(progressTextLocalisation);
         }
     }
 
@@ -775,7 +775,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
         if (desc.Length > 0)
         {
             if (!DoingGatcha)
-                m_tItemDescription.text = Linguam.Get().GetTranslation(desc);
+                m_tItemDescription.text = LocalisationManager.Get().GetTranslation(desc);
         }
         else
         {

@@ -10,7 +10,7 @@ namespace UnityShared.Localisation
 
 		private void OnEnable()
 		{
-			GetComponent<Text>().text = Linguam.Get().GetTranslation( text );
+			GetComponent<Text>().text = LocalisationManager.Get().GetTranslation( text );
 		}
 	}
 }

@@ -4,16 +4,16 @@ using System.IO;
 
 namespace UnityShared.Localisation
 {
-	// The game's texts by key, read from Linguam.txt (KEY=text, one a line) beside the program.
-	public class Linguam
+	// The game's texts by key, read from Localisation.txt (KEY=text, one a line) beside the program.
+	public class LocalisationManager
 	{
-		private static Linguam s_instance = null;
+		private static LocalisationManager s_instance = null;
 
 		private Dictionary<string, string> m_translations = new Dictionary<string, string>();
 
-		private Linguam()
+		private LocalisationManager()
 		{
-			foreach( string line in File.ReadAllLines( Path.Combine( AppContext.BaseDirectory, "Linguam.txt" ) ) )
+			foreach( string line in File.ReadAllLines( Path.Combine( AppContext.BaseDirectory, "Localisation.txt" ) ) )
 			{
 				int split = line.IndexOf( '=' );
 				if( split > 0 )
@@ -23,11 +23,11 @@ namespace UnityShared.Localisation
 			}
 		}
 
-		public static Linguam Get()
+		public static LocalisationManager Get()
 		{
 			if( s_instance == null )
 			{
-				s_instance = new Linguam();
+				s_instance = new LocalisationManager();
 			}
 			return s_instance;
 		}
