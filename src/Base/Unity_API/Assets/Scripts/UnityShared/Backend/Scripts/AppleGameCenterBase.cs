@@ -135,7 +135,7 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
     //-------------------------------------------------------------------
     static void LoadAchievementsCallback(IAchievement[] onlineAchievementsWithProgress)
     {
-        OnlineAchievementsData i_TmpAchievementsData = m_instance.GetTmpOnlineData();
+        OnlineAchievementsData tmpAchievementsData = m_instance.GetTmpOnlineData();
 
         if (onlineAchievementsWithProgress != null)
         {
@@ -146,8 +146,8 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
                     string achievementIdStr = onlineAchievementsWithProgress[achievementIndex].id;
                     float achievementProgressPerc = (float)onlineAchievementsWithProgress[achievementIndex].percentCompleted;
 
-                    i_TmpAchievementsData.AddAchievementDataIfDoesNotExist(achievementIdStr, achievementProgressPerc);
-                    i_TmpAchievementsData.SetAchievementDataIfExists(achievementIdStr, achievementProgressPerc);
+                    tmpAchievementsData.AddAchievementDataIfDoesNotExist(achievementIdStr, achievementProgressPerc);
+                    tmpAchievementsData.SetAchievementDataIfExists(achievementIdStr, achievementProgressPerc);
                 }
             }
         }
@@ -164,7 +164,7 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
     //-------------------------------------------------------------------
     static void LoadAchievementDescriptionsCallback(IAchievementDescription[] onlineAchievementDescriptions)
     {
-        OnlineAchievementsData i_TmpAchievementsData = m_instance.GetTmpOnlineData();
+        OnlineAchievementsData tmpAchievementsData = m_instance.GetTmpOnlineData();
 
         if (onlineAchievementDescriptions != null)
         {
@@ -172,7 +172,7 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
             {
                 if (onlineAchievementDescriptions[achievementIndex] != null)
                 {
-                    i_TmpAchievementsData.AddAchievementDataIfDoesNotExist(onlineAchievementDescriptions[achievementIndex].id, 0.0f);
+                    tmpAchievementsData.AddAchievementDataIfDoesNotExist(onlineAchievementDescriptions[achievementIndex].id, 0.0f);
                 }
             }
         }
@@ -188,7 +188,7 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
 
     private void UpdateAnyAchievementListeners()
     {
-        bool i_hasFinishedWaitingForOnlineAchievementData = false;
+        bool hasFinishedWaitingForOnlineAchievementData = false;
 
         // Check if we've requested for our Achievement list and have gotten a response for both:
         // a) achievement descriptions (and should get an ~instant response)
@@ -196,11 +196,11 @@ public class AppleGameCenterBase : IAchievementsService,  ILeaderboardsService
         if (m_isWaitingForOnlineAchievementData && !IsWaitingForOnlineData_AchievementDescriptions() && !IsWaitingForOnlineData_AchievementProgress())
         {
             m_isWaitingForOnlineAchievementData = false;
-            i_hasFinishedWaitingForOnlineAchievementData = true;
+            hasFinishedWaitingForOnlineAchievementData = true;
         }
 
         // Notify any listeners that we have finished waiting for online data:
-        if (i_hasFinishedWaitingForOnlineAchievementData) 
+        if (hasFinishedWaitingForOnlineAchievementData) 
         {
             m_instance.NotifyListenersAbout_RequestAchievementsListFromOnline(m_tmpOnlineData);
         }
