@@ -16,39 +16,39 @@ using UnityShared.Analytics;
             o_toFill.Add("CarvansSmashed", EventData.m_iCaravansSmashed);
             o_toFill.Add("GameOverType", EventData.m_sGameEndReason);
             string coreLoopPlaytimeBucket = null;
-            if (EventData.m_sCoreLoopPlaytime < 1)
+            if (EventData.m_fCoreLoopPlaytime < 1)
             {
                 coreLoopPlaytimeBucket = "Less than 1 second";
             }
-            else if(EventData.m_sCoreLoopPlaytime > 10 * 60) //10 minutes * 60 seconds
+            else if(EventData.m_fCoreLoopPlaytime > 10 * 60) //10 minutes * 60 seconds
             {
                 coreLoopPlaytimeBucket = "More than 10 minutes";
             }
-            else if(EventData.m_sCoreLoopPlaytime < 10)
+            else if(EventData.m_fCoreLoopPlaytime < 10)
             {
                 coreLoopPlaytimeBucket = "Between 1 second and 10 seconds";
             }
-            else if(EventData.m_sCoreLoopPlaytime < 20)
+            else if(EventData.m_fCoreLoopPlaytime < 20)
             {
                 coreLoopPlaytimeBucket = "Between 10 seconds and 20 seconds";
             }
-            else if(EventData.m_sCoreLoopPlaytime < 30)
+            else if(EventData.m_fCoreLoopPlaytime < 30)
             {
                 coreLoopPlaytimeBucket = "Between 20 seconds seconds and 30 seconds";
             }
-            else if(EventData.m_sCoreLoopPlaytime < 60)
+            else if(EventData.m_fCoreLoopPlaytime < 60)
             {
                 coreLoopPlaytimeBucket = "Between 30 seconds and 1 minute";
             }
-            else if (EventData.m_sCoreLoopPlaytime < 2 * 60) //2 minutes
+            else if (EventData.m_fCoreLoopPlaytime < 2 * 60) //2 minutes
             {
                 coreLoopPlaytimeBucket = "Between 1 minute and 2 minutes";
             }
-            else if (EventData.m_sCoreLoopPlaytime < 5 * 60) //5 minutes
+            else if (EventData.m_fCoreLoopPlaytime < 5 * 60) //5 minutes
             {
                 coreLoopPlaytimeBucket = "Between 2 minutes and 5 minutes";
             }
-            else if (EventData.m_sCoreLoopPlaytime <= 10 * 60) //10 minutes
+            else if (EventData.m_fCoreLoopPlaytime <= 10 * 60) //10 minutes
             {
                 coreLoopPlaytimeBucket = "Between 5 minutes and 10 minutes";
             }

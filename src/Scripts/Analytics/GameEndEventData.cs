@@ -4,6 +4,6 @@ public struct GameEndEventData
 	public int m_iDonutsCollected;
 	public int m_iCaravansSmashed;
 	public string m_sGameEndReason;
-	public float m_sCoreLoopPlaytime;
+	public float m_fCoreLoopPlaytime;
 	public int m_iUserTouchDurationDuringCoreLoop;
 }

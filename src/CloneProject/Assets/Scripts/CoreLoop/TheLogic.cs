@@ -956,7 +956,7 @@ public class TheLogic : MonoBehaviour
 		tEndData.m_iCaravansSmashed = Score;
 		tEndData.m_iDonutsCollected = UICon.m_tCoinCounterManager.inGameCurrentSoftCurrency;
 		tEndData.m_iUserTouchDurationDuringCoreLoop = iUserTouchesDuringCoreloop;
-		tEndData.m_sCoreLoopPlaytime = timePlaying;
+		tEndData.m_fCoreLoopPlaytime = timePlaying;
 		tEndData.m_sGameEndReason = (GOreason == "Robber") ? "Caravan in middle" : "Spin out";
 
 		tEnd.SetEndGameData(tEndData);
