@@ -353,7 +353,7 @@ public class BackendServices {
     }
 
     /// Called each frame - all IAchievementsService interfaces will receive the call
-    public void AchivementsService_Update() {
+    public void AchievementsService_Update() {
         if (m_achievementsServices != null) {
             foreach (KeyValuePair<AchievementsServiceTypeID, IAchievementsService> iAchievementsPair in m_achievementsServices) {
                 if (iAchievementsPair.Value != null) {
