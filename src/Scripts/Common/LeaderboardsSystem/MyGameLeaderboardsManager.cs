@@ -13,7 +13,7 @@ namespace UnityShared.LeaderboardsSystem
 		// -----------
 		public MyGameLeaderboardsManager()
 		{
-			m_gameSpecificLeaderboardTypes = (IMyGameSpecificLeaderboardTypes) new MyGame_LeaderboardTypeIDs();
+			m_gameSpecificLeaderboardTypes = new MyGame_LeaderboardTypeIDs();
 		}
 
 		// Analytic Event Listener
