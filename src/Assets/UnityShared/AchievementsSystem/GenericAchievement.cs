@@ -78,8 +78,7 @@ namespace UnityShared.AchievementsSystem.Achievements
 
         public float GetProgressPerc_RangeZeroToHundred()
         {
-            float percRangedZeroHundred = (float)m_numStepsCompleted * 1.0f / ((float)m_totalStepsRequired * (float)1.0f) * 100.0f;
-            return percRangedZeroHundred;
+            return (float)m_numStepsCompleted * 1.0f / ((float)m_totalStepsRequired * 1.0f) * 100.0f;
         }
 
         public float GetProgressPerc_NormZeroToOne()
@@ -167,14 +166,12 @@ namespace UnityShared.AchievementsSystem.Achievements
 
         public virtual bool AnalyticEventOccurred(AnalyticEvent i_eventData)
         {
-            bool isUpdate = false;
-            return isUpdate;
+            return false;
         }
 
         public virtual bool InferAchievementProgressUsingLoadedGameSave(GameStateWrapper i_gameData)
         {
-            bool isUpdate = false;
-            return isUpdate;
+            return false;
         }
 
         public virtual bool AreConditionsSatisfied()

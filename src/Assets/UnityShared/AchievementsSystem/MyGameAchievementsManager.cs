@@ -36,9 +36,7 @@ namespace UnityShared.AchievementsSystem
 
         protected override AchievementCollection GetAchievementsCollectionFromSaveFile()
         {
-            AchievementCollection localAchievementsCol = null;
-
-            return localAchievementsCol;
+            return null;
         }
 
         protected override void SetAchievementCollectionInSaveFileAndSave(AchievementCollection i_localAchievementsCol)

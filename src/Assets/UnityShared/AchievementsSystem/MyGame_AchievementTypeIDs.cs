@@ -20,12 +20,10 @@ namespace UnityShared.AchievementsSystem
 
         public AchievementTypeID[] GetAllAchievementTypes()
         {
-            AchievementTypeID[] allAchievements = new AchievementTypeID[]
+            return new AchievementTypeID[]
             {
                 TestAchievement
             };
-
-            return allAchievements;
         }
     }
 }

@@ -31,8 +31,7 @@ namespace UnityShared.AchievementsSystem.Achievements
 
         public override GenericAchievement CreateDeepCopyClone()
         {
-            GenericAchievement clone = new ACHDummy(this);
-            return clone;
+            return new ACHDummy(this);
         }
 
         public bool DidDetectTestDummyEvent()
