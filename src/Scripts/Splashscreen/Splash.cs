@@ -5,7 +5,7 @@ using UnityShared.Utils;
 public class Splash : MonoBehaviour
 {
 
-    private GenericTimer m_zalneRenSplashDelayTimer;
+    private GenericTimer m_tSplashDelayTimer;
     private const float SPLASH_DELAY_IN_SEC = 3f;
     private bool m_loadingNextScene;
 
@@ -14,8 +14,8 @@ public class Splash : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        m_zalneRenSplashDelayTimer = new GenericTimer();
-        m_zalneRenSplashDelayTimer.StartTimer_WithTickDelay(SPLASH_DELAY_IN_SEC, -1, 1);
+        m_tSplashDelayTimer = new GenericTimer();
+        m_tSplashDelayTimer.StartTimer_WithTickDelay(SPLASH_DELAY_IN_SEC, -1, 1);
         m_loadingNextScene = false;
 	}
 	
@@ -24,8 +24,8 @@ public class Splash : MonoBehaviour
     {
         if (!m_loadingNextScene)
         {
-            m_zalneRenSplashDelayTimer.Process(Time.deltaTime);
-            if (m_zalneRenSplashDelayTimer.GetTicksSoFar() >= 1)
+            m_tSplashDelayTimer.Process(Time.deltaTime);
+            if (m_tSplashDelayTimer.GetTicksSoFar() >= 1)
             {
                 m_loadingNextScene = true;
                 SceneManager.LoadScene(m_sNextScene);
