@@ -718,8 +718,7 @@ public class UI_Controller : MonoBehaviour
 		string url = Settings.Instance.GetSetting( EStringSetting.AndroidShareUrl );
 		if( url != null )
 		{
-			fact = string.Format( "{0} {1}", fact, url );
-			return fact;
+			return string.Format( "{0} {1}", fact, url );
 		}
 		return fact;
 	}

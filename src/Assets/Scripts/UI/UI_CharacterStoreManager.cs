@@ -506,8 +506,7 @@ public class UI_CharacterStoreManager : UI_BaseManager
 
     private float GetFakeAmount()
     {
-        float fAmount = m_fItemWidth + m_fPadding;
-        return fAmount;
+        return m_fItemWidth + m_fPadding;
     }
 
     public void FakeRightInput()

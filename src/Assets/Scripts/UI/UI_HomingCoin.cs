@@ -112,13 +112,11 @@ public class UI_HomingCoin : MonoBehaviour
     private float CubicInterpolate(float i_fStart, float i_fEnd, float i_fTime)
     {
         float fTime = i_fTime * i_fTime * (3f - 2f * i_fTime);
-        float fResult = i_fStart * (1f - fTime) + i_fEnd * fTime;
-        return fResult;
+        return i_fStart * (1f - fTime) + i_fEnd * fTime;
     }
 
     private float CosineInterpolate(float i_fTime)
     {
-        float fResult = 0.5f - Mathf.Cos(i_fTime * Mathf.PI) * 0.5f;
-        return fResult;
+        return 0.5f - Mathf.Cos(i_fTime * Mathf.PI) * 0.5f;
     }
 }
