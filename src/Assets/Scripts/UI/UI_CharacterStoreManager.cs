@@ -388,15 +388,15 @@ public class UI_CharacterStoreManager : UI_BaseManager
 
             m_tCanvasRectTransform = m_tCanvas.GetComponent<RectTransform>();
 
-            float tCanvasHeight = m_tCanvasRectTransform.sizeDelta.y;
-            float tCanvasWidth = m_tCanvasRectTransform.sizeDelta.x;
+            float fCanvasHeight = m_tCanvasRectTransform.sizeDelta.y;
+            float fCanvasWidth = m_tCanvasRectTransform.sizeDelta.x;
 
-            float fAnchorHeight = 0.5f * tCanvasHeight;
-            float fAnchorWidth = 0.5f * tCanvasWidth;
+            float fAnchorHeight = 0.5f * fCanvasHeight;
+            float fAnchorWidth = 0.5f * fCanvasWidth;
 
             Vector2 tOffsetViewportPosition = m_tCamera.WorldToViewportPoint(m_vWorldPositionOffset);
-            tOffsetViewportPosition.y = tOffsetViewportPosition.y * tCanvasHeight - fAnchorHeight;
-            tOffsetViewportPosition.x = tOffsetViewportPosition.x * tCanvasWidth - fAnchorWidth;
+            tOffsetViewportPosition.y = tOffsetViewportPosition.y * fCanvasHeight - fAnchorHeight;
+            tOffsetViewportPosition.x = tOffsetViewportPosition.x * fCanvasWidth - fAnchorWidth;
 
             Vector3 tContentAnchoredPosition = m_tContentPanel.anchoredPosition;
             tContentAnchoredPosition.y = tOffsetViewportPosition.y + 0.0f - fVerticalPosition;
@@ -619,14 +619,14 @@ public class UI_CharacterStoreManager : UI_BaseManager
         {
             if (m_bScrollFlick)
             {
-                float tDeltaTime = Time.deltaTime * m_fFriction;
+                float fDeltaTime = Time.deltaTime * m_fFriction;
                 if (m_fVelocity > 0.0f)
                 {
-                    m_fVelocity = Mathf.Max(m_fVelocity - tDeltaTime, 0.0f);
+                    m_fVelocity = Mathf.Max(m_fVelocity - fDeltaTime, 0.0f);
                 }
                 else
                 {
-                    m_fVelocity = Mathf.Min(m_fVelocity + tDeltaTime, 0.0f);
+                    m_fVelocity = Mathf.Min(m_fVelocity + fDeltaTime, 0.0f);
                 }
                 if (Mathf.Abs(m_fVelocity) > m_fSnapThreshold)
                 {
@@ -653,8 +653,8 @@ public class UI_CharacterStoreManager : UI_BaseManager
         {
             Vector2 tDisplacement = new Vector2(m_fCurrentPosition - m_fLastPosition, 0.0f);
             Vector2 tViewport = m_tCamera.ScreenToViewportPoint(tDisplacement);
-            float tCanvasWidth = m_tCanvasRectTransform.sizeDelta.x;
-            tViewport.x *= tCanvasWidth;
+            float fCanvasWidth = m_tCanvasRectTransform.sizeDelta.x;
+            tViewport.x *= fCanvasWidth;
 
             UpdateMove(tViewport.x);
         }
@@ -701,11 +701,11 @@ public class UI_CharacterStoreManager : UI_BaseManager
                     continue;
             }
 
-            float tNewDistance = Mathf.Abs(tRectTransform.anchoredPosition.x - m_fOffsetPosition);
-            if (tNewDistance < fDistance)
+            float fNewDistance = Mathf.Abs(tRectTransform.anchoredPosition.x - m_fOffsetPosition);
+            if (fNewDistance < fDistance)
             {
                 tBestRectTransform = tRectTransform;
-                fDistance = tNewDistance;
+                fDistance = fNewDistance;
             }
         }
 
@@ -727,11 +727,11 @@ public class UI_CharacterStoreManager : UI_BaseManager
                 {
                     AudioHandler.Instance.PlayNoDelay("TG_ui_Randomise_Click");
 
-                    int iNewCurentIndex = m_tCharacterStoreObjects.IndexOf(tCharacterStoreObject);
-                    if (logic.currentShopCar != null && logic.currentShopCarNum != iNewCurentIndex)
+                    int iNewCurrentIndex = m_tCharacterStoreObjects.IndexOf(tCharacterStoreObject);
+                    if (logic.currentShopCar != null && logic.currentShopCarNum != iNewCurrentIndex)
                     {
                         StopRotation();
-                        logic.SwapCar(TheLogic.CarType.e_Shop, iNewCurentIndex);
+                        logic.SwapCar(TheLogic.CarType.e_Shop, iNewCurrentIndex);
                     }
 
                     UpdateCharacterInfo(tHorseProperties);
