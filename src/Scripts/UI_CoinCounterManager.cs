@@ -46,7 +46,7 @@ public class UI_CoinCounterManager : UI_BaseManager
 	
 	private TheLogic logicRef;
 	
-	private RewardScreenController rewardScrenCont;
+	private RewardScreenController rewardScreenCont;
 	private UI_CharacterStoreManager charStoreMan;
 	
 	private bool bStillToAdd;
@@ -62,7 +62,7 @@ public class UI_CoinCounterManager : UI_BaseManager
 
 		m_fTimer = m_fCountTime;
 		logicRef = FindObjectOfType<TheLogic>();
-		rewardScrenCont = FindObjectOfType<RewardScreenController>();
+		rewardScreenCont = FindObjectOfType<RewardScreenController>();
 	}
 	
 	private void Start()

@@ -28,12 +28,12 @@ public class PopUpRateUsController : MonoBehaviour
 
     void Awake ()
     {
-        string tCurrentVersion = Application.version;
+        string sCurrentVersion = Application.version;
 
         // Never asked since a new version has been released
-        if (tCurrentVersion.CompareTo(SaveData.Instance.GetString(ESaveDataKeyString.RateUsVersion, string.Empty)) != 0) 
+        if (sCurrentVersion.CompareTo(SaveData.Instance.GetString(ESaveDataKeyString.RateUsVersion, string.Empty)) != 0) 
         {
-            SaveData.Instance.SetString(ESaveDataKeyString.RateUsVersion, tCurrentVersion);
+            SaveData.Instance.SetString(ESaveDataKeyString.RateUsVersion, sCurrentVersion);
             SaveData.Instance.SetBool(ESaveDataKeyBool.RatedThisVersion, false);
             SaveData.Instance.SetBool(ESaveDataKeyBool.Rated3StarsOrLess, false);
             SaveData.Instance.SetInt(ESaveDataKeyInt.RateUsAttempts, 0);
@@ -54,7 +54,7 @@ public class PopUpRateUsController : MonoBehaviour
         }
         
         int iTotalGameTime = AnalyticsManager.Get().m_analyticsData.totalGameTime;
-        int iIncentivsedAdWatched = SaveData.Instance.GetInt(ESaveDataKeyInt.IncentivisedAdsWatched);
+        int iIncentivisedAdsWatched = SaveData.Instance.GetInt(ESaveDataKeyInt.IncentivisedAdsWatched);
 
         int iCurrentGameTime = (int)Time.realtimeSinceStartup;
         int iNumCoreLoopsPlayedThisSession = UI_Controller.Instance.coreLoopsThisSession;
@@ -72,7 +72,7 @@ public class PopUpRateUsController : MonoBehaviour
 
 			&& iCurrentGameTime + iTotalGameTime >= requiredPlaytimeSeconds //Player has been actively into the app for enough time...
             && iNumCoreLoopsPlayedThisSession >= requiredCoreLoopsPlayedThisSession //... and has Completed enough play
-            && iIncentivsedAdWatched >= requiredIncentivisedAdsWatchedTotal //... and has Watehd enough incentivised Ads 
+            && iIncentivisedAdsWatched >= requiredIncentivisedAdsWatchedTotal //... and has Watehd enough incentivised Ads 
             && curScore >= requiredMinScore)                                //... and Has achieved a minimum specific score (can be zero= just get to the end of the game)
         {
             iLastTimeAskedTimestamp = (int)HelperUtils.UnixTimeStamp();
