@@ -37,8 +37,8 @@ public class UI_CarElement : MonoBehaviour
         float fHeightRatio = i_fHeight / m_tParentTransform.sizeDelta.y;
         float fRatio = Mathf.Min(fWidthRatio, fHeightRatio);
 
-        Vector3 vatio = new Vector3(fRatio, fRatio, 1.0f);
-        m_tParentTransform.localScale = vatio;
+        Vector3 vRatio = new Vector3(fRatio, fRatio, 1.0f);
+        m_tParentTransform.localScale = vRatio;
     }
 
     private void Offset()

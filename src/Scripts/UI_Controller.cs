@@ -430,12 +430,12 @@ public class UI_Controller : MonoBehaviour
 			float height = rectTransform.sizeDelta.y * rectTransform.localScale.y;
 			float width = rectTransform.sizeDelta.x * rectTransform.localScale.x;
 
-			float height2 = 0.5f * height;
-			float width2 = 0.5f * width;
+			float halfHeight = 0.5f * height;
+			float halfWidth = 0.5f * width;
 
 			Vector2 screenPoint = Camera.main.WorldToViewportPoint( i_vSource );
-			screenPoint.y = screenPoint.y * height - height2;
-			screenPoint.x = screenPoint.x * width - width2;
+			screenPoint.y = screenPoint.y * height - halfHeight;
+			screenPoint.x = screenPoint.x * width - halfWidth;
 
 			m_tCoinCounterManager.CollectReward ( screenPoint, i_iReward, i_iCoins,
 			                                     i_bSound, m_tCoinCounterManager.inGameScreen );

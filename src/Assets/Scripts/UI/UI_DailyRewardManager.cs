@@ -113,14 +113,14 @@ public class UI_DailyRewardManager : UI_BaseManager
             EDailyRewardItem eBestDailyRewardItem = EDailyRewardItem.Nothing;
             RectTransform tBestRectTransform = null;
             float fBestAngle = Single.MaxValue;
-            foreach (UI_DailyRewardItem tItems in m_tDailyRewardItems)
+            foreach (UI_DailyRewardItem tItem in m_tDailyRewardItems)
             {
-                RectTransform tRectTransform = tItems.GetComponent<RectTransform>();
+                RectTransform tRectTransform = tItem.GetComponent<RectTransform>();
                 float fAngle = Quaternion.Angle(tRectTransform.rotation, Quaternion.identity);
 
                 if (fAngle < fBestAngle)
                 {
-                    eBestDailyRewardItem = tItems.m_eDailyRewardItem;
+                    eBestDailyRewardItem = tItem.m_eDailyRewardItem;
                     tBestRectTransform = tRectTransform;
                     fBestAngle = fAngle;
                 }
