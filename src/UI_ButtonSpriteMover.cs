@@ -65,10 +65,10 @@ public class UI_ButtonSpriteMover : MonoBehaviour
         }
     }
 
-    private Vector2 GetOffset(EButtonState i_tButtonState)
+    private Vector2 GetOffset(EButtonState i_eButtonState)
     {
         Vector2 vOffset = Vector2.zero;
-        switch (i_tButtonState)
+        switch (i_eButtonState)
         {
             case EButtonState.Highlight:
             {

@@ -167,7 +167,7 @@ public class UI_CoinCounterManager : UI_BaseManager
 	}
 	
 	
-	private void AddCoin(Vector3 i_vSource, float i_fDelay, bool i_bSound, RectTransform i_vDestination)
+	private void AddCoin(Vector3 i_vSource, float i_fDelay, bool i_bSound, RectTransform i_tDestination)
 	{
 		GameObject gameObject = FindAvailableCoin();
 		
@@ -182,7 +182,7 @@ public class UI_CoinCounterManager : UI_BaseManager
 		
 		rectTransform.SetAsLastSibling();
 		
-		homingCoin.Init(i_vDestination, m_fTime, i_fDelay, i_bSound);
+		homingCoin.Init(i_tDestination, m_fTime, i_fDelay, i_bSound);
 	}
 	
     public void SetInGameSoftCurrencyText(int number)

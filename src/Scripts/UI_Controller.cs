@@ -452,7 +452,7 @@ public class UI_Controller : MonoBehaviour
 	
 	public void AddResultsScreenSoftCurrency( int i_iReward )
 	{
-		Vector3 sourceTransform = m_tCoinCounterManager.m_tCoinTarget.transform.position;
+		Vector3 sourcePosition = m_tCoinCounterManager.m_tCoinTarget.transform.position;
 		bool sound = true;
 		int numCoins = 0;
 		
@@ -467,7 +467,7 @@ public class UI_Controller : MonoBehaviour
 		
 		if( HasValidCoinCounterManager() )
 		{
-			m_tCoinCounterManager.CollectReward( sourceTransform, i_iReward, numCoins, sound, m_tCoinCounterManager.gameOverScreen );
+			m_tCoinCounterManager.CollectReward( sourcePosition, i_iReward, numCoins, sound, m_tCoinCounterManager.gameOverScreen );
 		}
 	}
 	

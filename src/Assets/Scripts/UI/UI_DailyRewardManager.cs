@@ -152,8 +152,8 @@ public class UI_DailyRewardManager : UI_BaseManager
 
                             if (sRewardText.Contains("{1}"))
                             {
-                                String sRandom = tDailyReward.m_iReward.ToString();
-                                sRewardText = sRewardText.Replace("{1}", sRandom);
+                                String sReward = tDailyReward.m_iReward.ToString();
+                                sRewardText = sRewardText.Replace("{1}", sReward);
                             }
 
                             m_tRewardText.text = sRewardText;
