@@ -40,7 +40,6 @@ public class UI_HorseElement : MonoBehaviour
 
     private void Offset()
     {
-        Vector3 vOffset = m_tHorseTransform.localPosition;
         m_tHorseTransform.localPosition = Vector3.zero;
     }
 }
