@@ -98,7 +98,7 @@ public class UI_PauseManager : UI_BaseManager
 
     private void SetTime()
     {
-        int iTempTime = Mathf.CeilToInt(m_fTimer);
-        m_tTimerText.text = iTempTime.ToString();
+        int iSeconds = Mathf.CeilToInt(m_fTimer);
+        m_tTimerText.text = iSeconds.ToString();
     }
 }
