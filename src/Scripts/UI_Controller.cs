@@ -430,12 +430,12 @@ public class UI_Controller : MonoBehaviour
 			float height = rectTransform.sizeDelta.y * rectTransform.localScale.y;
 			float width = rectTransform.sizeDelta.x * rectTransform.localScale.x;
 
-			float height2 = 0.5f * height;
-			float width2 = 0.5f * width;
+			float halfHeight = 0.5f * height;
+			float halfWidth = 0.5f * width;
 
 			Vector2 screenPoint = Camera.main.WorldToViewportPoint( i_vSource );
-			screenPoint.y = screenPoint.y * height - height2;
-			screenPoint.x = screenPoint.x * width - width2;
+			screenPoint.y = screenPoint.y * height - halfHeight;
+			screenPoint.x = screenPoint.x * width - halfWidth;
 
 			m_tCoinCounterManager.CollectReward ( screenPoint, i_iReward, i_iCoins,
 			                                     i_bSound, m_tCoinCounterManager.inGameScreen );
@@ -452,7 +452,7 @@ public class UI_Controller : MonoBehaviour
 	
 	public void AddResultsScreenSoftCurrency( int i_iReward )
 	{
-		Vector3 sourceTransform = m_tCoinCounterManager.m_tCoinTarget.transform.position;
+		Vector3 sourcePosition = m_tCoinCounterManager.m_tCoinTarget.transform.position;
 		bool sound = true;
 		int numCoins = 0;
 		
@@ -467,7 +467,7 @@ public class UI_Controller : MonoBehaviour
 		
 		if( HasValidCoinCounterManager() )
 		{
-			m_tCoinCounterManager.CollectReward( sourceTransform, i_iReward, numCoins, sound, m_tCoinCounterManager.gameOverScreen );
+			m_tCoinCounterManager.CollectReward( sourcePosition, i_iReward, numCoins, sound, m_tCoinCounterManager.gameOverScreen );
 		}
 	}
 	
@@ -718,8 +718,7 @@ public class UI_Controller : MonoBehaviour
 		string url = Settings.Instance.GetSetting( EStringSetting.AndroidShareUrl );
 		if( url != null )
 		{
-			fact = string.Format( "{0} {1}", fact, url );
-			return fact;
+			return string.Format( "{0} {1}", fact, url );
 		}
 		return fact;
 	}
